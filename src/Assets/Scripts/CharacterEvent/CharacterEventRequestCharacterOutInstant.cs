@@ -1,0 +1,13 @@
+using SfsCharacterEvent;
+
+public class CharacterEventRequestCharacterOutInstant : CharacterEventRequest
+{
+	 // 初期設定で必要なものはデフォルト引数でなく、メソッドの必須引数にしますね
+	//  character_slotが必須
+	public CharacterEventRequestCharacterOutInstant( int character_slot )
+	: base( CharacterEventRequestType.CHARACTER_OUT_INSTANT )
+	{
+		_SetCharacterSlot( character_slot );
+		_SetAnimationLabel( "CharacterEventAnim_CharacterOutInstant" );
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class TextUtil : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

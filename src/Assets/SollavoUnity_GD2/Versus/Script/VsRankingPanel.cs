@@ -1,0 +1,6 @@
+namespace EvleRex
+{
+    public class VsRankingPanel
+    {
+    }
+}

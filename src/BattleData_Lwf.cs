@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+namespace MelbeRex
+{
+public class BattleData_Lwf
+{
+
+	public class Data
+	{
+		public int LwfID;
+		public string LwfPath;
+		public string LinkageName;
+	}
+
+	private List<Data> _Data;
+
+	public BattleData_Lwf()
+	{
+		this._Data = new List<Data>();
+	}
+
+	public void SetData( string path, AssetHolder assetHolder )
+	{
+		List<Data> dataList = DefCSVUtil.ToObject<Data>( assetHolder.GetString( path ), path );
+		this._Data.AddRange( dataList );
+	}
+
+	public List<Data> GetData()
+	{
+		return this._Data;
+	}
+
+	public Data GetData( int index )
+	{
+		return this._Data[index];
+	}
+
+	public int GetDataCount()
+	{
+		return this._Data.Count;
+	}
+}
+}

@@ -1,0 +1,37 @@
+namespace MelbeRex
+{
+    public enum TUTORIAL_STEP
+    {
+        NONE = 0,
+        B1_ATK = 1,
+        B1_COMBO_1 = 2,
+        B1_COMBO_2 = 3,
+        B1_COMBO_3 = 4,
+        B1_COMBO_4 = 5,
+        B1_COMBO_5 = 6,
+        B1_DEF = 7,
+        B1_DMG = 8,
+        B1_AP = 9,
+        B1_SC_1 = 10,
+        B1_SC_2 = 11,
+        B1_SC_3 = 12,
+        B1_SC_4 = 13,
+        B1_WIN = 14,
+        B2_TYPE_1 = 15,
+        B2_TYPE_2 = 16,
+        B2_ATK_1 = 17,
+        B2_DEF_1 = 18,
+        B2_COMBO_1 = 19,
+        B2_COMBO_2 = 20,
+        B2_COMBO_3 = 21,
+        B2_DEF_2 = 22,
+        B2_SC_1 = 23,
+        B2_SC_2 = 24,
+        B2_WIN = 25,
+        B3_TYPE_1 = 26,
+        B3_TYPE_2 = 27,
+        B3_TYPE_3 = 28,
+        B3_ATK_1 = 29,
+        B3_ATK_2 = 30,
+    }
+}

@@ -1,0 +1,3 @@
+namespace SimpleCSV {
+    public delegate Value ImporterFunc<Value>(string input);
+}

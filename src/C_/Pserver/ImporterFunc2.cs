@@ -1,0 +1,3 @@
+namespace SimpleCSV {
+    internal delegate object ImporterFunc(string str);
+}

@@ -1,0 +1,8 @@
+namespace SfsCharacterMiniEvent
+{
+    public enum CharacterMiniEventPhaseSignal
+    {
+        HALT = 0,
+        FORWARD = 1,
+    }
+}

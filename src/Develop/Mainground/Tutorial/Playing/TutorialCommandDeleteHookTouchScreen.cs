@@ -1,0 +1,9 @@
+namespace SollaVan.Playing
+{
+	public class TutorialCommandDeleteHookTouchScreen : TutorialCommand
+	{
+		public TutorialCommandDeleteHookTouchScreen() : base(TutorialCommandType.DELETE_HOOK_TOUCH_SCREEN)
+		{
+		}
+	}
+}

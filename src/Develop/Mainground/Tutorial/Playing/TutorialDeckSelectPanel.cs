@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SollaVan.Playing
+{
+	public class TutorialDeckSelectPanel : MonoBehaviour
+	{
+		public void Setup()
+		{
+		}
+	};
+}

@@ -1,0 +1,26 @@
+namespace Sollavo.Lib.Limit.Deck
+{
+    /// <summary>
+    /// 戦力等級上限
+    /// </summary>
+    public class TeamRankOver : TeamRankBase
+    {
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="limitValue">制限値</param>
+        public TeamRankOver(int limitValue) : base(limitValue)
+        {
+        }
+
+        /// <summary>
+        /// 戦力チェック
+        /// </summary>
+        /// <param name="battleRank">戦力</param>
+        /// <returns></returns>
+        protected override bool CheckTeamRank(int battleRank)
+        {
+            return battleRank <= _limitValue;
+        }
+    }
+}

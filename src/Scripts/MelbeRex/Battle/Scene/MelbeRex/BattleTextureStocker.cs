@@ -1,0 +1,9 @@
+namespace MelbeRex
+{
+	public class BattleTextureStocker : UnityEngine.MonoBehaviour
+	{
+		public void Awake()
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Sollavo.Lib.Web.Api.GameEvent
+{
+	public class GameEvent
+	{
+		public int        gameEventId;
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class UserTitle : MonoBehaviour {
+	// Use this for initialization
+	void Awake () {
+	
+	}
+	
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+}
