@@ -500,7 +500,7 @@ public class MasterMessage {
 		return result;
 	}
 
-	public static string GetMessage(Situation situation, string code) {
+	public static string GetMessage(Situation situation, string code, params object[] args) {
 		string message = string.Empty;
 		var dataTable = GetMessageList(situation);
 		if (dataTable != null) {
@@ -510,6 +510,6 @@ public class MasterMessage {
 				message = data.message;
 			}
 		}
-		return message;
+		return args.Length > 0 ? string.Format(message, args) : message;
 	}
 }

@@ -289,7 +289,7 @@ public class DeckEdit : MonoBehaviour
 		DialogPanel1 dialog = DialogPanel1.ShowDialogBox(Util.FindActive("DialogCamera", true));
 		dialog.messageText = text;
 		dialog.SetButtonText(button);
-		while (dialog.selectedButton == MonoBehaviorDialog.BUTTONS.NULL)
+		while (dialog.selectedButton == DialogPanel1.Button.NONE)
 		{
 			yield return 0;
 		}

@@ -275,7 +275,7 @@ namespace MelbeRex
 				//キャラターパネルを表示して情報を登録する
 				for(int i = 0; i < player.Characters.Count; ++i)
 				{
-					int id = player.Characters[i].Cards[0].Card.characterID;
+					CharacterID id = player.Characters[i].Cards[0].Card.characterID;
 					string str_id = id.ToString().Substring(4) + "_" + (HudIdentifier == "L" ? "001": "002");
 					string element = "Base_Red";
 					switch(player.Characters[i].Character.cardType)
@@ -322,7 +322,7 @@ namespace MelbeRex
 						break;
 					}
 
-					int id = player.Characters[i].Cards[0].Card.characterID;
+					CharacterID id = player.Characters[i].Cards[0].Card.characterID;
 					string str_id = id.ToString().Substring(4) + "_" + (HudIdentifier == "L" ? "001": "002");
 					string element = "Base_Red";
 					switch(player.Characters[i].Character.cardType)
@@ -347,7 +347,7 @@ namespace MelbeRex
 				//サブ分
 				for(int i = player.SubStartIndex; i < player.Characters.Count; ++i)
 				{
-					int id = player.Characters[i].Cards[0].Card.characterID;
+					CharacterID id = player.Characters[i].Cards[0].Card.characterID;
 					string str_id = id.ToString().Substring(4) + "_" + (HudIdentifier == "L" ? "001": "002");
 					string element = "Base_Red";
 					switch(player.Characters[i].Character.cardType)

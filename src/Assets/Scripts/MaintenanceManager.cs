@@ -183,7 +183,7 @@ public class MaintenanceManager : MonoBehaviour
                 Vector3 pos = dialog.transform.localPosition;
                 pos.z = -100f;
                 dialog.transform.localPosition = pos;
-                while (dialog.selectedButton == DialogPanel1.Button.None)
+                while (dialog.selectedButton == DialogPanel1.Button.NONE)
                 {
                     yield return 0;
                 }

@@ -38,8 +38,8 @@ namespace BraleTor
 			this._Info = info;
 			if (this._Info != null)
 			{
-				this._Quest = BraleTor.Csv.MasterDBQuest.GetQuest(this._Info.QuestId, false);
-				this._Area = BraleTor.Csv.MasterDBArea.GetArea(this._Info.QuestId, this._Info.AreaNumber);
+				this._Quest = BraleTor.MasterDBQuest.GetQuest(this._Info.QuestId, false);
+				this._Area = BraleTor.MasterDBArea.GetArea(this._Info.QuestId, this._Info.AreaNumber);
 			}
 			this._EventInfo = new CharacterEventInfo();
 			this.Ready();

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Sollavo.Lib.Battle;
-using WebFunc;
+using static WebFunc;
 
 class UseDeckConfirm : MonoBehaviour
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// <summary>
 /// マスターデータテーブルを統括する
 /// </summary>
-public class MasterDB
+public partial class MasterDB
 {
 	public const string MasterTableDir = "/Archive/MasterDB/";
 	private const string TutorialTableDir = "/Archive/Tutorial/";

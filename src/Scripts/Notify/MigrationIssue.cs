@@ -472,9 +472,9 @@ public class MigrationIssue : MonoBehaviour {
 
 	private IEnumerator SaveWeldarenLogin( string deviceId )
 	{
-		Weldaren.Request.WeldarenLogin(deviceId);
+		Sollavo.Lib.Web.Api.Weldaren.Request.WeldarenLogin(deviceId);
 		while(WebUtil.WaitCheck()) { yield return 0; }
-		int code = WebUtil.ResponseData(Weldaren.Response.GetWeldarenLogin);
+		int code = WebUtil.ResponseData(Sollavo.Lib.Web.Api.Weldaren.Response.GetWeldarenLogin);
 
 		if (code != 0)
 		{

@@ -532,7 +532,7 @@ public class PresentBox : MonoBehaviour
 		//指定のボタンに文字列を設定する。ボタンは3つ下に順次追加される。空白文字列のボタンは追加されない。
 		dialog.SetButtonText(button);
 		
-		while(dialog.selectedButton == DialogPanel1.DialogButtonState.None){
+		while(dialog.selectedButton == DialogPanel1.Button.NONE){
 			yield return 0;//指定フレーム待つ
 		}
 		
@@ -556,7 +556,7 @@ public class PresentBox : MonoBehaviour
 		//指定のボタンに文字列を設定する。ボタンは3つ下に順次追加される。空白文字列のボタンは追加されない。
 		dialog.SetButtonText( MasterDB.GetMessageButtonByCode( "ACCEPT" ) );
 		
-		while(dialog.selectedButton == DialogPanel1.DialogButtonState.None){
+		while(dialog.selectedButton == DialogPanel1.Button.NONE){
 			yield return 0;//指定フレーム待つ
 		}
 		

@@ -57,7 +57,7 @@ public class AssetBundleCaching
 	public State	nowState{get; private set;}
 	public bool		needDownload{get; private set;}
 
-	public void Ready(string asset_bundle_dir_url, System.Action<bool, bool> readyaction)
+	public void Ready(string asset_bundle_dir_url, System.Action<bool, bool> readyaction = null)
 	{
 		DebugTool.Assert(nowState == State.None || nowState == State.Wait, "nowState:" + nowState);
 		errorMessage = string.Empty;
@@ -128,7 +128,7 @@ public class AssetBundleCaching
 		}
 	}
 	System.Action<bool, bool> readyAction;
-	public void StartDownload(System.Action<bool> onend)
+	public void StartDownload(System.Action<bool> onend = null)
 	{
 		DebugTool.Assert(nowState == State.Wait, "nowState:" + nowState);
 		errorMessage = string.Empty;

@@ -238,7 +238,7 @@ public class Training : MonoBehaviour
         var dialog = DialogPanel1.ShowDialogBox(Util.FindActive("DialogCamera", true));
         dialog.messageText = text;
         dialog.SetButtonText(button);
-        while (dialog.selectedButton == DialogPanel.SelectedButton.None)
+        while (dialog.selectedButton == DialogPanel1.Button.NONE)
         {
             yield return 0;
         }
@@ -263,7 +263,7 @@ public class Training : MonoBehaviour
             }
         };
 
-        while (dialog.selectedButton == DialogPanel.SelectedButton.None)
+        while (dialog.selectedButton == DialogPanel2.Button.NONE)
         {
             yield return 0;
         }

@@ -20,7 +20,7 @@ public static class MasterDBUtil
 
     public static bool nowLoading { get; private set; }
 
-    public static void Initialize(System.Action loadend)
+    public static void Initialize(System.Action loadend = null)
     {
         if (isInitialized)
         {
@@ -83,7 +83,7 @@ public static class MasterDBUtil
      * カード情報のマスタデータから，CardInfo情報を作成
      * isCopy: コピーかどうか(紫ランクでJudgeするときも使用)
      */
-    public static CardInfo MakeCardInfo(long card_id, int card_level, int rank, bool isCopy, bool isMyCard)
+    public static CardInfo MakeCardInfo(long card_id, int card_level, int rank = 1, bool isCopy = false, bool isMyCard = false)
     {
 		// SA不使用、SA切り変更なしで値を作る
 		return MakeCardInfoPriv(card_id, card_level, -1, -1, rank, isCopy, isMyCard);

@@ -228,7 +228,7 @@ namespace SfsTitle {
 		{
 			_MessageDict = new Dictionary<string, string>();
 			TextAsset csv = Resources.Load<TextAsset>("Message/message_title.csv");
-			ArrayList rows = Sollavo.Lib.CSVUtil.csvparse(csv.ToString());
+			ArrayList rows = CSVUtil.csvparse(csv.ToString());
 			foreach (ArrayList cols in rows) {
 				_MessageDict.Add(cols[0].ToString(), cols[1].ToString());
 			}
@@ -594,7 +594,7 @@ namespace SfsTitle {
 				Vector3 pos = dialog.transform.localPosition;
 				pos.z = -250.0f;
 				dialog.transform.localPosition = pos;
-				while (dialog.selectedButton == DialogPanelBase.BUTTON.NONE) {
+				while (dialog.selectedButton == DialogPanel1.Button.NONE) {
 					yield return 0;
 				}
 				UnityEngine.Object.Destroy(dialog.gameObject);

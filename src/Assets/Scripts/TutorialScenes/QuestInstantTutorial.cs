@@ -69,7 +69,7 @@ namespace BraleTor.Tutorial {
 			yield return 0;
 			_BackgroundTop = Util.FindActive("BackgroundTop");
 			// サーバー同様に背景データ取得
-			var loader = new Loader();
+			var loader = new Sollavo.Game.Background.Loader();
 			string bgname = MasterDB.GetBackgroundById(_MainData.bg_id).background_name;
 			yield return StartCoroutine(loader.SetBackgroundTexture(_BackgroundTop,"/Archive/Quest/Background/" + bgname));
 			// アニメクラス生成

@@ -4,6 +4,7 @@ using UnityEngine;
 
 using Weldaren.Data;
 using Sollavo.Lib.Web.Api.Weldaren.Response;
+using RewardType = BraleTor.RewardType;
 
 namespace Weldaren
 {

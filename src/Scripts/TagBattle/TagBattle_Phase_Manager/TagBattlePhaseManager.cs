@@ -15,7 +15,7 @@ namespace PelveTor.Connection
         /// </summary>
         private readonly float RETRY_SEND_INTERVAL = 3f;
 
-        private SollavoConnection.IConnectionHandler _BluetoothHandler;
+        private SfsConnection.IConnectionHandler _BluetoothHandler;
 
         private Queue<TagBattleCommandBase> _ReceiveCommandQueue;
         private Queue<TagBattleCommandBase> _SendCommandQueue;
@@ -32,7 +32,7 @@ namespace PelveTor.Connection
 
         public bool SkipDisconnecedAction;
 
-        public TagBattlePhaseManager(SollavoConnection.IConnectionHandler handler,TagBattleMenuTop tagBattleTop, PelveTor.Data.TagBattleCommonInfo tagBattleCommonInfo)
+        public TagBattlePhaseManager(SfsConnection.IConnectionHandler handler,TagBattleMenuTop tagBattleTop, PelveTor.Data.TagBattleCommonInfo tagBattleCommonInfo)
         {
             if (handler == null)
             {

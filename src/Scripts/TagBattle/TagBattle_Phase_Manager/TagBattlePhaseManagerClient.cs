@@ -10,7 +10,7 @@ namespace PelveTor.Connection
         private TagBattleUserInfo _MyUserInfo;
         private List<TagBattleEnemyInfo> _Enemies;
 
-        public TagBattlePhaseManagerClient(SollavoConnection.IConnectionHandler handler,TagBattleMenuTop top, PelveTor.Data.TagBattleCommonInfo tagBattleCommonInfo) :
+        public TagBattlePhaseManagerClient(SfsConnection.IConnectionHandler handler,TagBattleMenuTop top, PelveTor.Data.TagBattleCommonInfo tagBattleCommonInfo) :
             base(handler,top, tagBattleCommonInfo)
         {
             _PhaseType = TagBattlePhaseTypeClient.None;

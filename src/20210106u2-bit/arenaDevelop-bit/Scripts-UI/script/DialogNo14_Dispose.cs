@@ -193,7 +193,7 @@ public class Dispose : MonoBehaviour
 		dialog.SetButtonText( button);
 		
 		// ボタン押下まで待つ
-		while (dialog.selectedButton == DialogPanel1.Button.None)
+		while (dialog.selectedButton == DialogPanel1.Button.NONE)
 		{
 			yield return 0;
 		}
@@ -229,7 +229,7 @@ public class Dispose : MonoBehaviour
 		};
 		
 		// ボタン押下まで待つ
-		while (dialog.selectedButton == DialogPanel2.Button.None)
+		while (dialog.selectedButton == DialogPanel2.Button.NONE)
 		{
 			yield return 0;
 		}

@@ -263,7 +263,7 @@ namespace SceneGacha
 							cardInfo = MasterDBUtil.MakeCardInfo(gc.cardId, gc.cardLevel, gc.cardRank);
 
 							GameObject clone = null;
-							if (cardInfo.cardMode == CardMode.card)
+							if (cardInfo.cardMode == (int)CardMode.card)
 							{
 								CardFace cf = CardUtil.MakeCardFace();
 								cf.showDetail = true;
@@ -293,7 +293,7 @@ namespace SceneGacha
 							if (1 < j)
 							{
 								GameObject oldcard = null;
-								if (cardInfo.cardMode == CardMode.card)
+								if (cardInfo.cardMode == (int)CardMode.card)
 								{
 									CardFace cf = CardUtil.MakeCardFace();
 									cf.showDetail = true;

@@ -84,7 +84,7 @@ public class AssetBundleLoader {
                 DialogPanel1 dialog = DialogPanel1.ShowDialogBox(Util.FindActive("DialogCamera"));
                 dialog.messageText = MasterDB.GetMessageSystemByCode("CONNECTION_ERROR");
                 dialog.SetButtonText(MasterDB.GetMessageButtonByCode("RETRY"));
-                while (dialog.selectedButton == DialogPanel1.SelectedButton.NONE)
+                while (dialog.selectedButton == DialogPanel1.Button.NONE)
                     yield return 0;
                 retry = true;
                 Util.Destroy(dialog.gameObject);

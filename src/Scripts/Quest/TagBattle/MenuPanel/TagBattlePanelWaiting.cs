@@ -5,7 +5,7 @@ using Sollavo.Lib.Web.Api;
 using Sollavo.Lib.Web.Api.Quest;
 using Sollavo.Lib.Web.Response.Quest;
 using SollavoCharacterStrongCampaign;
-using SollavoConnection;
+using SfsConnection;
 using PelveTor.Connection;
 using PelveTor.Data;
 using UnityEngine;

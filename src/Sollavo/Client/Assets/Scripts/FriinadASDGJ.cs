@@ -1,6 +1,6 @@
 using UnityEngine;
 using Sollavo.Lib.Battle;
-using WebFunc;
+using static WebFunc;
 
 public class Mate
 {

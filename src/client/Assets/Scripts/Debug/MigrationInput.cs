@@ -294,7 +294,7 @@ public class MigrationInput : MonoBehaviour
     dialog.messageText = message;
     dialog.SetButtonText(button);
 
-    while (dialog.selectedButton == DialogPanel1.SELECTED_BUTTON.NONE)
+    while (dialog.selectedButton == DialogPanel1.Button.NONE)
     {
       yield return 0;
     }

@@ -5,7 +5,7 @@ public class DialogPanel1 : MonoBehaviour
 {
 	public enum Button
 	{
-		None,
+		NONE,
 		Decide,
 	}
 	public DialogPanel1 ()
@@ -19,7 +19,7 @@ public class DialogPanel1 : MonoBehaviour
 		UIEventListener listener = Util.AddComponentIfNotExist<UIEventListener> (buttonObj);
 		listener.onClick += OnClickButton;
 
-		selectedButton = Button.None;
+		selectedButton = Button.NONE;
 	}
 
 	public void SetButtonText (string text)

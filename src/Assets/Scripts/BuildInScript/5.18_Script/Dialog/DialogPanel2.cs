@@ -6,7 +6,7 @@ public class DialogPanel2 : MonoBehaviour
 {
 	public enum Button
 	{
-		None,
+		NONE,
 		Left,
 		Right
 	}
@@ -24,7 +24,7 @@ public class DialogPanel2 : MonoBehaviour
 		listener = Util.AddComponentIfNotExist<UIEventListener> (ButtonAObj);
 		listener.onClick += OnClickButtonRight;
 
-		selectedButton = Button.None;
+		selectedButton = Button.NONE;
 	}
 
 	public void SetButtonText (string left, string right)
@@ -125,7 +125,7 @@ public class DialogPanel2 : MonoBehaviour
 		
 		BackButtonController.SetTarget (dialog.gameObject, "CloseDialog");
 		
-		while (dialog.selectedButton == Button.None) {
+		while (dialog.selectedButton == Button.NONE) {
 			yield return 0;
 		}
 		

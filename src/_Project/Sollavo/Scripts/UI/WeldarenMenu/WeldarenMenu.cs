@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
+using RewardType = BraleTor.RewardType;
 
 public partial class WeldarenMenu : MonoBehaviour
 {

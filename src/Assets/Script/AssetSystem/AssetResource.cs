@@ -1,0 +1,30 @@
+// ゲーム全体で共有するアセットローダ
+// "/Archive/" 以下のパスは GameSetting.archiveMappingPath のディレクトリからロードする
+public static class AssetResource {
+	public const string ArchiveDirectory = "/Archive/";
+
+	public static AssetLoader assetLoader {
+		get;
+		private set;
+	}
+
+	// ローダを用意する。キャッシング済みのアセットバンドル情報が渡されたら、そのバージョンテーブルを使う
+	// 何度呼んでもよく、nullで呼んだときは前のアセットバンドル設定を残す
+	public static void Initialize( AssetBundleCaching caching = null ) {
+		if( assetLoader == null ) {
+			assetLoader = new AssetLoader();
+		}
+		AssetContainerFactory factory = assetLoader.containerFactory;
+		factory.AddMapping( ArchiveDirectory, GameSetting.archiveMappingPath );
+		if( caching != null && caching.versionTable.isReady ) {
+			factory.SetAssetBundle( Util.RemoveSlashTail( GameSetting.assetBundleDirectoryURL ), caching.versionTable );
+		}
+	}
+
+	// ロード中のものを止めて、マッピングとアセットバンドル設定を捨てる (タイトルに戻るとき)
+	public static void Clear() {
+		if( assetLoader != null ) {
+			assetLoader.Clear();
+		}
+	}
+}

@@ -1,0 +1,55 @@
+// パス指定のゲームオブジェクト検索 (Util.Find が使う)。
+// "a/b/c" をまず親からの相対パスで辿り、無ければ先頭の名前を子孫から幅優先で探してから残りを辿る。
+// どちらでも見つからなければ Transform.Find に任せる。
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GameObjectFinder
+{
+	public GameObject Find(GameObject parent, string namepattern)
+	{
+		string[] names = namepattern.Trim('/').Split('/');
+		Transform found = FindPath(parent.transform, names, 0);
+		if (found == null)
+		{
+			Queue<Transform> queue = new Queue<Transform>();
+			queue.Enqueue(parent.transform);
+			while (found == null && queue.Count > 0)
+			{
+				Transform t = queue.Dequeue();
+				for (int i = 0; i < t.childCount && found == null; ++i)
+				{
+					Transform child = t.GetChild(i);
+					if (child.name == names[0])
+					{
+						found = FindPath(child, names, 1);
+					}
+					queue.Enqueue(child);
+				}
+			}
+		}
+		if (found == null)
+		{
+			found = parent.transform.Find(namepattern.Trim('/'));
+		}
+		return found == null ? null : found.gameObject;
+	}
+
+	private static Transform FindPath(Transform t, string[] names, int index)
+	{
+		for (; index < names.Length && t != null; ++index)
+		{
+			Transform next = null;
+			for (int i = 0; i < t.childCount; ++i)
+			{
+				if (t.GetChild(i).name == names[index])
+				{
+					next = t.GetChild(i);
+					break;
+				}
+			}
+			t = next;
+		}
+		return t;
+	}
+}
