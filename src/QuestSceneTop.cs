@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using EvnoLix;
 using UnityEngine;
-using Sollavo.Game.CharaEvent;
 using Sfs.Unity.Native.AudioToolkit;
 using Sollavo.Lib.Web.Api.Quest;
 using Sollavo.Lib.Battle;
 using BraleTor.Csv;
-using Sollavo.Lib.Gui;
-using Sollavo.Lib.Niflheimr;
 
 namespace BraleTor
 {

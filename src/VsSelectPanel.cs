@@ -3,14 +3,12 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using NDebug;
-using Sollavo.Lib.Anim.Fade.Image;
 using Sollavo.Lib.Web.Api;
 using Sollavo.Lib.Web.Api.Manager;
 using Sollavo.Lib.Web.Api.VersusTarget;
 using Sollavo.Lib.Web.Api.User;
 using Sollavo.Lib.Web.Api.User.Data;
 using Sollavo.Lib.Web.Api.Quest;
-using Network.XtLib;
 
 
 /**

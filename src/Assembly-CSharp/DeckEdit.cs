@@ -92,7 +92,7 @@ public class DeckEdit : MonoBehaviour
 		{
 			yield return 0;
 		}
-		int code = WebUtil.ResponseData<string>(new Func<string, int>(Sollavo.Lib.Web.Api.BattleRoad.Response.GetBattleRoadCharacter));
+		int code = WebUtil.ResponseData(new Func<string, int>(Sollavo.Lib.Web.Api.BattleRoad.Response.GetBattleRoadCharacter));
 		if (code > 0)
 		{
 			main.SetErrorDialog(code);
@@ -839,7 +839,7 @@ public class DeckEdit : MonoBehaviour
 		{
 			yield return 0;
 		}
-		int code = WebUtil.ResponseData<string>(new Func<string, int>(WebUtil.GetComData));
+		int code = WebUtil.ResponseData(new Func<string, int>(WebUtil.GetComData));
 		if (code != 0)
 		{
 			WebUtil.SetWaitPanel(false);
@@ -967,7 +967,7 @@ public class DeckEdit : MonoBehaviour
 		{
 			yield return 0;
 		}
-		int code = WebUtil.ResponseData<string>(new Func<string, int>(WebUtil.GetDeckChange));
+		int code = WebUtil.ResponseData(new Func<string, int>(WebUtil.GetDeckChange));
 		if (code != 0)
 		{
 			WebUtil.SetWaitPanel(false);

@@ -2345,7 +2345,7 @@ public class TalkEventManager : MonoBehaviour
 		DebugTool.Log(background);
 
 		bgObject = background;
-		Util.DestroyAllChildren(bgAnchor);
+		Util.DestroyAllChildren(bgAnchor, false);
 
 		Util.AddChildIdentity(bgAnchor, background);
 		

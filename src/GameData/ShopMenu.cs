@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using UI.Indicator;
 using System.Linq;
 using System.Text;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using CsvResource;
 
 using UnityEngine;
 using SollaVan.Loader;

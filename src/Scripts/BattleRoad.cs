@@ -2,7 +2,7 @@ using Sollavo.Lib.Web;
 using Sollavo.Lib.Web.Api;
 using Sollavo.Lib.Web.Api.Common;
 using Sollavo.Lib.Web.Api.BattleRoad;
-using SollavoCharacterEvent;
+using SfsCharacterEvent;
 
 using Situation = MasterMessage.Situation;
 using SIT = TutorialPanel.TutorialSituation;
@@ -2444,7 +2444,7 @@ public class BattleRoad : MonoBehaviour
 		isShowPopup = true;
 		BackButtonController.SetTarget(gameObject, "CloseGridOpen");
 	}
-	public void ShowGridOpenResult(BattleRoadGridInfo info, System.Action act)
+	public void ShowGridOpenResult(BattleRoadGridInfo info, System.Action act = null)
 	{
 		if (isShowPopup)
 		{

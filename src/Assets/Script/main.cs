@@ -295,7 +295,7 @@ public class main : MonoBehaviour
     yield return StartCoroutine(characterStrongCampaigneManeger.Initialize(false));
 
     //デッキセレクター
-    DeckSelecter.SetUp(DeckSelecter.MODE.NONE, 0, -1, 0, 0, String.Empty,
+    DeckSelecter.SetUp(0, 0, -1, 0, 0, String.Empty,
                        null, null, null, null);
 
     //バトルフレームワークは、メインシーン起動時に必要になる場合があるので、初期化だけしておく

@@ -151,7 +151,7 @@ namespace BraleTor.Event
 			HookMainMenu();
 
 			// ステートを変更する
-			main.state = MainWindow.STATE.KIWAMI_EVENT_TOP;
+			main.state = (int)main.MAINSTATE.QUESTEVENT;
 			main.mainObj.MenuReset( true, false );
 
 			// ムービー再生

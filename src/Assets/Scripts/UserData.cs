@@ -390,6 +390,31 @@ public class UserData
 		public int currency_num			;	//通貨数
 	}
 
+	// ガチャの支払い種類 (gacha_list の paymentType)
+	public enum PAYMENT_TYPE
+	{
+		ALL_VALUE = 2,	// paymentValue の通貨で支払う
+		CHALLENGE = 4,	// 挑戦ガチャ
+	}
+
+	// ガチャの支払いに使う通貨 (paymentValue。table_master_currency.csv の currency_id)
+	public enum SHOP_ITEM : long
+	{
+		GEM = 1,
+		FRIEND_POINT = 3,
+		GACHA_PT_1 = 12001,
+		GACHA_PT_5 = 12005,
+		GACHA_PT_10 = 12010,
+	}
+
+	// 挑戦ガチャの状態 (gachaChallengeStatus)
+	public enum GACHA_CHALLENGE_STATUS
+	{
+		GET_READY = 0,		// 未挑戦
+		NOW_CHALLENGE = 1,	// 挑戦中
+		FINISHED = 2,		// 挑戦済み
+	}
+
     public enum AccountLevel
     {
         Normal = 1,

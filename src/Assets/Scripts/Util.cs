@@ -89,7 +89,7 @@ public static class Util
     /// <param name="obj">ターゲットのゲームオブジェクト</param>
     /// <param name="forcecheck">警告を表示するかどうか</param>
     /// <returns>取得したコンポーネント </returns>
-    public static T FindInParents<T>(GameObject obj, bool forcecheck = true) where T : Component
+    public static T FindInParents<T>(this GameObject obj, bool forcecheck = true) where T : Component
     {
         var com = NGUITools.FindInParents<T>(obj);
         DebugTool.Assert(!(forcecheck && com == null), string.Format("Failure obj:{0} type:{1}", obj, typeof(T).FullName));
@@ -116,7 +116,7 @@ public static class Util
     /// </summary>
     /// <param name="obj">階層探索したいオブジェクト</param>
     /// <returns>ルートのゲームオブジェクト </returns>
-    public static string GetHierarchyPath(GameObject obj)
+    public static string GetHierarchyPath(this GameObject obj)
     {
         if(obj == null) { return "(null)"; }
 
@@ -141,7 +141,7 @@ public static class Util
     /// <param name="obj">ターゲットのゲームオブジェクト</param>
     /// <param name="force">警告を表示するかどうか</param>
     /// <returns>取得したコンポーネント</returns>
-    public static T GetComponent<T>(GameObject obj, bool force = true) where T : Component
+    public static T GetComponent<T>(this GameObject obj, bool force = true) where T : Component
     {
         var tmp = obj.GetComponent<T>();
         if(force && tmp == null)
@@ -159,7 +159,7 @@ public static class Util
         return component;
     }
     //!< テンプレート型で取得
-    public static T FindAndGetComponent<T>(GameObject parent, string objname) where T : Component
+    public static T FindAndGetComponent<T>(this GameObject parent, string objname) where T : Component
     {
         GameObject p = Find(parent, objname);
         return GetComponent<T>(p);
@@ -286,7 +286,7 @@ public static class Util
         return pos;
     }
     //!< コンポーネントがなければ追加する
-    public static T AddComponentIfNotExist<T>(GameObject obj) where T : UnityEngine.Component
+    public static T AddComponentIfNotExist<T>(this GameObject obj) where T : UnityEngine.Component
     {
         var cmp = obj.GetComponent<T>();
         if(cmp == null)

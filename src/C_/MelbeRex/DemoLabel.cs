@@ -16,5 +16,7 @@ namespace MelbeRex
         STUN = 11,
         KO = 12,
         MAX = 13,
+        SC_DEFINE_1 = SKILL_1,
+        SC_ENEMY_1 = SP_ATTACK_1,
     }
 }

@@ -299,7 +299,7 @@ public class CardDetailDialog : MonoBehaviour
 		}
 		
 		GameObject src = Util.ResourceLoad<GameObject>("Prefab/Card/Panel(CardDetail)");
-		GameObject go = Util.Instantiate(src);
+		GameObject go = Util.Instantiate<GameObject>(src);
 		Util.AddChildKeepLocalParam(parent, go);
 		
 		CardDetailDialog cmp = go.GetComponent<CardDetailDialog>();
@@ -325,7 +325,7 @@ public class CardDetailDialog : MonoBehaviour
 		}
 		
 		GameObject src = Util.ResourceLoad<GameObject>("Prefab/Card/Panel(CardDetail)");
-		GameObject go = Util.Instantiate(src);
+		GameObject go = Util.Instantiate<GameObject>(src);
 		Util.AddChildKeepLocalParam(parent, go);
 		
 		CardDetailDialog cmp = go.GetComponent<CardDetailDialog>();

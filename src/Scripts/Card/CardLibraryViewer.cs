@@ -1,5 +1,4 @@
 using UnityEngine;
-using Campaign;
 using Sollavo.Lib.Web.Api.Challenge;
 
 // ライブラリ画面下にあるカードビューアー

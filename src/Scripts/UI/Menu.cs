@@ -2,11 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System;
 using SfsCharacterStrongCampaign;
-using SimpleJSON;
-using SfsAssetBundle;
 using Sollavo.Lib.Web.Api.Loading;
 using System.Collections.Generic;
-using Ability;
 
 public class Menu : MonoBehaviour {
 	/// <summary>

@@ -1,4 +1,3 @@
-using SfsPlayer.Data;
 using UnityEngine;
 
 public class TowerBackPanel : MonoBehaviour
@@ -17,7 +16,7 @@ public class TowerBackPanel : MonoBehaviour
 
 		// プレハブのオリジナルを探す
 		GameObject origin = Util.Find ("UIRootTower", "Camera/Anchor/PanelTowerBack", true);
-		_GameObj = Instantiate (origin) as GameObject;
+		_GameObj = Object.Instantiate (origin) as GameObject;
 		_GameObj.transform.parent = parent.transform;
 		_GameObj.transform.localPosition = origin.transform.localPosition;
 		_GameObj.transform.localScale = origin.transform.localScale;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SfsPlayer.Data;
 using UnityEngine;
 
 public class TowerDetailPanel : MonoBehaviour
@@ -20,7 +19,7 @@ public class TowerDetailPanel : MonoBehaviour
 
 		// プレハブのオリジナルを探す
 		GameObject origin = Util.Find ("UIRootTower", "Camera/Anchor(Menu)/PanelTowerDetail", true);
-		_GameObj = Instantiate (origin) as GameObject;
+		_GameObj = UnityEngine.Object.Instantiate (origin) as GameObject;
 		_GameObj.transform.parent = parent.transform;
 		_GameObj.transform.localPosition = origin.transform.localPosition;
 		_GameObj.transform.localScale = origin.transform.localScale;
@@ -92,7 +91,7 @@ public class TowerDetailPanel : MonoBehaviour
 			string body = MasterMessage.GetMessage( MasterMessage.Situation.Tower, "TOP_DETAIL_BOX" + i + "_BODY" );
 			string sub = MasterMessage.GetMessage( MasterMessage.Situation.Tower, "TOP_DETAIL_BOX" + i + "_SUB" );
 
-			GameObject clone = Instantiate (box) as GameObject;
+			GameObject clone = UnityEngine.Object.Instantiate (box) as GameObject;
 			clone.transform.parent = box.transform.parent;
 			clone.transform.localPosition = box.transform.localPosition;
 			clone.transform.localRotation = box.transform.localRotation;

@@ -3,7 +3,6 @@ using Object = System.Object;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SfsPlayer.Data;
 using UnityEngine;
 
 	public class TowerRewardPanel : MonoBehaviour
@@ -24,7 +23,7 @@ using UnityEngine;
 			
 			// プレハブのオリジナルを探す
 			GameObject origin = Util.Find ("UIRootTower", "Camera/Anchor(Menu)/PanelTowerReward", true);
-			_GameObj = Instantiate (origin) as GameObject;
+			_GameObj = UnityEngine.Object.Instantiate (origin) as GameObject;
 			_GameObj.transform.parent = parent.transform;
 			_GameObj.transform.localPosition = origin.transform.localPosition;
 			_GameObj.transform.localScale = origin.transform.localScale;
@@ -140,7 +139,7 @@ using UnityEngine;
 			// ベースの取得
 			GameObject box = transform.FindChild("ListRoot/Panel/UITable/ItemBase").gameObject;
 			
-			GameObject clone = Instantiate (box) as GameObject;
+			GameObject clone = UnityEngine.Object.Instantiate (box) as GameObject;
 			clone.transform.parent = box.transform.parent;
 			clone.transform.localPosition = box.transform.localPosition;
 			clone.transform.localRotation = box.transform.localRotation;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Sollavo.Lib.Web.Api;
 using Sollavo.Lib.Web.Api.Info;
-using UI;
 
 namespace SfsCharacterStrongCampaign
 {

@@ -582,6 +582,26 @@ public class WebUtil : MonoBehaviour
 		TUTORIAL_END,
 	}
 
+	// ResponseData の戻り値
+	public enum RESPONSE_RESULT{
+		SUCCESS=0,
+	}
+
+	// お知らせの種類 (AnnounceInfo.announce_kind)
+	public static class ANNOUNCE_KIND{
+		public const int NORMAL=1;		// 通常
+		public const int CAMPAIGN=2;	// 運営からのお知らせ
+	}
+
+	// フレンド関係 (FriendInfo.friendStatus, HelperInfo.friend_status)
+	public enum FriendStatus{
+		NONE=0,		// 未登録
+		FRIEND,		// 登録済み
+		REQUEST,	// 申請済み
+		RECEIVE,	// 申請を受けている
+		SEARCH,		// IDサーチ
+	}
+
 	public static IEnumerator UserStep(USERSTEP state){
 		int step=(int)state;
 		int UserStep = PlayerPrefsManager.GetInt ("UserStep",(int)USERSTEP.NONE);

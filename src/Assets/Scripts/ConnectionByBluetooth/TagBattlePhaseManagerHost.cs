@@ -14,16 +14,13 @@ using Sollavo.Lib.Battle;
 
 using LitJson;
 
-using SfsBluetooth;
 using SfsConnection;
-using SfsConnectorBluetooth;
 
 using BraleTor;
 using BraleTor.Csv;
 
 using PelveTor.Data;
 
-using SfsUser;
 
 namespace PelveTor.Connection
 {

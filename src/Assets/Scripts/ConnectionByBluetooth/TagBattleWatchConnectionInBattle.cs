@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using LitJson;
 
 using SfsConnection;
-using SfsNotification;
 using PelveTor.Data;
 using UnityEngine;
 using Sollavo.Lib.Battle;
@@ -376,8 +375,8 @@ namespace PelveTor.Connection
                     var rewardResultInfo = new RewardResultInfo();
                     rewardResultInfo.SetBeforeExp(response.beforeExp);
                     rewardResultInfo.SetExp(response.exp);
-                    rewardResultInfo.AddCurrency((int)CurrencyMaster.Type.ZENNY, response.zenny);
-                    rewardResultInfo.AddCurrency((int)CurrencyMaster.Type.FP, response.fp);
+                    rewardResultInfo.AddCurrency((int)Sollavo.Def.CURRENCY_TYPE.COIN, response.zenny);
+                    rewardResultInfo.AddCurrency((int)Sollavo.Def.CURRENCY_TYPE.FP, response.fp);
                     rewardResultInfo.SetRewardCardList(rewardCardList);
 
                     // イベントコインの情報を取得

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Sollavo.Lib;
-using Sollavo.Lib.Tutorial;
 using Sollavo.Lib.Web;
 using Sollavo.Lib.Web.Api.User;
 using Sollavo.Lib.Web.Api.Info;
@@ -620,7 +619,7 @@ namespace SfsTitle {
 
 			yield return 0;
 			
-			Request.GetUserData(Data.Type.Basic);
+			Request.GetUserData(Sollavo.Lib.Web.Api.User.Data.Type.Basic);
 
 			while (WebUtil.WaitCheck(true)) {
 				// メンテナンス中断

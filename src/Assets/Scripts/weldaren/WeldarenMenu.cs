@@ -61,7 +61,7 @@ public partial class WeldarenMenu : MonoBehaviour
 
 		// 戻るキーボタンイベント削除
 		BackButtonController.Reset ();
-		BackButtonController.SetTarget (this.main.mainObj.gameObject, "OnButtonCOGCABack");
+		BackButtonController.SetTarget (main.mainObj.gameObject, "OnButtonCOGCABack");
 
 		return;
 	}
@@ -149,7 +149,7 @@ public partial class WeldarenMenu : MonoBehaviour
 		this.InitContentList ();
 
 		// 戻るキーボタンイベント登録
-		BackButtonController.SetTarget (this.main.mainObj.gameObject, "OnButtonCOGCABack");		
+		BackButtonController.SetTarget (main.mainObj.gameObject, "OnButtonCOGCABack");		
 
 	}
 
@@ -210,9 +210,9 @@ public partial class WeldarenMenu : MonoBehaviour
 				DebugTool.Log ("WeldarenGetProfileData-nickname=[" + data ["nickname"] + "]");
 
 				// NO表示
-				this.main.SetLabelText ("LabelPass", (string)data ["unique_id"], this.objectMenu99WeldarenHome);
+				main.SetLabelText ("LabelPass", (string)data ["unique_id"], this.objectMenu99WeldarenHome);
 				// 名前表示
-				this.main.SetLabelText ("LabelName", (string)data ["nickname"], this.objectMenu99WeldarenHome);
+				main.SetLabelText ("LabelName", (string)data ["nickname"], this.objectMenu99WeldarenHome);
 
 				// アイコン生成
 				GameObject objectIcon = Util.Find (this.objectMenu99WeldarenHome, "IconFaceTextureHome", true);
@@ -502,8 +502,8 @@ public partial class WeldarenMenu : MonoBehaviour
 				// メンテナンス中：キャプリンク用
 				OpenWeldarenMaintenance();
 			}  else {				
-				this.main.SetErrorDialog(ret);
-				while (this.main.ErrorDialogState) {
+				main.SetErrorDialog(ret);
+				while (main.ErrorDialogState) {
 					yield return 0;
 				}
 			}
@@ -540,16 +540,16 @@ public partial class WeldarenMenu : MonoBehaviour
 
 		//ホーム
 		GameObject captrophyButton = Util.Find(objectMenu99WeldarenHome, "ButtonCaptrophyHelp", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyHelp", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyHelp", this.gameObject);
 		captrophyButton = Util.Find(objectMenu99WeldarenHome, "ButtonCaptrophy", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophy", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophy", this.gameObject);
 
 		//ヘルプ
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyHelp, "LabelTitle").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_HELP_TITLE");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyHelp, "LabelContents1").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_HELP_EXPLAIN");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyHelp, "Button_Yes/label").text = MasterDB.GetMessageButtonByCode("OK");
 		captrophyButton = Util.Find(objectCaptrophyHelp, "Button_Yes/Background", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyHelpClose", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyHelpClose", this.gameObject);
 
 		//注意
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyCaution, "LabelTitle").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_CAUTION_TITLE");
@@ -557,9 +557,9 @@ public partial class WeldarenMenu : MonoBehaviour
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyCaution, "Link/Text").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_CAUTION_LINK");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyCaution, "Button_Yes/label").text = MasterDB.GetMessageButtonByCode("OK");
 		captrophyButton = Util.Find(objectCaptrophyCaution, "Button_Yes/Background", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCautionClose", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCautionClose", this.gameObject);
 		captrophyButton = Util.Find(objectCaptrophyCaution, "Link", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCautionLink", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCautionLink", this.gameObject);
 
 		//カプトロフィー一覧
 		Util.FindAndGetComponent<UILabel>(objectCaptrophy, "LabelTitle").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_TOP_TITLE");
@@ -568,9 +568,9 @@ public partial class WeldarenMenu : MonoBehaviour
 		Util.FindAndGetComponent<UILabel>(objectCaptrophy, "PanelCaptrophy/UIList/001Subtitle/Label").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_TOP_LIST_OTHER");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophy, "PanelCaptrophy/UIList/101Subtitle/Label").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_TOP_LIST_MY");
 		captrophyButton = Util.Find(objectCaptrophy, "Button_Caution", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCaution", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCaution", this.gameObject);
 		captrophyButton = Util.Find(objectCaptrophy, "Button_Back/Background", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyBack", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyBack", this.gameObject);
 		this._ObjectCaptrophyListItemPrefab = Util.Find(objectCaptrophy, "PanelCaptrophy/UIList/002BaseItem", true);
 		this._ObjectCaptrophyListItemPrefab.SetActive(false);
 		Util.Find(objectCaptrophy, "PanelCaptrophy/UIList/102BaseItem", true).SetActive(false);
@@ -579,26 +579,26 @@ public partial class WeldarenMenu : MonoBehaviour
 		Util.FindAndGetComponent<UILabel>(objectAchieveConditions, "LabelTitleSub").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_REWARD_TITLE_SUB");
 		Util.FindAndGetComponent<UILabel>(objectAchieveConditions, "Button_Select/Label").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_TOP_CAUTION_BUTTON");
 		captrophyButton = Util.Find(objectAchieveConditions, "Button_Select", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCaution", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyCaution", this.gameObject);
 		this._ObjectRewardListItemPrefab = Util.Find(objectAchieveConditions, "PanelCaptrophy/UIList/BaseItem", true);
 		this._ObjectRewardListItemPrefab.SetActive(false);
-		this._ObjectRewardListItemPrefabSOLLAVO = Util.Find(objectAchieveConditions, "PanelCaptrophy/UIList/BaseItem2", true);
-		this._ObjectRewardListItemPrefabSOLLAVO.SetActive(false);
+		this._ObjectRewardListItemPrefabSFS = Util.Find(objectAchieveConditions, "PanelCaptrophy/UIList/BaseItem2", true);
+		this._ObjectRewardListItemPrefabSFS.SetActive(false);
 		captrophyButton = Util.Find(objectAchieveConditions, "Button_Back/Background", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyRewardBack", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyRewardBack", this.gameObject);
 
 		//達成条件詳細
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyDetail, "BackgroundDeco/LabelTitle").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_REWARD_DETAIL_BTN");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyDetail, "Button_Ok/label").text = MasterDB.GetMessageButtonByCode("OK");
 		captrophyButton = Util.Find(objectCaptrophyDetail, "Button_Ok/Background", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyDetailClose", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyDetailClose", this.gameObject);
 
 		//クリア報酬
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyClear, "BackgroundDeco/LabelTitle").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_REWARD_CLEAR_TITLE");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyClear, "Clear/Reward/LabelFixed").text = MasterDB.GetMessageWeldarenByCode("WELDAREN_TROPHY_REWARD_CLEAR_PRESENT");
 		Util.FindAndGetComponent<UILabel>(objectCaptrophyClear, "Button_Ok/label").text = MasterDB.GetMessageButtonByCode("OK");
 		captrophyButton = Util.Find(objectCaptrophyClear, "Button_Ok/Background", true);
-		this.main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyClearClose", this.gameObject);
+		main.SetButtonMessage(captrophyButton, "OnButtonCaptrophyClearClose", this.gameObject);
 
 		
 		_InisializeAchievement = false;

@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 
 using Weldaren.Data;
-using Sollavo.Lib.Web.Api.Weldaren.Response;
+using static Sollavo.Lib.Web.Api.Weldaren.Response;
 using RewardType = BraleTor.RewardType;
 
 namespace Weldaren
@@ -131,7 +131,7 @@ namespace Weldaren
 
 		IEnumerator ApiCall()
 		{
-			Sollavo.Lib.Web.Api.Weldaren.Request.CaptrophyAchieve (Weldaren.WeldarenFunc.GetMyUniqueId (), ContentId, AchievementInfo.AchievementId);
+			Sollavo.Lib.Web.Api.Weldaren.Request.CaptrophyAchieve (WeldarenFunc.GetMyUniqueId (), ContentId, AchievementInfo.AchievementId);
 			while (Sollavo.Lib.Web.Api.Base.WaitCheck (true)) {
 				yield return 0;
 			}

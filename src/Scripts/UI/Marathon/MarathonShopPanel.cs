@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BraleTor;
-using Ability;
 using Sollavo.Lib.Web.Api.Shop;
 
 public class MarathonShopPanel : MonoBehaviour {
@@ -28,7 +27,7 @@ public class MarathonShopPanel : MonoBehaviour {
 		}
 		
 		var src = Util.Find("UIRootMarathon","Camera/Anchor(Menu)/PanelMarathonShop");
-		_GameObj = Instantiate(src) as GameObject;
+		_GameObj = Object.Instantiate(src) as GameObject;
 		_GameObj.transform.parent = parent.transform;
 		_GameObj.transform.localPosition = src.transform.localPosition;
 		_GameObj.transform.localScale = src.transform.localScale;

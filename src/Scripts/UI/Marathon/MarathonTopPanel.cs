@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using BraleTor;
-using Ability;
 
 public class MarathonTopPanel : MonoBehaviour {
 	private static GameObject _GameObj = null;
@@ -28,7 +27,7 @@ public class MarathonTopPanel : MonoBehaviour {
 		}
 		
 		var src = Util.Find("UIRootMarathon","Camera/Anchor(Menu)/PanelMarathonTop");
-		_GameObj = Instantiate(src) as GameObject;
+		_GameObj = Object.Instantiate(src) as GameObject;
 		_GameObj.transform.parent = parent.transform;
 		_GameObj.transform.localPosition = src.transform.localPosition;
 		_GameObj.transform.localScale = src.transform.localScale;

@@ -1,5 +1,3 @@
-#if UNITY_EDITOR
-#elif UNITY_ANDROID
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -170,5 +168,3 @@ namespace SfsConnection
         }
     }
 }
-#elif UNITY_IPHONE
-#endif

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using Sollavo.Lib.Web.Api;
 using Sollavo.Lib.Web.Api.Ranking;
 using Sollavo.Lib.Web.Api.Versus;
-using Sollavo.Lib.Web.Api.Versus.Info;
+using static Sollavo.Lib.Web.Api.Versus.Info;
 
 namespace EvleRex
 {
@@ -282,8 +282,8 @@ namespace EvleRex
 			}
 
 			// 取得してきた情報を平日（0）休日（1）に設定する
-			Response.Data WeekDay = null;
-			Response.Data HoliDay = null;
+			Info.Response.Data WeekDay = null;
+			Info.Response.Data HoliDay = null;
 
 			// 受信したデータの中から現在開催中のものを選びだす
 			foreach (var data in Received.datas)

@@ -32,7 +32,7 @@ public class TutorialSetupper : MonoBehaviour
 
     void _Initialize(System.Action initCallback, System.Action endCallback)
     {
-        _Tutorial = Util.Instantiate(PrefabTutorial);
+        _Tutorial = Util.Instantiate<TutorialMain>(PrefabTutorial);
         StartCoroutine(_Tutorial.Initialize(StartPhase, initCallback, endCallback));
 
         _IsInitialized = true;

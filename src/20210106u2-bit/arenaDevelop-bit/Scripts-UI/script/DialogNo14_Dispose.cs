@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Sollavo.Lib.Web.Api.User;
 using SfsCharacterStrongCampaign;
 using UnityEngine;
-using UI;
 
 /// <summary>
 /// カード売却画面

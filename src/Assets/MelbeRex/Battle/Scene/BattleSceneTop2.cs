@@ -1,4 +1,5 @@
 using MelbeRex;
+using Tag = MelbeRex.Tag;
 public class BattleSceneTop2 : UnityEngine.MonoBehaviour
 {
 	public UnityEngine.GameObject PrefabBattleManagerPreload;

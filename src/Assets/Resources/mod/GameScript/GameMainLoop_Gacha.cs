@@ -288,7 +288,7 @@ namespace SceneGacha
 							clone.transform.localScale = new Vector3(scl.x, scl.y, scl.z);
 							clone.transform.localRotation = new Quaternion(rot.x, rot.y, rot.z, rot.w);
 							clone.transform.parent.gameObject.SetActive(true);
-							DestroyObject(objParent);
+							Object.DestroyObject(objParent);
 
 							if (1 < j)
 							{
@@ -387,7 +387,7 @@ namespace SceneGacha
 						{
 							// 2秒あとにAnimation来る確定（少し早めに最後らへんのボタン押したら最後の演出効果音がならない問題に対処）
 							UIButtonSound audio = scene.GetComponent<UIButtonSound>();
-							Destroy(audio);
+							Object.Destroy(audio);
 						}
 
 						while (!isTouchCharacter)//運命のボタンが押されないと進まない
@@ -440,7 +440,7 @@ namespace SceneGacha
 			var message = string.Format(MasterDB.GetMessageGachaByCode("RESULT"), cardInfo.name, gachaCard.cardLevel);
 			main.SetLabelText("message", message, scene);
 
-			UILabel refLabel = main.Find(scene, "Counter_10ren");
+			GameObject refLabel = main.Find(scene, "Counter_10ren");
 
 			if (refLabel != null)
 			{
@@ -547,11 +547,11 @@ namespace SceneGacha
 		{
 			foreach (var scene in gachaScenes)
 			{
-				Destroy(scene);
+				Object.Destroy(scene);
 			}
 
 			GameObject root = Util.FindActive("Gacha");
-			Destroy(root);
+			Object.Destroy(root);
 		}
 	}
 }

@@ -594,7 +594,7 @@ public class LoginBonusPanel : MonoBehaviour
 
         const string resourcePath = "Prefab/LoginBonus/Panel(LoginBonus)";
         GameObject resource = Util.ResourceLoad<GameObject>(resourcePath);
-        GameObject component = Util.Instantiate(resource);
+        GameObject component = Util.Instantiate<GameObject>(resource);
         Util.AddChildKeepLocalParam(parent, component, true);
 
         LoginBonusPanel loginBonus = component.GetComponent<LoginBonusPanel>();

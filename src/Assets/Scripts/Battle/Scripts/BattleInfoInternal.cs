@@ -92,7 +92,7 @@ namespace MelbeRex
 
 			BattleInfoInternal.IsQuest = false;
 			BattleInfoInternal.IsVs = false;
-			if (info.Parameter.Mode == BATTLE_MODE.DEFAULT && !IsTagBattle)		//クエストバトルの場合
+			if (info.Parameter.Mode == BATTLE_MODE.QUEST && !IsTagBattle)		//クエストバトルの場合
 			{
 				BattleInfoInternal.IsQuest = true;
 				BattleInfoInternal.AreaPhase = info.Parameter.AreaPhase;

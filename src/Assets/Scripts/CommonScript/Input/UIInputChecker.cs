@@ -78,7 +78,7 @@ namespace Sollavo.Lib.UI {
 		private string OnInputChangedDefault(string input)
 		{
 			DebugTool.Log("OnInputChangedDefault Called");
-			return input.RemoveInvalidCharacter(this.UIInput.label.font, replace:"？");
+			return Util.RemoveInvalidCharacter(input, this.UIInput.label.font, "？");
 		}
 
 		private void OnSubmitDefault(string input)

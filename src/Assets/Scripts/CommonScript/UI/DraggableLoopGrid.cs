@@ -143,7 +143,7 @@ public class DraggableLoopGrid : MonoBehaviour
 
             item.transform.localPosition = new Vector3(posX, childPos.y, posZ);
 
-            Bounds childBounds = Util.CalculateAbsoluteWidgetBounds(item.transform);
+            Bounds childBounds = Util.CalculateAbsoluteWidgetBounds(item.transform, true);
             if (childBounds.Intersects(viewBounds))
             {
                 item.SetActive(true);

@@ -1,6 +1,5 @@
 using LitJson;
 
-using SfsBluetooth;
 
 namespace PelveTor.Data
 {

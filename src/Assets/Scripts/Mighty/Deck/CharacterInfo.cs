@@ -24,7 +24,8 @@ public class CharacterInfo
 		name = string.Empty;
 	}
 
-	public CharacterInfo(int character_type) : this()
+	// upgrade: ラボの強化 (null は自分のラボの強化)
+	public CharacterInfo(int character_type, CharacterUpgrade upgrade = null) : this()
 	{
 		characterType = character_type;
 		MasterDB.CardCharacterName master = MasterDB.GetCharacterTypeById(character_type);
@@ -32,7 +33,7 @@ public class CharacterInfo
 		{
 			return;
 		}
-		CharacterUpgrade upgrade = BattleRoad.GetTotalUpgradeByCharacterType(character_type);
+		upgrade = upgrade ?? BattleRoad.GetTotalUpgradeByCharacterType(character_type);
 		name = master.character_name;
 		cardType = master.card_type;
 		charaType = master.chara_type;
@@ -46,6 +47,11 @@ public class CharacterInfo
 		ComboSkill_1 = MakeComboSkill(master.cs_id_1, upgrade.CsLevel1);
 		ComboSkill_2 = MakeComboSkill(master.cs_id_2, upgrade.CsLevel2);
 		ComboSkill_3 = MakeComboSkill(master.cs_id_3, upgrade.CsLevel3);
+	}
+
+	// VS の対戦相手のファイター (相手のラボの強化)
+	public CharacterInfo(ResVersusList.VersusCharacterInfo info) : this(info.character_type, info)
+	{
 	}
 
 	// タッグバトルの相手から受け取ったファイター

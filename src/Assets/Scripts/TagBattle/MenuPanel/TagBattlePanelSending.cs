@@ -7,7 +7,7 @@ using Sollavo.Lib.Battle;
 using System.Collections;
 using PelveTor.Data;
 using MelbeRex.Data;
-using SollavoCharacterStrongCampaign;
+using SfsCharacterStrongCampaign;
 using Sollavo.Lib.Web.Api.Response.TagMode;
 
 namespace PelveTor.MenuPanel

@@ -1,12 +1,10 @@
 using Sollavo.Lib.Web.Api.Info;
 using Sollavo.Lib.Web.Api.Quest;
-using Sollavo.Lib.Web.Common;
 using BraleTor;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Sollavo.Lib.Web.Api.Quest.Special.Event.Labo;
-using Sollavo.Lib.Web.Api.Quest.Special.Event;
+using static Sollavo.Lib.Web.Api.Quest.Special.Event;
 
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Sollavo.Lib.Content.Master;
-using TrakTable;
 
 namespace Sollavo.Lib.Limit.Deck
 {

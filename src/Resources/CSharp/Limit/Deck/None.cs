@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Sollavo.Lib.Content.Master;
 using UnityEngine;
 
 namespace Sollavo.Lib.Limit.Deck

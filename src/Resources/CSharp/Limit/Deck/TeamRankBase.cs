@@ -1,4 +1,3 @@
-using Sollavo.Lib.Content.Master;
 using UnityEngine;
 
 namespace Sollavo.Lib.Limit.Deck

@@ -1,5 +1,3 @@
-using Sollavo.Lib.Content.Master;
-using TrakTable;
 
 namespace Sollavo.Lib.Limit.User
 {

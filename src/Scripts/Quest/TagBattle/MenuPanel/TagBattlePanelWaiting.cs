@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Sollavo.Lib.Web.Api;
 using Sollavo.Lib.Web.Api.Quest;
 using Sollavo.Lib.Web.Response.Quest;
-using SollavoCharacterStrongCampaign;
+using SfsCharacterStrongCampaign;
 using SfsConnection;
 using PelveTor.Connection;
 using PelveTor.Data;

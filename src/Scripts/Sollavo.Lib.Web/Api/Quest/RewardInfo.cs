@@ -1,5 +1,4 @@
 using System;
-using Sollavo.Global;
 using Sollavo.Lib.Web.ResponseSub.Quest;
 
 namespace Sollavo.Lib.Web.Api.Quest

@@ -183,7 +183,7 @@ namespace EvleRex {
 		
 		private void SetShopItem( Sollavo.Lib.Web.Api.Shop.ShopItem shopItem, int count ) {
 			GameObject objBase = gameObject.transform.FindChild( "ListRoot/Panel/UITable/ItemBase" ).gameObject;
-			GameObject obj = Instantiate( objBase ) as GameObject;
+			GameObject obj = Object.Instantiate( objBase ) as GameObject;
 			obj.transform.parent = objBase.transform.parent;
 			obj.transform.localPosition = objBase.transform.localPosition;
 			obj.transform.localRotation = objBase.transform.localRotation;

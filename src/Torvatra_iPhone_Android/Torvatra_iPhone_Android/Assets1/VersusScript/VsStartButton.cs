@@ -1,6 +1,6 @@
 using UnityEngine;
 using Sollavo.Lib.Web.Api.Versus.FourChoices;
-using Sollavo.Lib.Web.Api.Versus.Info;
+using static Sollavo.Lib.Web.Api.Versus.Info;
 
 namespace EvleRex {
 	public class VsStartButton {

@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 using Sollavo.Lib.Web.Api.Versus;
 using Sollavo.Lib.Web.Api.Versus.FourChoices;
-using Sollavo.Lib.Web.Api.Versus.Status;
-using Sollavo.Lib.Web.Api.Versus.Detail;
+using static Sollavo.Lib.Web.Api.Versus.Status;
+using static Sollavo.Lib.Web.Api.Versus.Detail;
 
 namespace EvleRex {
 	/// <summary>

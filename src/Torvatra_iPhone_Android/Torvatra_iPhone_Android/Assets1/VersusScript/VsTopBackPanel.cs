@@ -12,7 +12,7 @@ namespace EvleRex {
 			if( _GameObj != null ) { return; }
 			
 			GameObject prefab = Resources.Load ( "Prefab/Versus/Panel(Back_VS_Top)", typeof(GameObject) ) as GameObject;
-			_GameObj = Instantiate( prefab ) as GameObject;
+			_GameObj = Object.Instantiate( prefab ) as GameObject;
 			_GameObj.transform.parent = parent.transform;
 			_GameObj.transform.localPosition = prefab.transform.localPosition;
 			_GameObj.transform.localScale = prefab.transform.localScale;

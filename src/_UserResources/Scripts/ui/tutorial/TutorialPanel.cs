@@ -113,7 +113,7 @@ public class TutorialPanel : MonoBehaviour
             yield return 0;
         }
 
-        int code = WebUtil.ResponseData<int>(Response.GetUserTutorialHistory);
+        int code = WebUtil.ResponseData(Response.GetUserTutorialHistory);
         if (code == 0)
         {
             if (read_flag == null)
@@ -169,7 +169,7 @@ public class TutorialPanel : MonoBehaviour
             yield return 0;
         }
 
-        int code = WebUtil.ResponseData<int>(WebUtil.GetComData);
+        int code = WebUtil.ResponseData(WebUtil.GetComData);
         if (code != 0)
         {
             //失敗:ロビーに戻る

@@ -55,7 +55,7 @@ namespace MelbeRex
 					_Info.Result.Users[k].BcBuffers[l] = new List<BattleInfo2.BattleBcBuffer>();
 					for (int m = 0; m < BattleInfoInternal.Players[k].Characters[l].Buffers.Count; m++)
 					{
-						if (BattleInfoInternal.Players[k].Characters[l].Buffers[m].BufferType == BattleBuffer.BufferType.BUFFER)
+						if (BattleInfoInternal.Players[k].Characters[l].Buffers[m].BufferType == BUFFER_TYPE.BC_BUFFER)
 						{
 							BattleInfo2.BattleBcBuffer battleBcBuffer = new BattleInfo2.BattleBcBuffer();
 							battleBcBuffer.SkillType = BattleInfoInternal.Players[k].Characters[l].Buffers[m].SkillType;

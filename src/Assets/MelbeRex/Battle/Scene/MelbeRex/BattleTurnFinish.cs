@@ -60,7 +60,7 @@ namespace MelbeRex
 					{
 						_LwfDemoPlayer.Flip = true;
 					}
-					_LwfDemoPlayer.Play(_AttackCharacterID, _DamageCharacterID, _DemoLabelList[0]);
+					_LwfDemoPlayer.Play(_AttackCharacterID, _DamageCharacterID, _DemoLabelList[0], null);
 					_DemoLabelList.RemoveAt(0);
 				}
 			}

@@ -1,4 +1,3 @@
-using Sollavo.Lib.Extension;
 using System;
 using System.Collections;
 using System.Collections.Generic;

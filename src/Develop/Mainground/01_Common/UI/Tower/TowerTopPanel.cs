@@ -6,7 +6,6 @@ using Sollavo.Lib.Web.Api.Info;
 using SfsCharacterStrongCampaign;
 using BraleTor;
 using UnityEngine;
-using Network;
 
 public class TowerTopPanel : MonoBehaviour {
 	private static GameObject _GameObj;

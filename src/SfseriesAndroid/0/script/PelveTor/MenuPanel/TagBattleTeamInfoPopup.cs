@@ -48,7 +48,7 @@ namespace PelveTor.MenuPanel
 
 				GameObject TeamItem = Util.Find (skillPanel, string.Format ("TEAM{0}", i), true);
 
-				if (status == null || status.CharacterType == CHARACTER_TYPE.NONE) {
+				if (status == null || status.CharacterType == (int)CharacterType.None) {
 					TeamItem.SetActive (false);
 
 					ObjChara.SetActive (false);

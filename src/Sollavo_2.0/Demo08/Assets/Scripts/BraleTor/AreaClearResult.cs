@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Sollavo.Lib.Web.ResponseSub.Quest;
-using SollavoMenu.Game.ModeSelect.Voice;
 using UnityEngine;
 
 namespace BraleTor

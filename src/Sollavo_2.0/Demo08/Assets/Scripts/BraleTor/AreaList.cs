@@ -3,10 +3,8 @@ namespace BraleTor
     using System;
     using System.Collections;
     using System.Collections.Generic;
-    using Sollavo.Chart;
     using Sollavo.Game.Common;
     using Sollavo.Lib.Limit.Deck;
-    using Sollavo.Lib.Util;
     using Sollavo.Lib.Web.ResponseSub.Quest;
     using BraleTor.Csv;
     using BraleTor.Event;

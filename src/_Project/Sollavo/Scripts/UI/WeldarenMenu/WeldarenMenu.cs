@@ -420,7 +420,7 @@ public partial class WeldarenMenu : MonoBehaviour
                 }
 
                 if (_ApiResponseTotal != response.total) {
-                    ErrorDisplayMessage("データ取得中にWeldaren側データが更新されてしまった可能性があります。");
+                    ErrorDisplayMessage("データ取得中にWeldaren側データが更新されてしまった可能性があります。", false);
                     SetConnectWait(false);
                     return;
                 }
@@ -481,7 +481,7 @@ public partial class WeldarenMenu : MonoBehaviour
                 }
 
                 if (_ApiResponseTotal != response.total) {
-                    ErrorDisplayMessage("データ取得中にWeldaren側データが更新されてしまった可能性があります。");
+                    ErrorDisplayMessage("データ取得中にWeldaren側データが更新されてしまった可能性があります。", false);
                     SetConnectWait(false);
                     return;
                 }

@@ -50,7 +50,7 @@ public class Request : Base
 		param += "&message=" + message;
 		CommonRequest (uri, param);
 	}
-	public static void IxmerixAchieve (string uniqueId, string contentId, int achievementId)
+	public static void CaptrophyAchieve (string uniqueId, string contentId, int achievementId)
 	{
 		string uri = "/Weldaren/IxmerixAchieve";
 		string param = "id_type=" + (int)Tools.IxmerixIdType.UserId;
@@ -60,7 +60,7 @@ public class Request : Base
 
 		CommonRequest (uri, param);
 	}
-	public static void IxmerixCheck (string uniqueId)
+	public static void CaptrophyCheck (string uniqueId)
 	{
 		string uri = "/Weldaren/IxmerixCheck";
 		string param = "id_type=" + (int)Tools.IxmerixIdType.UserId;

@@ -442,7 +442,7 @@ public class DeckSelecter : MonoBehaviour
 	{
 		if (_isMate){
 			int currentMax = _deckObjectsMate.Count;
-			for(var ii=1,max= _deckDic.Count-currentMax;ii<=max;ii++)
+			for(int ii=1,max= _deckDic.Count-currentMax;ii<=max;ii++)
 			{
 				GameObject deckObj = AddDeckPrefab(deckPreFabMate, _deckObjectsMate, currentMax + ii, true);
 				deckObj.transform.parent = _offsetObjMate.transform;
@@ -451,7 +451,7 @@ public class DeckSelecter : MonoBehaviour
 			}
 		}else{
 			int currentMax = _deckObjects.Count;
-			for(var ii=1,max= _deckDic.Count-currentMax;ii<=max;ii++){
+			for(int ii=1,max= _deckDic.Count-currentMax;ii<=max;ii++){
 				GameObject deckObj = AddDeckPrefab(deckPreFab, _deckObjects, currentMax + ii, false);
 				deckObj.transform.parent = _offsetObj.transform;
 				deckObj.transform.localPosition = new Vector3( _grid.cellWidth * (currentMax + ii-1), 0f, 0f);

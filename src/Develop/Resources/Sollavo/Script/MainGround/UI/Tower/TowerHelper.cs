@@ -1,4 +1,3 @@
-using Network;
 using UnityEngine;
 using System;
 using System.Collections;
@@ -28,7 +27,7 @@ public class TowerHelper {
 	}
 
 	public static void CleanUp() {
-		Tower.Response.Clear();
+		Sollavo.Lib.Web.Api.Tower.Response.Clear();
 
 		TowerTopPanel.Destroy();
 		TowerDetailPanel.Destroy();
