@@ -21,6 +21,7 @@ public static class Program
 		var server = new GameServer.Server(string.IsNullOrEmpty(seed) ? null : GameServer.State.Load(seed)).Start();
 		int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), out server.Maintenance);
 		GameSetting.serverURL = server.Url;
+		Runner.InFlight.Add(() => WebUtil.WebSync != null && WebUtil.WebSync.state == WebFunc.SyncState.STATE.CONNECT);
 		Application.LoadLevel("Title2");
 		return server;
 	}

@@ -26,7 +26,7 @@ public static class Runner
 	public static int Idle()
 	{
 		int quiet = 0, frames = 0;
-		while (quiet < 10 && frames < IdleBound)
+		while (quiet < 60 && frames < IdleBound)
 		{
 			bool busy = World.Busy || InFlight.Exists(f => f());
 			quiet = busy ? 0 : quiet + 1;

@@ -1,5 +1,6 @@
 // The scene table: for each scene that the code loads, its root objects (a path creates the objects on the way) and
-// the components that the code finds by name or that drive the scene. Scenes and prefabs themselves are not here.
+// the components that the code finds by name or that drive the scene ("Method>Target": a button wired in the scene).
+// Scenes and prefabs themselves are not here.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,7 +8,15 @@ public static class Scenes
 {
 	static readonly Dictionary<string, string[][]> Table = new Dictionary<string, string[][]>
 	{
-		{ "Title2", new[] { new[] { "TitleRoot", "SfsTitle.Title2" } } },
+		{
+			"Title2", new[]
+			{
+				new[] { "TitleRoot/Title", "SfsTitle.Title2", "TutorialSetupper" },
+				new[] { "TitleRoot/MainObject", "WebUtil" },
+				new[] { "BackButtonController", "BackButtonController" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor_Title02/PanelTitleEnd/MainTitle/TouchScreen", "OnTouchScreen>TitleRoot/Title" },
+			}
+		},
 		{ "main", new[] { new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" } } },
 	};
 
@@ -36,7 +45,16 @@ public static class Scenes
 			}
 			for (int i = 1; i < entry.Length; i++)
 			{
-				parent.gameObject.AddComponent(entry[i]);
+				string[] button = entry[i].Split('>');
+				if (button.Length == 1)
+				{
+					parent.gameObject.AddComponent(entry[i]);
+					continue;
+				}
+				// A button wired in the scene: its click sends the method to the target.
+				UIButtonMessage message = parent.gameObject.AddComponent<UIButtonMessage>();
+				message.functionName = button[0];
+				message.target = GameObject.Find("/" + button[1]);
 			}
 		}
 	}

@@ -10,6 +10,8 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeFlag = true;
 		internal bool keep;
+		// Part of a scene or a prefab (not made by the game's code): what the code finds missing there is a blank placeholder.
+		internal bool asset = World.building > 0;
 		readonly Transform tr;
 
 		public string tag = "Untagged";
@@ -94,6 +96,10 @@ namespace UnityEngine
 				}
 			}
 			Component c = Attach((Component)Activator.CreateInstance(type, true));
+			if (World.building > 0)
+			{
+				Placeholder.Fill(c, 0);
+			}
 			World.Activate(c);
 			return c;
 		}
@@ -118,7 +124,7 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			return null;
+			return asset && Placeholder.Makes(type) ? AddComponent(type) : null;
 		}
 
 		public T GetComponent<T>()

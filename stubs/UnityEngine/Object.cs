@@ -191,6 +191,7 @@ namespace UnityEngine
 			go.tag = source.tag;
 			go.layer = source.layer;
 			go.activeFlag = source.activeFlag;
+			go.asset = source.asset;
 			map[source] = go;
 			Transform t = go.transform, st = source.transform;
 			map[st] = t;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources: text assets load for real from the folders named "Resources" under the World's
-// resource roots, matched by path without extension (file names without case, as Unity); anything else is null for now.
+// resource roots, matched by path without extension (file names without case, as Unity); a prefab, texture, material or
+// clip, missing with the art, is a blank placeholder.
 using System;
 using System.IO;
 
@@ -21,12 +22,12 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (!systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+			string file = systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? Find(path) : null;
+			if (file == null)
 			{
-				return null;
+				return systemTypeInstance == typeof(TextAsset) ? null : Placeholder.Asset(systemTypeInstance, path);
 			}
-			string file = Find(path);
-			return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+			return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
 		}
 
 		static string Find(string path)

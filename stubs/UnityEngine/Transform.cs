@@ -134,7 +134,12 @@ namespace UnityEngine
 			{
 				if (part.Length > 0)
 				{
+					Transform parent = t;
 					t = t.children.Find(c => c.name == part && !c.destroyed);
+					if (t == null && parent.gameObject.asset)
+					{
+						t = Placeholder.Child(parent, part).transform;
+					}
 					if (t == null)
 					{
 						return null;

@@ -38,6 +38,7 @@ namespace UnityEngine
 		internal static readonly List<SceneLoad> loads = new List<SceneLoad>();
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		internal static int loading;
+		internal static int building;
 
 		public static IEnumerable<GameObject> Roots
 		{
@@ -133,6 +134,7 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			loads.Clear();
 			loading = 0;
+			building = 0;
 			OpenedURL = null;
 			QuitRequested = false;
 			Application.loadedLevelName = "";
@@ -174,6 +176,7 @@ namespace UnityEngine
 				Application.loadedLevelName = name;
 			}
 			loading++;
+			building++;
 			try
 			{
 				build();
@@ -185,6 +188,7 @@ namespace UnityEngine
 			finally
 			{
 				loading--;
+				building--;
 			}
 			foreach (GameObject go in Roots)
 			{

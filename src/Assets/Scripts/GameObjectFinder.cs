@@ -1,6 +1,6 @@
 // パス指定のゲームオブジェクト検索 (Util.Find が使う)。
 // "a/b/c" をまず親からの相対パスで辿り、無ければ先頭の名前を子孫から幅優先で探してから残りを辿る。
-// どちらでも見つからなければ Transform.Find に任せる。
+// どちらでも見つからなければ、先頭の名前が最初に見つかった所 (無ければ親) からの Transform.Find に任せる。
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +10,7 @@ public class GameObjectFinder
 	{
 		string[] names = namepattern.Trim('/').Split('/');
 		Transform found = FindPath(parent.transform, names, 0);
+		Transform first = null;
 		if (found == null)
 		{
 			Queue<Transform> queue = new Queue<Transform>();
@@ -22,6 +23,7 @@ public class GameObjectFinder
 					Transform child = t.GetChild(i);
 					if (child.name == names[0])
 					{
+						first = first ?? child;
 						found = FindPath(child, names, 1);
 					}
 					queue.Enqueue(child);
@@ -30,7 +32,7 @@ public class GameObjectFinder
 		}
 		if (found == null)
 		{
-			found = parent.transform.Find(namepattern.Trim('/'));
+			found = first == null ? parent.transform.Find(namepattern.Trim('/')) : first.Find(string.Join("/", names, 1, names.Length - 1));
 		}
 		return found == null ? null : found.gameObject;
 	}

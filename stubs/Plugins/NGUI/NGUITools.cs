@@ -38,10 +38,10 @@ public static class NGUITools
 		}
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
-			T c = t.GetComponent<T>();
-			if (c != null)
+			T[] c = t.GetComponents<T>();
+			if (c.Length > 0)
 			{
-				return c;
+				return c[0];
 			}
 		}
 		return null;

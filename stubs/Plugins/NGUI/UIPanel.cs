@@ -20,10 +20,10 @@ public class UIPanel : UIRect
 	{
 		for (Transform t = trans; t != null; t = t.parent)
 		{
-			UIPanel p = t.GetComponent<UIPanel>();
-			if (p != null)
+			UIPanel[] p = t.GetComponents<UIPanel>();
+			if (p.Length > 0)
 			{
-				return p;
+				return p[0];
 			}
 		}
 		return createIfMissing && trans != null ? trans.gameObject.AddComponent<UIPanel>() : null;

@@ -8,9 +8,21 @@ public static class JsonUtil
 {
 	private static readonly JsonSerializerOptions IndentOptions = new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
+	// 通信失敗時の応答 (WebUtil.PostDataWaitNoRetry) は共通項目を順に並べた配列: 配列はオブジェクトの項目に順に入れる
 	public static T ToObject<T>(string json)
 	{
-		return JsonMapper.ToObject<T>(json);
+		if (!json.TrimStart().StartsWith("[") || typeof(System.Collections.IEnumerable).IsAssignableFrom(typeof(T)) && !typeof(JsonData).IsAssignableFrom(typeof(T)))
+		{
+			return JsonMapper.ToObject<T>(json);
+		}
+		JsonData values = JsonMapper.ToObject(json);
+		JsonData obj = new JsonData();
+		System.Reflection.FieldInfo[] fields = typeof(T).GetFields();
+		for (int i = 0; i < values.Count && i < fields.Length; i++)
+		{
+			obj[fields[i].Name] = values[i];
+		}
+		return JsonMapper.ToObject<T>(obj.ToJson());
 	}
 
 	public static T ToObject<T>(JsonData data)
