@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -38,6 +39,16 @@ public sealed class Loopback : IDisposable
 	public void Dispose()
 	{
 		listener.Close();
+	}
+
+	// Puts the project's src folder (master data, battle tables) once among the engine's resource roots.
+	public static void UseSrc()
+	{
+		string src = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../src"));
+		if (!World.ResourceRoots.Contains(src))
+		{
+			World.ResourceRoots.Add(src);
+		}
 	}
 
 	// Runs frames until the condition holds; false when it never did within the bound.

@@ -10,7 +10,7 @@ public class ModelTest
 	public void LoadsTheMasterDataAndBuildsACardWithItsCaps()
 	{
 		World.Reset();
-		World.ResourceRoots.Add(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../src")));
+		Loopback.UseSrc();
 		new GameObject("MainObject").AddComponent<WebUtil>();
 		MasterDB.DeleteLoadData();
 		MasterDB.Initialize();
