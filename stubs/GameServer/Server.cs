@@ -1,5 +1,4 @@
-// Stand-in of the game's server (not the real one): an HttpListener on 127.0.0.1 that answers each API path the client
-// posts to with the JSON shape the client's own parsing reads, built from the in-memory State and the request.
+// Stand-in of the game's server: an HttpListener on 127.0.0.1 answering each API path the client posts to, from the in-memory State.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,14 +6,14 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using System.Web;
 
 namespace GameServer
 {
-	public delegate Dictionary<string, object> Handler(Call call);
+	public delegate object Handler(Call call);
 
-	// One request: its form, the user of its session (null before login), and the state.
 	public sealed class Call
 	{
 		public State State;
@@ -31,6 +30,23 @@ namespace GameServer
 		{
 			return int.TryParse(Get(key), out int v) ? v : fallback;
 		}
+
+		public long Long(string key)
+		{
+			return long.TryParse(Get(key), out long v) ? v : 0;
+		}
+
+		public List<int> Ints(string key)
+		{
+			try
+			{
+				return JsonSerializer.Deserialize<List<int>>(Get(key, "[]")) ?? new List<int>();
+			}
+			catch (JsonException)
+			{
+				return new List<int>();
+			}
+		}
 	}
 
 	public sealed partial class Server : IDisposable
@@ -43,6 +59,8 @@ namespace GameServer
 		public int Maintenance;
 		readonly HttpListener listener = new HttpListener();
 		readonly Dictionary<string, Handler> routes = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
+		// the paths answered before login; the others want the session's user
+		readonly HashSet<string> open = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 		public Server(State state = null)
 		{
@@ -50,9 +68,13 @@ namespace GameServer
 			Register();
 		}
 
-		public void Route(string path, Handler handler)
+		public void Route(string path, Handler handler, bool before_login = false)
 		{
 			routes[path] = handler;
+			if (before_login)
+			{
+				open.Add(path);
+			}
 		}
 
 		public Server Start()
@@ -99,41 +121,53 @@ namespace GameServer
 			string path = context.Request.Url.AbsolutePath;
 			var call = new Call { State = State };
 			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-			var form = HttpUtility.ParseQueryString(body);
-			foreach (string key in form.AllKeys)
+			foreach (var form in new[] { HttpUtility.ParseQueryString(context.Request.Url.Query), HttpUtility.ParseQueryString(body) })
 			{
-				if (key != null)
+				foreach (string key in form.AllKeys)
 				{
-					call.Form[key] = form[key];
+					if (key != null)
+					{
+						call.Form[key] = form[key];
+					}
 				}
 			}
 			Cookie session = context.Request.Cookies["session"];
-			Dictionary<string, object> answer;
+			JsonObject answer;
 			lock (State)
 			{
-				call.User = session == null ? null : State.BySession(session.Value);
 				if (!routes.TryGetValue(path, out Handler handler))
 				{
-					Console.Error.WriteLine("server: no answer for " + path);
+					if (!path.StartsWith("/Image/"))
+					{
+						Console.Error.WriteLine("server: no answer for " + path);
+					}
 					context.Response.StatusCode = 404;
 					context.Response.Close();
 					return;
 				}
-				answer = Maintenance != 0 && !path.StartsWith("/Info/") ? Error(Maintenance) : handler(call) ?? new Dictionary<string, object>();
+				call.User = session == null ? null : State.BySession(session.Value);
+				object result = Maintenance != 0 && !path.StartsWith("/Info/") ? Error(Maintenance)
+					: call.User == null && !open.Contains(path) ? Error(200)
+					: handler(call) ?? new Dictionary<string, object>();
+				if (call.User != null)
+				{
+					call.User.last_play = DateTime.Now;
+				}
+				answer = JsonSerializer.SerializeToNode(result, State.Options).AsObject();
 			}
-			if (!answer.ContainsKey("code"))
-			{
-				answer["code"] = 0;
-			}
-			answer["result"] = (int)answer["code"] == 0 ? "success" : "error";
-			answer["datetime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-			answer["client_version"] = answer["clientVersion"] = ClientVersion;
-			answer["resource_version"] = answer["resourceVersion"] = ResourceVersion;
+			// the common fields, unless the answer has its own field of that name
+			answer.TryAdd("code", 0);
+			answer.TryAdd("result", answer["code"].GetValue<int>() == 0 ? "success" : "error");
+			answer.TryAdd("datetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+			answer.TryAdd("client_version", ClientVersion);
+			answer.TryAdd("clientVersion", ClientVersion);
+			answer.TryAdd("resource_version", ResourceVersion);
+			answer.TryAdd("resourceVersion", ResourceVersion);
 			if (call.SetSession != null)
 			{
 				context.Response.Headers.Add("Set-Cookie", "session=" + call.SetSession + "; path=/");
 			}
-			byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer));
+			byte[] bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
 			context.Response.ContentType = "application/json; charset=utf-8";
 			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			context.Response.Close();
