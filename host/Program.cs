@@ -1,6 +1,7 @@
 // The start: registers the scene table, starts the stand-in game server on a free loopback port, points the game's
 // server setting at it, loads the first scene and hands standard input to the runner.
-// Settings: GAME_SERVER_STATE names a JSON file to seed the server from (a returning player),
+// Settings: GAME_SERVER_STATE names a JSON file that the server's state is read from when it is there and written
+// back to at the end (a returning player; a second run logs the same user in),
 // GAME_SERVER_MAINTENANCE a maintenance code (150) the server answers with; UNITY_PREFS_DIR keeps the prefs.
 using System;
 using System.IO;
@@ -18,9 +19,10 @@ public static class Program
 		World.ResourceRoots.Add(Path.Combine(root, "src"));
 		Scenes.Register();
 		string seed = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
-		var server = new GameServer.Server(string.IsNullOrEmpty(seed) ? null : GameServer.State.Load(seed)).Start();
+		var server = new GameServer.Server(File.Exists(seed) ? GameServer.State.Load(seed) : null).Start();
 		int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), out server.Maintenance);
 		GameSetting.serverURL = server.Url;
+		Console.Error.WriteLine("game server: " + server.Url);
 		Runner.InFlight.Add(() => WebUtil.WebSync != null && WebUtil.WebSync.state == WebFunc.SyncState.STATE.CONNECT);
 		Application.LoadLevel("Title2");
 		return server;
@@ -28,9 +30,17 @@ public static class Program
 
 	public static void Main()
 	{
-		using (Start())
+		using (GameServer.Server server = Start())
 		{
 			Runner.Run(Console.In, Console.Out);
+			string seed = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
+			if (!string.IsNullOrEmpty(seed))
+			{
+				lock (server.State)
+				{
+					server.State.Save(seed);
+				}
+			}
 		}
 	}
 }

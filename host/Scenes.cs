@@ -1,5 +1,6 @@
 // The scene table: for each scene that the code loads, its root objects (a path creates the objects on the way) and
-// the components that the code finds by name or that drive the scene ("Method>Target": a button wired in the scene).
+// the components that the code finds by name or that drive the scene ("!Name": an object the scene holds inactive;
+// "Method>Target": a button wired in the scene).
 // Scenes and prefabs themselves are not here.
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,7 +18,32 @@ public static class Scenes
 				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor_Title02/PanelTitleEnd/MainTitle/TouchScreen", "OnTouchScreen>TitleRoot/Title" },
 			}
 		},
-		{ "main", new[] { new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" } } },
+		{
+			"main", new[]
+			{
+				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },
+				new[] { "MainRoot/Anchor(Menu)/Panel(Menu00Common)/offset_UsertStatusNew2" },
+				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)", "PanelMenu01Menu" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu10Quest)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu11Street)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu12Area_new)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu20Deck)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu30Shop2)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu40Gacha)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu90Challenge)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Profile)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Modal)" },
+				new[] { "MainRoot/Anchor/!Panel(Back10QuestSelect)" },
+				new[] { "MainRoot/Anchor/!Panel(Back11Street)" },
+				new[] { "MainRoot/Anchor/!Panel(Back20Deck)" },
+				new[] { "MainRoot/Anchor/!Panel(Back30Shop)" },
+				new[] { "MainRoot/DialogCamera/!Panel(DeckSelect)" },
+				new[] { "MainRoot/UI Root (2D)/!Anchor_Help_Tutorial" },
+				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card1/CardFace" },
+				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card2/CardFace" },
+				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card3/CardFace" },
+			}
+		},
 	};
 
 	public static void Register()
@@ -33,13 +59,19 @@ public static class Scenes
 		foreach (string[] entry in objects)
 		{
 			Transform parent = null;
-			foreach (string name in entry[0].Split('/'))
+			foreach (string part in entry[0].Split('/'))
 			{
-				Transform found = parent == null ? GameObject.Find("/" + name)?.transform : parent.Find(name);
+				string name = part.TrimStart('!');
+				Transform found = parent == null ? GameObject.Find("/" + name)?.transform : null;
+				for (int i = 0; parent != null && i < parent.childCount && found == null; i++)
+				{
+					found = parent.GetChild(i).name == name ? parent.GetChild(i) : null;
+				}
 				if (found == null)
 				{
 					found = new GameObject(name).transform;
 					found.parent = parent;
+					found.gameObject.SetActive(name == part);
 				}
 				parent = found;
 			}

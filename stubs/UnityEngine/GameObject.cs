@@ -124,7 +124,13 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			return asset && Placeholder.Makes(type) ? AddComponent(type) : null;
+			if (!asset || !Placeholder.Makes(type))
+			{
+				return null;
+			}
+			Component made = AddComponent(type);
+			Placeholder.Fill(made, 0);
+			return made;
 		}
 
 		public T GetComponent<T>()

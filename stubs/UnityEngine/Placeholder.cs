@@ -27,6 +27,12 @@ namespace UnityEngine
 		// The inspector fields (public or [SerializeField]) of an object or component type left unset get blank ones.
 		internal static void Fill(Component c, int depth)
 		{
+			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object".
+			Type type = c.GetType();
+			if (type.Namespace == null && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("Spring")))
+			{
+				return;
+			}
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
