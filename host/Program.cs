@@ -9,20 +9,22 @@ using UnityEngine;
 
 public static class Program
 {
-	public static GameServer.Server Start()
+	public static GameServer.Server Start(GameServer.State state)
 	{
 		string root = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
 		{
 			root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
 		}
-		World.ResourceRoots.Add(Path.Combine(root, "src"));
+		if (!World.ResourceRoots.Contains(Path.Combine(root, "src")))
+		{
+			World.ResourceRoots.Add(Path.Combine(root, "src"));
+		}
 		Scenes.Register();
-		string seed = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
-		var server = new GameServer.Server(File.Exists(seed) ? GameServer.State.Load(seed) : null).Start();
-		int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), out server.Maintenance);
+		var server = new GameServer.Server(state).Start();
 		GameSetting.serverURL = server.Url;
 		Console.Error.WriteLine("game server: " + server.Url);
+		Runner.InFlight.Clear();
 		Runner.InFlight.Add(() => WebUtil.WebSync != null && WebUtil.WebSync.state == WebFunc.SyncState.STATE.CONNECT);
 		Application.LoadLevel("Title2");
 		return server;
@@ -30,10 +32,11 @@ public static class Program
 
 	public static void Main()
 	{
-		using (GameServer.Server server = Start())
+		string seed = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
+		using (GameServer.Server server = Start(File.Exists(seed) ? GameServer.State.Load(seed) : null))
 		{
+			int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), out server.Maintenance);
 			Runner.Run(Console.In, Console.Out);
-			string seed = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
 			if (!string.IsNullOrEmpty(seed))
 			{
 				lock (server.State)

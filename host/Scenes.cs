@@ -31,7 +31,7 @@ public static class Scenes
 				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu30Shop2)" },
 				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu40Gacha)" },
 				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu90Challenge)" },
-				new[] { "MainRoot/Anchor(Menu)/!Panel(Profile)" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Profile)/offsetCard/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/!Panel(Modal)" },
 				new[] { "MainRoot/Anchor/!Panel(Back10QuestSelect)" },
 				new[] { "MainRoot/Anchor/!Panel(Back11Street)" },

@@ -67,7 +67,7 @@ namespace UnityEngine
 				sb.Append(t).Append(' ').Append(Uri.EscapeDataString(e.Key)).Append(' ').Append(Uri.EscapeDataString(v)).Append('\n');
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
-			File.WriteAllText(path, sb.ToString(), Encoding.UTF8);
+			File.WriteAllText(path, sb.ToString(), new UTF8Encoding(false));
 		}
 
 		static T Get<T>(string key, T defaultValue)
