@@ -15,7 +15,38 @@ public static class Scenes
 				new[] { "TitleRoot/Title", "SfsTitle.Title2", "TutorialSetupper" },
 				new[] { "TitleRoot/MainObject", "WebUtil" },
 				new[] { "BackButtonController", "BackButtonController" },
+				new[] { "TouchEffectCamera" },
 				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor_Title02/PanelTitleEnd/MainTitle/TouchScreen", "OnTouchScreen>TitleRoot/Title" },
+			}
+		},
+		{
+			"CharacterMiniEvent", new[]
+			{
+				new[] { "CharacterMiniEventSceneTop", "CharacterMiniEventSceneTop" },
+			}
+		},
+		{
+			"Quest", new[]
+			{
+				new[] { "Quest UI Root (2D)" },
+			}
+		},
+		{
+			"CharacterEvent", new[]
+			{
+				new[] { "CharacterEventSceneTop", "CharacterEventSceneTop" },
+			}
+		},
+		{
+			"Background", new[]
+			{
+				new[] { "BackgroundTop" },
+			}
+		},
+		{
+			"Battle", new[]
+			{
+				new[] { "BattleSceneTop2", "BattleSceneTop2" },
 			}
 		},
 		{

@@ -88,6 +88,12 @@ namespace UnityEngine
 
 		public Component AddComponent(Type type)
 		{
+			return AddComponent(type, World.building > 0 ? 0 : -1);
+		}
+
+		// A placeholder's inspector fields are filled (to a depth) before its Awake, as a prefab's would be.
+		internal Component AddComponent(Type type, int fill)
+		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				if (GetComponent(r.m_Type0) == null)
@@ -96,9 +102,9 @@ namespace UnityEngine
 				}
 			}
 			Component c = Attach((Component)Activator.CreateInstance(type, true));
-			if (World.building > 0)
+			if (fill >= 0)
 			{
-				Placeholder.Fill(c, 0);
+				Placeholder.Fill(c, fill);
 			}
 			World.Activate(c);
 			return c;
@@ -128,9 +134,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			Component made = AddComponent(type);
-			Placeholder.Fill(made, 0);
-			return made;
+			return AddComponent(type, 0);
 		}
 
 		public T GetComponent<T>()
@@ -155,10 +159,11 @@ namespace UnityEngine
 			return (T[])Collect(typeof(T), false, false);
 		}
 
+		// A blank object of a scene or prefab without one in its hierarchy gets a blank one itself, as GetComponent gives.
 		public T GetComponentInChildren<T>()
 		{
 			T[] found = (T[])Collect(typeof(T), true, false);
-			return found.Length > 0 ? found[0] : default(T);
+			return found.Length > 0 ? found[0] : asset && activeInHierarchy ? (T)(object)GetComponent(typeof(T)) : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

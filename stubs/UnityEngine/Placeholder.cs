@@ -1,6 +1,7 @@
 // Stand-in for what scenes, prefabs and art would hold (they are not here): blank children, components, inspector
 // fields and assets, made where the game's code reaches for them.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -16,9 +17,15 @@ namespace UnityEngine
 				&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 		}
 
+		// A blank child; a name that a sibling holds already gets a number, as Unity names copies ("MAIN (1)").
 		internal static GameObject Child(Transform parent, string name)
 		{
-			GameObject go = new GameObject(name);
+			string unique = name;
+			for (int n = 1; parent.children.Exists(t => t.name == unique); n++)
+			{
+				unique = name + " (" + n + ")";
+			}
+			GameObject go = new GameObject(unique);
 			go.asset = true;
 			go.transform.SetParent(parent, false);
 			return go;
@@ -28,8 +35,7 @@ namespace UnityEngine
 		internal static void Fill(Component c, int depth)
 		{
 			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object".
-			Type type = c.GetType();
-			if (type.Namespace == null && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("Spring")))
+			if (Ngui(c.GetType()))
 			{
 				return;
 			}
@@ -41,10 +47,13 @@ namespace UnityEngine
 					{
 						continue;
 					}
+					// A field Prefab<Name> holds a prefab named after its component type or <Name>: the code finds the copies
+					// TutorialMain(Clone) of PrefabTutorial and CharacterEventManagerMain(Clone) of PrefabCharacterEventManagerMain.
+					string name = !f.Name.StartsWith("Prefab") ? f.Name : f.FieldType == typeof(GameObject) ? f.Name.Substring(6) : f.FieldType.Name;
 					Object value = null;
 					if (f.FieldType == typeof(GameObject))
 					{
-						value = Child(c.transform, f.Name);
+						value = Child(c.transform, name);
 					}
 					else if (f.FieldType == typeof(Transform))
 					{
@@ -52,13 +61,15 @@ namespace UnityEngine
 					}
 					else if (Makes(f.FieldType) && depth < 2)
 					{
-						Component made = Child(c.transform, f.Name).AddComponent(f.FieldType);
-						Fill(made, depth + 1);
-						value = made;
+						value = Child(c.transform, name).AddComponent(f.FieldType, depth + 1);
 					}
 					else if (!typeof(Component).IsAssignableFrom(f.FieldType) && typeof(Object).IsAssignableFrom(f.FieldType))
 					{
 						value = Asset(f.FieldType, f.Name);
+					}
+					else if (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(c, List(c, f));
 					}
 					if (value != null)
 					{
@@ -66,6 +77,43 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		// An inspector array or List is empty, as Unity gives one left unset; one of objects or components that the class
+		// reads by an enum holds a blank one for each member of that enum, named after the field (the code's convention:
+		// Panel[(int)PANEL_LABEL.MAIN], ObjectList with OBJECT_LABEL; a last MAX is the count).
+		static IList List(Component c, FieldInfo f)
+		{
+			Type item = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+			string label = (f.Name.EndsWith("List") ? f.Name.Substring(0, f.Name.Length - 4) : f.Name.TrimEnd('s')).ToUpperInvariant() + "_LABEL";
+			List<string> names = new List<string>();
+			for (Type t = c.GetType(); (item == typeof(GameObject) || Makes(item)) && t != f.DeclaringType.BaseType; t = t.BaseType)
+			{
+				Type index = t.GetNestedType(label, BindingFlags.Public | BindingFlags.NonPublic);
+				names.AddRange(index == null ? new string[0] : Enum.GetNames(index));
+				names.Remove("MAX");
+			}
+			IList list = f.FieldType.IsArray ? Array.CreateInstance(item, names.Count) : (IList)Activator.CreateInstance(f.FieldType);
+			for (int i = 0; i < names.Count; i++)
+			{
+				GameObject go = Child(c.transform, names[i]);
+				object blank = item == typeof(GameObject) ? go : go.GetComponent(item);
+				if (list.IsFixedSize)
+				{
+					list[i] = blank;
+				}
+				else
+				{
+					list.Add(blank);
+				}
+			}
+			return list;
+		}
+
+		// NGUI's own components (global UI*, Tween*, Spring*).
+		static bool Ngui(Type type)
+		{
+			return type.Namespace == null && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("Spring"));
 		}
 
 		// A prefab, texture, material or clip that is not here: the same blank one for the same path.
