@@ -199,11 +199,7 @@ public static class WebFunc
 	{
 		HttpClient c = client;
 		Answer answer = Task.Run(() => Send(c, GetFuncUrl(uri), param)).GetAwaiter().GetResult();
-		Status = answer.status;
-		if (answer.status == WebExceptionStatus.Success)
-		{
-			CheckResponse(answer.body);
-		}
+		Receive(new SyncState(), answer);
 		return answer.body;
 	}
 
