@@ -50,7 +50,7 @@ public static class Runner
 		return go;
 	}
 
-	// What a touch does in NGUI: press, release, click; a disabled collider takes no touch.
+	// What a touch does in NGUI: the button held for a frame (press), then released (release, click); a disabled collider takes no touch.
 	public static void Tap(string path)
 	{
 		GameObject go = Find(path);
@@ -58,7 +58,10 @@ public static class Runner
 		{
 			return;
 		}
+		Input.SetMouseButton(0, true);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Frames(1);
+		Input.SetMouseButton(0, false);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Frames(1);
