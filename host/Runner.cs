@@ -50,7 +50,8 @@ public static class Runner
 		return go;
 	}
 
-	// What a touch does in NGUI: press, release, click; a disabled collider takes no touch.
+	// What a touch does in NGUI: press, release, click; a disabled collider takes no touch. The touch is also the
+	// mouse button for that frame (Input.GetMouseButtonDown(0)), as Unity gives it on a device.
 	public static void Tap(string path)
 	{
 		GameObject go = Find(path);
@@ -58,10 +59,12 @@ public static class Runner
 		{
 			return;
 		}
+		Input.SetMouseButton(0, true);
 		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Frames(1);
+		Input.SetMouseButton(0, false);
 	}
 
 	public static void Send(string path, string method, string arg)

@@ -106,7 +106,10 @@ namespace UnityEngine
 			{
 				Placeholder.Fill(c, fill);
 			}
-			World.Activate(c);
+			if (fill < 0 || !World.Later(c))
+			{
+				World.Activate(c);
+			}
 			return c;
 		}
 

@@ -39,6 +39,8 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		internal static int loading;
 		internal static int building;
+		static readonly List<GameObject> waking = new List<GameObject>();
+		static readonly List<Component> later = new List<Component>();
 
 		public static IEnumerable<GameObject> Roots
 		{
@@ -204,6 +206,7 @@ namespace UnityEngine
 			{
 				return;
 			}
+			waking.Add(go);
 			foreach (Component c in go.components.ToArray())
 			{
 				Activate(c);
@@ -212,6 +215,26 @@ namespace UnityEngine
 			{
 				Activate(child.gameObject);
 			}
+			waking.RemoveAt(waking.Count - 1);
+			if (waking.Count == 0 && later.Count > 0)
+			{
+				Component[] left = later.ToArray();
+				later.Clear();
+				Array.ForEach(left, Activate);
+			}
+		}
+
+		// A blank component that a scene or prefab would hold, made below the object that is being woken, wakes when the
+		// waking reaches its object, as in Unity (a parent's OnEnable runs before its children's Awake, and a child that
+		// it deactivates is not woken); what the waking misses wakes at its end.
+		internal static bool Later(Component c)
+		{
+			if (waking.Count == 0 || c.go == waking[waking.Count - 1] || !c.go.transform.IsChildOf(waking[waking.Count - 1].transform))
+			{
+				return false;
+			}
+			later.Add(c);
+			return true;
 		}
 
 		internal static void Activate(Component c)

@@ -34,7 +34,7 @@ public class StartTest
 			Assert.Contains("Num_SP  UILabel \" 23\"", home);
 			Assert.Contains("Num_Zn  UILabel \"5000\"", home);
 
-			Runner.Tap("MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Button_Profile");
+			Runner.Tap("MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu01Menu)/Button_Profile");
 			Runner.Idle();
 			Assert.Contains("Profile2UserName  UILabel \"リュウ\"", Runner.Screen());
 		}
