@@ -50,6 +50,19 @@ public static class Scenes
 			}
 		},
 		{
+			"Gacha", new[]
+			{
+				new[] { "Gacha/UI Root (GachaCommon)" },
+				new[] { "Gacha/UI Root (GachaCommon2)" },
+				new[] { "Gacha/UI Root (SkipScene4)" },
+				new[] { "Gacha/UI Root (GachaCam)" },
+				new[] { "Gacha/UI Root (GachaCommon)/!scene3/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon)/!scene3_10ren/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon2)/!scene3/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon2)/!scene3_10ren/UI Root (Card)/CardFace" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },
@@ -73,6 +86,12 @@ public static class Scenes
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card1/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card2/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card3/CardFace" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu40Gacha)", "SceneGacha.GachaMain" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu40Gacha)/!PanelGachaMenu" },
+				new[] { "MainRoot/Anchor(Menu)/!Panel(Menu40Gacha)/PanelBanner", "Sollavo.Game.Gacha.GachaPoster" },
+				new[] { "MainRoot/Anchor(Menu)/!Result/Window1textPanel/UITable/ListMenu001/CardFace" },
+				new[] { "MainRoot/Anchor(Menu)/!Recommended/Window1textPanel/UITable/ListMenu001/contents/contents/CardFace" },
+				new[] { "MainRoot/Anchor(Menu)/!Recommended/Window1textPanel/UITable/ListMenu002/contents/Card1/CardFace" },
 			}
 		},
 	};

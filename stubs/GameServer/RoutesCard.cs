@@ -404,7 +404,7 @@ namespace GameServer
 
 		int Stock(User u, GachaDef g)
 		{
-			return g.stock < 0 ? -1 : Math.Max(0, g.stock - (u.gacha_drawn.TryGetValue(g.gachaId, out int n) ? n : 0));
+			return g.stock < 0 ? int.MaxValue : Math.Max(0, g.stock - (u.gacha_drawn.TryGetValue(g.gachaId, out int n) ? n : 0));
 		}
 
 		static int ChallengeStatus(User u, GachaDef g)

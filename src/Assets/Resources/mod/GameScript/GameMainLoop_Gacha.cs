@@ -535,6 +535,7 @@ namespace SceneGacha
 		void OnSceneTouched(GameObject obj)
 		{
 			EndCardGacha();
+			taskSwitcher.SetActiveTask<TaskGachaMenu>();
 
 			if (main.objectUIRoot2D != null)
 			{
