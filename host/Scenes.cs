@@ -63,6 +63,35 @@ public static class Scenes
 			}
 		},
 		{
+			"EventMarathon", new[]
+			{
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonTop", "MarathonTopPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonDetail", "MarathonDetailPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShop", "MarathonShopPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange", "MarathonShopExchangePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchangeResult", "MarathonShopExchangeResultPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonEpisode", "MarathonEpisodePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor/!PanelMarathonBack", "MarathonBackPanel" },
+			}
+		},
+		{
+			"EventTower", new[]
+			{
+				new[] { "UIRootTower/Camera/Anchor(Menu)/!PanelTowerTop", "TowerTopPanel" },
+				new[] { "UIRootTower/Camera/Anchor(Menu)/!PanelTowerDetail", "TowerDetailPanel" },
+				new[] { "UIRootTower/Camera/Anchor(Menu)/!PanelTowerReward", "TowerRewardPanel" },
+				new[] { "UIRootTower/Camera/Anchor/!PanelTowerBack", "TowerBackPanel" },
+			}
+		},
+		{
+			"Event2", new[]
+			{
+				new[] { "UIRootQuestEvent/Camera/Anchor(Menu)/PanelQuestEventTop" },
+				new[] { "UIRootQuestEvent/Camera/Anchor(Menu)/PanelQuestEventRewards" },
+				new[] { "UIRootQuestEvent/Camera/Anchor(Menu)/PanelQuestEventDetail" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },

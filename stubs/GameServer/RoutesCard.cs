@@ -402,6 +402,7 @@ namespace GameServer
 			return r == null ? null : new { cardId = r.L("card_id"), cardType = r.I("card_type"), cardLevel = 1, cardRank = 1 };
 		}
 
+		// What is left to draw: the client offers a gacha only while this is above 0, so an unlimited one never runs out.
 		int Stock(User u, GachaDef g)
 		{
 			return g.stock < 0 ? int.MaxValue : Math.Max(0, g.stock - (u.gacha_drawn.TryGetValue(g.gachaId, out int n) ? n : 0));
