@@ -50,6 +50,48 @@ public static class Scenes
 			}
 		},
 		{
+			"Gacha", new[]
+			{
+				new[] { "Gacha/UI Root (GachaCommon)" },
+				new[] { "Gacha/UI Root (GachaCommon2)" },
+				new[] { "Gacha/UI Root (SkipScene4)" },
+				new[] { "Gacha/UI Root (GachaCam)" },
+				new[] { "Gacha/UI Root (GachaCommon)/!scene3/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon)/!scene3_10ren/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon2)/!scene3/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon2)/!scene3_10ren/UI Root (Card)/CardFace" },
+			}
+		},
+		{
+			"EventMarathon", new[]
+			{
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonTop", "MarathonTopPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonDetail", "MarathonDetailPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShop", "MarathonShopPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange", "MarathonShopExchangePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchangeResult", "MarathonShopExchangeResultPanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonEpisode", "MarathonEpisodePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor/!PanelMarathonBack", "MarathonBackPanel" },
+			}
+		},
+		{
+			"EventTower", new[]
+			{
+				new[] { "UIRootTower/Camera/Anchor(Menu)/!PanelTowerTop", "TowerTopPanel" },
+				new[] { "UIRootTower/Camera/Anchor(Menu)/!PanelTowerDetail", "TowerDetailPanel" },
+				new[] { "UIRootTower/Camera/Anchor(Menu)/!PanelTowerReward", "TowerRewardPanel" },
+				new[] { "UIRootTower/Camera/Anchor/!PanelTowerBack", "TowerBackPanel" },
+			}
+		},
+		{
+			"Event2", new[]
+			{
+				new[] { "UIRootQuestEvent/Camera/Anchor(Menu)/PanelQuestEventTop" },
+				new[] { "UIRootQuestEvent/Camera/Anchor(Menu)/PanelQuestEventRewards" },
+				new[] { "UIRootQuestEvent/Camera/Anchor(Menu)/PanelQuestEventDetail" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },
@@ -109,6 +151,11 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Anchor_Nowloading" },
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Anchor_NowCommu" },
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Anchor_Communication" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/!PanelGachaMenu" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/PanelBanner", "Sollavo.Game.Gacha.GachaPoster" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Result/Window1textPanel/UITable/ListMenu001/CardFace" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Recommended/Window1textPanel/UITable/ListMenu001/contents/contents/CardFace" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Recommended/Window1textPanel/UITable/ListMenu002/contents/Card1/CardFace" },
 			}
 		},
 	};
