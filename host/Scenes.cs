@@ -50,6 +50,41 @@ public static class Scenes
 			}
 		},
 		{
+			"Friend", new[]
+			{
+				new[] { "UI Root (Friend)/Panel(Menu10FriendList)/UITable/PlayerBoxInfoAll" },
+				new[] { "UI Root (Friend)/Panel(Menu20PermissionFriendRequest)/UITable/PlayerBoxInfoAll" },
+				new[] { "UI Root (Friend)/Panel(Menu30FriendPendingList)/UITable/PlayerBoxInfoAll" },
+				new[] { "UI Root (Friend)/Panel(Menu30FriendRequest)/UITable/PlayerBoxInfoAll" },
+			}
+		},
+		{
+			"other", new[]
+			{
+				new[] { "MenuObject", "OtherMenu" },
+				new[] { "UI Root (Ohter)" },
+			}
+		},
+		{
+			"Weldaren", new[]
+			{
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoTop)" },
+				new[] { "UI Root (Weldaren)/!Panel(WeldarenCPPopup)" },
+			}
+		},
+		{
+			"TagBattle", new[]
+			{
+				new[] { "UIRootTagBattle/TagBattleMenuTop", "PelveTor.TagBattleMenuTop" },
+			}
+		},
+		{
+			"TalkEvent", new[]
+			{
+				new[] { "UI Root (TalkEvent)/Panel(TalkEvent)", "TalkEvent" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },
@@ -73,6 +108,10 @@ public static class Scenes
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card1/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card2/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card3/CardFace" },
+				new[] { "MainRoot/UI Root (2D)/Anchor(Menu)" },
+				new[] { "MainRoot/CardAtlas" },
+				new[] { "MainRoot/WebSocketHandler", "SfsConnection.WebSocketHandler" },
+				new[] { "MainRoot/BluetoothHandler", "SfsConnection.BluetoothHandler" },
 			}
 		},
 	};
