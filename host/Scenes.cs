@@ -50,6 +50,18 @@ public static class Scenes
 			}
 		},
 		{
+			"SkitFrontEffect", new[]
+			{
+				new[] { "SkitFrontEffect" },
+			}
+		},
+		{
+			"Versus", new[]
+			{
+				new[] { "VersusRoot" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },
@@ -73,6 +85,7 @@ public static class Scenes
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card1/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card2/CardFace" },
 				new[] { "MainRoot/Anchor(Menu)/Panel(Menu01Menu)/Card3/CardFace" },
+				new[] { "MainRoot/CardAtlas" },
 			}
 		},
 	};
