@@ -127,6 +127,18 @@ public static class Scenes
 			}
 		},
 		{
+			"SkitFrontEffect", new[]
+			{
+				new[] { "SkitFrontEffect" },
+			}
+		},
+		{
+			"Versus", new[]
+			{
+				new[] { "VersusRoot" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },
