@@ -139,6 +139,38 @@ public static class Scenes
 			}
 		},
 		{
+			"DeckEdit", new[]
+			{
+				new[] { "DeckEditRoot/Panel(DeckEdit)/Panel(CardSelect)/CardSet/Panel(Sort)/Button_CardParameter" },
+			}
+		},
+		{
+			"CardCompound", new[]
+			{
+				new[] { "CardCompoundRoot/Anchor/Panel(BaseCardSelect)/CardSet/Panel(Sort)/Button_CardParameter" },
+				new[] { "CardCompoundRoot/Anchor/Panel(MaterialCardSelect)/CardSet/Panel(Sort)/Button_CardParameter" },
+			}
+		},
+		{
+			"CardSale", new[]
+			{
+				new[] { "CardSaleRoot/Anchor/Panel(MaterialCardSelect)/CardSet/Panel(Sort)/Button_CardParameter" },
+			}
+		},
+		{
+			"LABO", new[]
+			{
+				new[] { "UI Root (Labo)" },
+			}
+		},
+		{
+			"cardViewer", new[]
+			{
+				new[] { "CardViewerObject", "CardLibraryViewer" },
+				new[] { "UI Root (CardViewer)" },
+			}
+		},
+		{
 			"main", new[]
 			{
 				new[] { "MainRoot/MainObject", "main", "WebUtil", "ShopMenu", "BattleExternalLoader", "MaintenanceManager" },

@@ -62,6 +62,7 @@ namespace Sollavo.Lib.Web.Api.User
 				UserData.updateCardTable();
 			}
 			if (res.decks != null) {
+				UserData.userData.deck.Clear();
 				foreach (UserData.UserDeck userDeck in res.decks) {
 					UserData.userData.deck[userDeck.deck_id] = MakeDeck(userDeck);
 				}
