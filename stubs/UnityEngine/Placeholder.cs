@@ -34,16 +34,15 @@ namespace UnityEngine
 		// The inspector fields (public or [SerializeField]) of an object or component type left unset get blank ones.
 		internal static void Fill(Component c, int depth)
 		{
-			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object".
-			if (Ngui(c.GetType()))
-			{
-				return;
-			}
+			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object"; only what a
+			// widget draws with (atlas, font, material, texture) is a blank asset.
+			bool ngui = Ngui(c.GetType());
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null)
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null
+						|| ngui && !Drawn(f.FieldType))
 					{
 						continue;
 					}
@@ -58,6 +57,10 @@ namespace UnityEngine
 					else if (f.FieldType == typeof(Transform))
 					{
 						value = Child(c.transform, f.Name).transform;
+					}
+					else if (ngui)
+					{
+						value = Asset(f.FieldType, f.Name);
 					}
 					else if (Makes(f.FieldType) && depth < 2)
 					{
@@ -110,13 +113,18 @@ namespace UnityEngine
 			return list;
 		}
 
+		static bool Drawn(Type type)
+		{
+			return type.Name == "UIAtlas" || type.Name == "UIFont" || typeof(Material).IsAssignableFrom(type) || typeof(Texture).IsAssignableFrom(type);
+		}
+
 		// NGUI's own components (global UI*, Tween*, Spring*).
 		static bool Ngui(Type type)
 		{
 			return type.Namespace == null && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("Spring"));
 		}
 
-		// A prefab, texture, material or clip that is not here: the same blank one for the same path.
+		// A prefab, atlas, font, texture, material or clip that is not here: the same blank one for the same path.
 		internal static Object Asset(Type type, string path)
 		{
 			string key = type.Name + ":" + path;
@@ -128,6 +136,11 @@ namespace UnityEngine
 					prefab.asset = true;
 					World.objects.Remove(prefab);
 					found = prefab;
+				}
+				else if (Makes(type))
+				{
+					// A component that an asset is (an atlas, a font): the one on a blank prefab.
+					found = ((GameObject)Asset(typeof(GameObject), path)).GetComponent(type);
 				}
 				else if (type == typeof(Texture) || type == typeof(Texture2D))
 				{
