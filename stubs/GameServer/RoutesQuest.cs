@@ -270,6 +270,12 @@ namespace GameServer
 			{
 				return Error(999);
 			}
+			// An extra stage's area is begun only with the es_id its clear offered, once.
+			bool extra = s.Master["extra_stage"].Any(r => r.I("quest_id") == quest && r.I("area_number") == number);
+			if ((extra || call.Long("es_id") != 0) && (call.Long("es_id") != u.es_id || u.es_key != quest + "-" + number || u.es_id == 0))
+			{
+				return Error(999);
+			}
 			if (u.cards.Count >= u.CardLimit)
 			{
 				return Error(503);
@@ -282,6 +288,7 @@ namespace GameServer
 			{
 				return Error(510);
 			}
+			u.es_id = 0;
 			u.stamina_point -= area.I("use_stamina_point");
 			if (area.I("use_currency_id") > 0)
 			{
@@ -411,6 +418,18 @@ namespace GameServer
 			a["dropCurrency"] = drops.Where(d => d.reward_type == 2);
 			a["complete"] = complete;
 			a["needFriend"] = partner != null && !u.friends.ContainsKey(partner.user_id) ? 1 : 0;
+			// An extra stage appears, by its rate, after a clear of its quest type while its event (Extra Stage Fes) is on.
+			Row es = s.Master["extra_stage"].FirstOrDefault(r => EventOpen(r.I("game_event_id")) && r.I("appear_quest_type") == s.QuestType(key) && s.Next(100) < r.I("appear_rate"));
+			if (es != null)
+			{
+				u.es_id = 1 + s.Next(int.MaxValue - 1);
+				u.es_key = es.I("quest_id") + "-" + es.I("area_number");
+				a["esId"] = u.es_id;
+				a["esType"] = es.I("es_type");
+				a["esQuestId"] = es.I("quest_id");
+				a["esAreaNumber"] = es.I("area_number");
+				a["questKey"] = u.es_key;
+			}
 			return a;
 		}
 	}

@@ -148,6 +148,9 @@ namespace GameServer
 		public Dictionary<string, List<int>> conditions { get; set; } = new Dictionary<string, List<int>>();
 		public Dictionary<string, int> completes { get; set; } = new Dictionary<string, int>();
 		public QuestPlay quest { get; set; }
+		// the extra stage offered at the last clear (its es_id and "quest-area"), to be begun with that es_id
+		public long es_id { get; set; }
+		public string es_key { get; set; }
 		public DateTime login_bonus_date { get; set; }
 		public int login_days { get; set; }
 		public List<int> challenges_done { get; set; } = new List<int>();
