@@ -21,6 +21,7 @@ public static class Program
 			World.ResourceRoots.Add(Path.Combine(root, "src"));
 		}
 		Scenes.Register();
+		Prefabs.Register();
 		var server = new GameServer.Server(state).Start();
 		GameSetting.serverURL = server.Url;
 		Console.Error.WriteLine("game server: " + server.Url);

@@ -1,8 +1,10 @@
 // The scene table: for each scene that the code loads, its root objects (a path creates the objects on the way) and
 // the components that the code finds by name or that drive the scene ("!Name": an object the scene holds inactive;
-// "Method>Target": a button wired in the scene).
+// "Method>Target": a button wired in the scene; a component's inspector values and clips as in the prefab table, Prefabs.cs).
 // Scenes and prefabs themselves are not here.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Scenes
@@ -190,6 +192,8 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor/!Panel(Back20Deck)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor/!Panel(Back30Shop)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(DeckSelect)", "DeckSelecter" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(DeckSelect)/Window/Button_Ok", "OnButtonOk>MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(DeckSelect)/Window/Button_Back", "OnButtonBack>MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)" },
 				new[] { "MainRoot/UI Root (2D)/!Anchor_Help_Tutorial" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu01Menu)/Card1/CardFace" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu01Menu)/Card2/CardFace" },
@@ -250,40 +254,49 @@ public static class Scenes
 		}
 	}
 
-	static void Build(string[][] objects)
+	// Builds the objects of a table's entries under the root (a scene's: the world), and their components, clips and buttons.
+	public static void Build(string[][] objects, Transform root = null)
 	{
 		foreach (string[] entry in objects)
 		{
-			Transform parent = null;
-			foreach (string part in entry[0].Split('/'))
-			{
-				string name = part.TrimStart('!');
-				Transform found = parent == null ? GameObject.Find("/" + name)?.transform : null;
-				for (int i = 0; parent != null && i < parent.childCount && found == null; i++)
-				{
-					found = parent.GetChild(i).name == name ? parent.GetChild(i) : null;
-				}
-				if (found == null)
-				{
-					found = new GameObject(name).transform;
-					found.parent = parent;
-					found.gameObject.SetActive(name == part);
-				}
-				parent = found;
-			}
+			Transform parent = Walk(root, entry[0], true);
 			for (int i = 1; i < entry.Length; i++)
 			{
 				string[] button = entry[i].Split('>');
 				if (button.Length == 1)
 				{
-					parent.gameObject.AddComponent(entry[i]);
+					Prefabs.Add(parent.gameObject, entry[i], root);
 					continue;
 				}
 				// A button wired in the scene: its click sends the method to the target.
 				UIButtonMessage message = parent.gameObject.AddComponent<UIButtonMessage>();
 				message.functionName = button[0];
-				message.target = GameObject.Find("/" + button[1]);
+				message.target = Walk(root, button[1], false)?.gameObject;
 			}
 		}
+	}
+
+	// The object at a path under the root, inactive ones too; made on the way when asked ("!Name": made inactive).
+	public static Transform Walk(Transform root, string path, bool make)
+	{
+		Transform parent = root;
+		foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
+		{
+			string name = part.TrimStart('!');
+			IEnumerable<Transform> candidates = parent == null ? World.Roots.Select(go => go.transform) : parent.Cast<Transform>();
+			Transform found = candidates.FirstOrDefault(t => t.name == name);
+			if (found == null && !make)
+			{
+				return null;
+			}
+			if (found == null)
+			{
+				found = new GameObject(name).transform;
+				found.parent = parent;
+				found.gameObject.SetActive(name == part);
+			}
+			parent = found;
+		}
+		return parent;
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's legacy Animation: named states (time, speed, length, wrap mode) advanced each frame by game
-// time. Clips are not there (no scene or prefab files), so a state (and its clip) named but never added is made on
-// demand with length 0: playing it ends on the next frame.
+// time; a clip's events are sent to the object's scripts as the state passes their time. Clips come from the prefab
+// or scene table (AddClip); a state (and its clip) named but never added is made on demand with length 0: playing it
+// ends on the next frame.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -17,6 +18,25 @@ namespace UnityEngine
 	{
 		public float length;
 		public WrapMode wrapMode;
+		readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
+
+		public AnimationEvent[] events
+		{
+			get { return eventList.ToArray(); }
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			eventList.Add(evt);
+		}
+	}
+
+	public sealed class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+		public string stringParameter;
+		public int intParameter;
 	}
 
 	public sealed class AnimationState
@@ -49,6 +69,12 @@ namespace UnityEngine
 				}
 				return s;
 			}
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			states.RemoveAll(x => x.name == newName);
+			states.Add(new AnimationState { name = newName, clip = clip, length = clip.length, wrapMode = clip.wrapMode });
 		}
 
 		public bool isPlaying
@@ -112,27 +138,37 @@ namespace UnityEngine
 			return states.ToArray().GetEnumerator();
 		}
 
+		// The default clip plays when the animation is enabled, unless the code has started one already.
 		internal override void Message(string name)
 		{
-			if (name == "Start" && playAutomatically)
+			if (name == "OnEnable" && playAutomatically && !isPlaying)
 			{
 				Play();
 			}
 		}
 
-		// A playing state moves by the scaled frame time; a Once (Default) state stops and rewinds at its end, a Loop
-		// goes on.
+		// A playing state moves by the scaled frame time, sending the events it passes (those at its end too); a Once
+		// (Default) state stops and rewinds at its end, a Loop goes on.
 		internal override void FrameUpdate()
 		{
-			foreach (AnimationState s in states)
+			foreach (AnimationState s in states.ToArray())
 			{
 				if (!s.enabled)
 				{
 					continue;
 				}
+				float before = s.time;
 				s.time += Time.deltaTime * s.speed;
 				WrapMode mode = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
-				if (mode != WrapMode.Loop && (s.speed >= 0f ? s.time >= s.length : s.time <= 0f))
+				bool end = mode != WrapMode.Loop && (s.speed >= 0f ? s.time >= s.length : s.time <= 0f);
+				foreach (AnimationEvent e in s.clip.events)
+				{
+					if (e.time >= before && (e.time < s.time || end))
+					{
+						gameObject.SendMessage(e.functionName, e.stringParameter ?? (object)e.intParameter, SendMessageOptions.DontRequireReceiver);
+					}
+				}
+				if (end)
 				{
 					Stop(s);
 				}

@@ -12,6 +12,8 @@ namespace UnityEngine
 		internal bool keep;
 		// Part of a scene or a prefab (not made by the game's code): what the code finds missing there is a blank placeholder.
 		internal bool asset = World.building > 0;
+		// The root of a prefab asset: it and what is under it are not live (not found, not woken) until instantiated.
+		internal bool prefab;
 		readonly Transform tr;
 
 		public string tag = "Untagged";
@@ -45,7 +47,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return activeFlag && (tr.parentT == null || tr.parentT.gameObject.activeInHierarchy); }
+			get { return activeFlag && !prefab && (tr.parentT == null || tr.parentT.gameObject.activeInHierarchy); }
 		}
 
 		public bool active

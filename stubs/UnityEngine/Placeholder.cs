@@ -46,13 +46,13 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					// A field Prefab<Name> holds a prefab named after its component type or <Name>: the code finds the copies
-					// TutorialMain(Clone) of PrefabTutorial and CharacterEventManagerMain(Clone) of PrefabCharacterEventManagerMain.
+					// A field Prefab<Name> holds a prefab (not live) named after its component type or <Name>: the code finds the
+					// copies TutorialMain(Clone) of PrefabTutorial and CharacterEventManagerMain(Clone) of PrefabCharacterEventManagerMain.
 					string name = !f.Name.StartsWith("Prefab") ? f.Name : f.FieldType == typeof(GameObject) ? f.Name.Substring(6) : f.FieldType.Name;
 					Object value = null;
 					if (f.FieldType == typeof(GameObject))
 					{
-						value = Child(c.transform, name);
+						value = f.Name.StartsWith("Prefab") ? Asset(f.FieldType, name) : Child(c.transform, name);
 					}
 					else if (f.FieldType == typeof(Transform))
 					{
@@ -61,6 +61,10 @@ namespace UnityEngine
 					else if (ngui)
 					{
 						value = Asset(f.FieldType, f.Name);
+					}
+					else if (Makes(f.FieldType) && f.Name.StartsWith("Prefab"))
+					{
+						value = Asset(f.FieldType, name);
 					}
 					else if (Makes(f.FieldType) && depth < 2)
 					{
@@ -132,10 +136,17 @@ namespace UnityEngine
 			{
 				if (type == typeof(GameObject) || type == typeof(Object))
 				{
+					// A prefab: not live; its content, where the prefab table holds it, built as a scene's is.
 					GameObject prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 					prefab.asset = true;
+					prefab.prefab = true;
 					World.objects.Remove(prefab);
-					found = prefab;
+					assets[key] = prefab;
+					if (World.Prefabs.TryGetValue(path, out Action<GameObject> build))
+					{
+						World.Build(() => build(prefab));
+					}
+					return prefab;
 				}
 				else if (Makes(type))
 				{

@@ -10,6 +10,8 @@ namespace UnityEngine
 	public static class World
 	{
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
+		// The prefab table: a prefab's name or Resources path → what builds its content under the given root.
+		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
 		public static readonly List<string> ResourceRoots = new List<string>();
 		public static string OpenedURL;
 		public static bool QuitRequested;
@@ -177,6 +179,16 @@ namespace UnityEngine
 				}
 				Application.loadedLevelName = name;
 			}
+			Build(build);
+			foreach (GameObject go in Roots)
+			{
+				Activate(go);
+			}
+		}
+
+		// Builds a scene's or prefab's content: what it makes is part of it, and wakes only when it is complete.
+		internal static void Build(Action build)
+		{
 			loading++;
 			building++;
 			try
@@ -191,10 +203,6 @@ namespace UnityEngine
 			{
 				loading--;
 				building--;
-			}
-			foreach (GameObject go in Roots)
-			{
-				Activate(go);
 			}
 		}
 
