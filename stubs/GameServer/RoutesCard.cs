@@ -193,7 +193,7 @@ namespace GameServer
 				bool sp = call.Int("recovery_type") == 1;
 				if (sp ? s.Sp(u, out _) >= s.MaxSp(u) : s.Bp(u, out _) >= s.MaxBp(u))
 				{
-					return Error(999);
+					return Error(403);
 				}
 				if (!Pay(u, sp ? s.Prices.recover_sp : s.Prices.recover_bp))
 				{
