@@ -1,4 +1,4 @@
-// The start: registers the scene table, starts the stand-in game server on a free loopback port, points the game's
+// The start: registers the scene and prefab tables, starts the stand-in game server on a free loopback port, points the game's
 // server setting at it, loads the first scene and hands standard input to the runner.
 // Settings: GAME_SERVER_STATE names a JSON file that the server's state is read from when it is there and written
 // back to at the end (a returning player; a second run logs the same user in),

@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class Scenes
@@ -257,22 +258,42 @@ public static class Scenes
 	// Builds the objects of a table's entries under the root (a scene's: the world), and their components, clips and buttons.
 	public static void Build(string[][] objects, Transform root = null)
 	{
+		List<Action> values = new List<Action>();
 		foreach (string[] entry in objects)
 		{
-			Transform parent = Walk(root, entry[0], true);
-			for (int i = 1; i < entry.Length; i++)
+			foreach (string path in Expand(new[] { entry[0] }))
 			{
-				string[] button = entry[i].Split('>');
-				if (button.Length == 1)
-				{
-					Prefabs.Add(parent.gameObject, entry[i], root);
-					continue;
-				}
-				// A button wired in the scene: its click sends the method to the target.
-				UIButtonMessage message = parent.gameObject.AddComponent<UIButtonMessage>();
-				message.functionName = button[0];
-				message.target = Walk(root, button[1], false)?.gameObject;
+				Add(Walk(root, path, true), entry, root, values);
 			}
+		}
+		values.ForEach(set => set());
+	}
+
+	// "Path*N...": the N paths Path0... to Path<N-1>...
+	public static string[] Expand(string[] paths)
+	{
+		return paths.SelectMany(p =>
+		{
+			Match m = Regex.Match(p, @"\*(\d+)");
+			return !m.Success ? new[] { p } : Expand(Enumerable.Range(0, int.Parse(m.Groups[1].Value)).Select(i => p.Remove(m.Index, m.Length).Insert(m.Index, i.ToString())).ToArray());
+		}).ToArray();
+	}
+
+	// An entry's components, clips and buttons on its object.
+	static void Add(Transform parent, string[] entry, Transform root, List<Action> values)
+	{
+		for (int i = 1; i < entry.Length; i++)
+		{
+			string[] button = entry[i].Split('>');
+			if (button.Length == 1)
+			{
+				Prefabs.Add(parent.gameObject, entry[i], root, values);
+				continue;
+			}
+			// A button wired in the scene: its click sends the method to the target.
+			UIButtonMessage message = parent.gameObject.AddComponent<UIButtonMessage>();
+			message.functionName = button[0];
+			message.target = Walk(root, button[1], false)?.gameObject;
 		}
 	}
 

@@ -138,12 +138,16 @@ namespace UnityEngine
 			return states.ToArray().GetEnumerator();
 		}
 
-		// The default clip plays when the animation is enabled, unless the code has started one already.
+		// The default clip plays when the animation is enabled, unless the code has started one already; disabled, it stops.
 		internal override void Message(string name)
 		{
 			if (name == "OnEnable" && playAutomatically && !isPlaying)
 			{
 				Play();
+			}
+			if (name == "OnDisable")
+			{
+				Stop();
 			}
 		}
 

@@ -37,6 +37,11 @@ namespace UnityEngine
 			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object"; only what a
 			// widget draws with (atlas, font, material, texture) is a blank asset.
 			bool ngui = Ngui(c.GetType());
+			// An animation's clips are the tables' (AddClip): a blank default clip would play over the code's.
+			if (c is Animation)
+			{
+				return;
+			}
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
