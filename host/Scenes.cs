@@ -182,6 +182,24 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu10Quest)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu11Street)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu12Area_new)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu11Street)", "BraleTor.ExtraStageFesTop FesIcon=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Sprite(FesIcon) FesExplainPopupRoot=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)", "BraleTor.ExtraStageFesExplain ListTitleRoot=" + FesItems("Panel(Menu11Street)", "")
+					+ " ListLabelTitle=" + FesItems("Panel(Menu11Street)", "/LabelTitle") + " ListLabelContent=" + FesItems("Panel(Menu11Street)", "/LabelContent") + " ListLabelSub=" + FesItems("Panel(Menu11Street)", "/LabelSub")
+					+ " UITable=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)/ScrollList/UITable UIDraggablePanel=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)/ScrollList" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)/Button_Close", "OnButtonClose>MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/Sprite(FesIcon)", "OnButtonShowExpain>MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)/ScrollList/UITable/Item1", "BoxCollider" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)/ScrollList/UITable/Item2", "BoxCollider" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu11Street)/!Panel(FesExplain)/ScrollList/UITable/Item3", "BoxCollider" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu12Area_new)", "BraleTor.ExtraStageFesTop FesIcon=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Sprite(FesIcon) FesExplainPopupRoot=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)", "BraleTor.ExtraStageFesExplain ListTitleRoot=" + FesItems("Panel(Menu12Area_new)", "")
+					+ " ListLabelTitle=" + FesItems("Panel(Menu12Area_new)", "/LabelTitle") + " ListLabelContent=" + FesItems("Panel(Menu12Area_new)", "/LabelContent") + " ListLabelSub=" + FesItems("Panel(Menu12Area_new)", "/LabelSub")
+					+ " UITable=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)/ScrollList/UITable UIDraggablePanel=MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)/ScrollList" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)/Button_Close", "OnButtonClose>MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/Sprite(FesIcon)", "OnButtonShowExpain>MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)/ScrollList/UITable/Item1", "BoxCollider" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)/ScrollList/UITable/Item2", "BoxCollider" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu12Area_new)/!Panel(FesExplain)/ScrollList/UITable/Item3", "BoxCollider" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu20Deck)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu30Shop2)", "PanelShop2" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)", "SceneGacha.GachaMain" },
@@ -331,5 +349,11 @@ public static class Scenes
 			parent = found;
 		}
 		return parent;
+	}
+
+	// The three title items of the Extra Stage Fes explanation under a quest list panel (or a part of each).
+	static string FesItems(string panel, string part)
+	{
+		return string.Join(",", new[] { 1, 2, 3 }.Select(i => "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/" + panel + "/!Panel(FesExplain)/ScrollList/UITable/Item" + i + part));
 	}
 }

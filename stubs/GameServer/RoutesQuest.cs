@@ -418,8 +418,9 @@ namespace GameServer
 			a["dropCurrency"] = drops.Where(d => d.reward_type == 2);
 			a["complete"] = complete;
 			a["needFriend"] = partner != null && !u.friends.ContainsKey(partner.user_id) ? 1 : 0;
-			// An extra stage appears, by its rate, after a clear of its quest type while its event (Extra Stage Fes) is on.
-			Row es = s.Master["extra_stage"].FirstOrDefault(r => EventOpen(r.I("game_event_id")) && r.I("appear_quest_type") == s.QuestType(key) && s.Next(100) < r.I("appear_rate"));
+			// An extra stage appears, by its rate, after a clear of the area it names while its event (Extra Stage Fes) is on.
+			Row es = s.Master["extra_stage"].FirstOrDefault(r => EventOpen(r.I("game_event_id")) && r.I("appear_quest_id") == play.quest_id
+				&& r.I("appear_area_number") == play.area_number && s.Next(100) < r.I("appear_rate"));
 			if (es != null)
 			{
 				u.es_id = 1 + s.Next(int.MaxValue - 1);

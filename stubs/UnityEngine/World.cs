@@ -15,6 +15,7 @@ namespace UnityEngine
 		public static readonly List<string> ResourceRoots = new List<string>();
 		public static string OpenedURL;
 		public static bool QuitRequested;
+		internal static bool Resetting;
 
 		internal sealed class Invocation
 		{
@@ -127,10 +128,13 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The old world goes as a scene does when the next one loads (the program is not quitting).
+			Resetting = true;
 			foreach (GameObject go in Roots)
 			{
 				DestroyNow(go);
 			}
+			Resetting = false;
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
