@@ -1,0 +1,153 @@
+using UnityEngine;
+using Xunit;
+
+// The tutorials, skits and the extra stage as a user meets them: a new player's first-run tutorial, a marathon episode's
+// skit, the extra stage after a Fes area, the help pages and an instant tutorial from its challenge.
+public class TutorialTest
+{
+	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
+	const string Dialog = "MainRoot/UI Root (2D)/DialogCamera/";
+	const string Talk = "CharacterEventSceneTop/CharacterEventManagerMain(Clone)/CharacterEventHud(Clone)/Message";
+	const string MiniTalk = "CharacterMiniEventSceneTop/CharacterMiniEventManagerMain(Clone)/CharacterMiniEventHud(Clone)/MAIN";
+	const string Tutorial = "TutorialMain(Clone)/UI Root (2D)/TutorialCamera/Anchor/";
+	const string Regist = Tutorial + "Panel (Registration)/";
+	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
+	static readonly string[] Touches =
+	{
+		Talk, MiniTalk, Tutorial + "Panel (TouchRegion)/SlicedSprite (TutorialFrameWords)", Tutorial + "Panel (AppealRegion)/Colider", Card,
+		Tutorial + "Panel (TouchRegion)/Panel(Menu91BattleResult)(Clone)/Button_Back", "Gacha/UI Root (GachaCommon)/scene1/CharaR",
+		Dialog + "Panel(Menu91BattleResult)(Clone)/Button_Back", Dialog + "Panel(Menu91ConditionResult)(Clone)/Button_Back/Background",
+		Dialog + "Panel(Menu91BattleResultAreaClear)(Clone)/Button_Back/Background",
+	};
+
+	// Touches what the talks, the tutorials' hands and the battle wait for until the screen shows what is awaited.
+	static string PlayUntil(string awaited)
+	{
+		for (int i = 0; i < 600 && !Runner.Screen().Contains(awaited); i++)
+		{
+			foreach (string path in Touches)
+			{
+				if (GameObject.Find(path) != null)
+				{
+					Runner.Tap(path);
+				}
+			}
+			Runner.Frames(20);
+		}
+		return Runner.Screen();
+	}
+
+	[Fact]
+	public void ANewPlayerGoesFromTheTermsThroughTheTutorialToTheHomeScreen()
+	{
+		using (GameServer.Server server = Play.Start())
+		{
+			PlayerPrefs.DeleteAll();
+			Runner.Idle();
+			Runner.Tap(Play.TouchScreen);
+			Runner.Idle();
+			Runner.Send("TitleRoot/Title", "OnButtonAgreementYes", null);
+			Runner.Idle();
+			Assert.Contains("Registration1", PlayUntil("Registration1"));
+			Runner.Tap(Regist + "Registration1/Button_ok");
+			Runner.Idle();
+			Assert.DoesNotContain("Registration3", Runner.Screen());
+			Runner.TypeText(Regist + "Registration1/Input", "Kenji");
+			Runner.Tap(Regist + "Registration1/Button_ok");
+			Runner.Idle();
+			Runner.Tap(Regist + "Registration2/Panel(softclip)/UITable/Pref27/Item27");
+			Runner.Idle();
+			Assert.Contains("PlayerLocation  UILabel \"大阪府\"", Runner.Screen());
+			Runner.Tap(Regist + "Registration3/Button_A");
+			Runner.Idle();
+			Assert.Contains("Num_Lv  UILabel \"  1\"", PlayUntil("Num_Lv"));
+			lock (server.State)
+			{
+				GameServer.User u = server.State.ByLogin(PlayerPrefs.GetString("login_id"));
+				Assert.Equal("Kenji", u.user_name);
+				Assert.Equal(27, u.zip_id);
+				Assert.Equal(99, u.game_step);
+			}
+		}
+	}
+
+	[Fact]
+	public void AMarathonEpisodeShowsItsSkitsLines()
+	{
+		using (GameServer.Server server = Play.Home())
+		{
+			Runner.Send("MainRoot/MainObject", "OnButtonMarathon", null);
+			Runner.Idle();
+			Assert.Contains("LabelMessage  UILabel \"あっ、もしかしてリュウさん？\"", Runner.Screen());
+			Runner.Tap(Talk);
+			Runner.Idle();
+			Assert.Contains("LabelMessage  UILabel \"よう、さくら。こいつが噂の新人か？\"", Runner.Screen());
+			Assert.Contains("PanelMarathonTop", PlayUntil("PanelMarathonTop"));
+			lock (server.State)
+			{
+				Assert.Equal(1, server.State.ByLogin("ret0001").marathon[2]);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheFesBossAreaOffersTheExtraStageWhichIsPlayedOnce()
+	{
+		string seed = "\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],"
+			+ "\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]},\"areas\":{\"1-1\":2,\"1-2\":2}";
+		using (GameServer.Server server = Play.Home(seed))
+		{
+			Runner.Tap(Menu + "Panel(Menu00Menu)/Button1_street");
+			Runner.Idle();
+			Runner.Tap(Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
+			Runner.Idle();
+			Runner.Tap(Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button");
+			Runner.Idle();
+			Runner.Tap(Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999997/Button");
+			Runner.Idle();
+			Runner.Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+			Runner.Idle();
+			Runner.Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+			Runner.Idle();
+			PlayUntil("エクストラステージ出現！");
+			Runner.Tap(Menu + "Panel(ChallengeCheck)/Button_Ok/Background");
+			Runner.Idle();
+			Assert.Contains("NameR  UILabel \"ガイル\"", PlayUntil("NameR  UILabel \"ガイル\""));
+			PlayUntil("Label_StageTitle");
+			lock (server.State)
+			{
+				GameServer.User u = server.State.ByLogin("ret0001");
+				Assert.Equal(2, u.areas["9001-1"]);
+				Assert.Equal(0, u.es_id);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheHintButtonOpensThePlayHintsAndAChallengeRunsItsInstantTutorial()
+	{
+		using (GameServer.Server server = Play.Home())
+		{
+			Runner.Tap(Menu + "Panel(Menu01Menu)/Button_Hint");
+			Runner.Idle();
+			Assert.Contains("text01  UILabel \"バトルではカードをタップして攻撃しよう。", Runner.Screen());
+			Runner.Tap("MainRoot/UI Root (2D)/Anchor_Help_Tutorial/dummyimage01");
+			Runner.Idle();
+			Assert.Contains("text01  UILabel \"SCゲージがたまったらスーパーコンボで大ダメージ！\"", Runner.Screen());
+
+			Runner.Tap(Menu + "Panel(Menu01Menu)/Button_challenge");
+			Runner.Idle();
+			Runner.Tap(Menu + "Panel(Menu90Challenge)/Main/UIList/UIGrid/Item:2002");
+			Runner.Idle();
+			Assert.Contains("LabelProgress  UILabel \"進行状況：チュートリアルを見よう\"", Runner.Screen());
+			Runner.Tap(Menu + "Panel(Menu90Challenge)/Dialog/Button_Challenge");
+			Runner.Idle();
+			Assert.Contains("Teamrank  UISprite Teamrank03", Runner.Screen());
+			PlayUntil("Panel(Menu90Challenge)");
+			lock (server.State)
+			{
+				Assert.Contains(2, server.State.ByLogin("ret0001").challenges_achieved);
+			}
+		}
+	}
+}
