@@ -23,7 +23,7 @@ namespace UnityEngine
 
 		public static bool isLoadingLevel
 		{
-			get { return World.loads.Count > 0; }
+			get { return World.loads.Count > 0 || World.replacing; }
 		}
 
 		public static string dataPath

@@ -40,6 +40,8 @@ namespace UnityEngine
 		internal static readonly List<SceneLoad> loads = new List<SceneLoad>();
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> methods = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 		internal static int loading;
+		// While a level load destroys the old scene (Application.isLoadingLevel).
+		internal static bool replacing;
 		internal static int building;
 		static readonly List<GameObject> waking = new List<GameObject>();
 		static readonly List<Component> later = new List<Component>();
@@ -125,12 +127,15 @@ namespace UnityEngine
 			}
 		}
 
+		// A new start in the same process: the old world goes as in a level load (not as at the application's end).
 		public static void Reset()
 		{
+			replacing = true;
 			foreach (GameObject go in Roots)
 			{
 				DestroyNow(go);
 			}
+			replacing = false;
 			objects.Clear();
 			behaviours.Clear();
 			coroutines.Clear();
@@ -170,6 +175,7 @@ namespace UnityEngine
 			}
 			if (!additive)
 			{
+				replacing = true;
 				foreach (GameObject go in Roots)
 				{
 					if (!go.keep)
@@ -177,6 +183,7 @@ namespace UnityEngine
 						DestroyNow(go);
 					}
 				}
+				replacing = false;
 				Application.loadedLevelName = name;
 			}
 			Build(build);

@@ -29,12 +29,12 @@ public class QuestTest
 		Runner.Idle();
 	}
 
-	// Taps through the talks and the battle (a card each turn) until the screen shows what is awaited.
-	static string PlayUntil(string awaited)
+	// Taps what is shown of the talks and the battle (a card each turn) until the screen shows what is awaited.
+	static string PlayUntil(string awaited, params string[] taps)
 	{
 		for (int i = 0; i < 300 && !Runner.Screen().Contains(awaited); i++)
 		{
-			foreach (string path in new[] { Talk, Card })
+			foreach (string path in taps)
 			{
 				if (GameObject.Find(path) != null)
 				{
@@ -52,10 +52,10 @@ public class QuestTest
 		using (GameServer.Server server = Play.Home(Cards))
 		{
 			StartArea1();
-			Assert.Contains("LabelName  UILabel \"リュウ\"", Runner.Screen());
-			Assert.Contains("NameR  UILabel \"リュウの門下生\"", PlayUntil("BattleHud(Clone)"));
+			Assert.Contains("LabelName  UILabel \"リュウ\"", PlayUntil("LabelName"));
+			Assert.Contains("NameR  UILabel \"リュウの門下生\"", PlayUntil("BattleHud(Clone)", Talk, Card));
 
-			Assert.Contains("\"バトル結果\"", PlayUntil("Button_Back  UIButton  UIButtonMessage OnButtonConfirm"));
+			Assert.Contains("\"バトル結果\"", PlayUntil("Button_Back  UIButton  UIButtonMessage OnButtonConfirm", Talk, Card));
 			Runner.Tap(Dialog + "Panel(Menu91BattleResult)(Clone)/Button_Back");
 			Runner.Idle();
 			Assert.Contains("\"味方が2人以上生存してクリア\"", Runner.Screen());
@@ -73,6 +73,37 @@ public class QuestTest
 			Runner.Tap(Dialog + "Panel(Menu91BattleResultAreaClear)(Clone)/Button_Back/Background");
 			Runner.Idle();
 			Assert.Contains("Label_StageTitle  UILabel \"エリア2\"", Runner.Screen());
+		}
+	}
+
+	// Quit during the encounter talk and started again: the quest is offered back and goes on to its clear without taking SP again.
+	[Fact]
+	public void AQuestInterruptedByQuittingIsResumedOnTheNextStart()
+	{
+		GameServer.State state;
+		using (GameServer.Server server = Play.Home(Cards))
+		{
+			StartArea1();
+			Assert.Contains("LabelName  UILabel \"リュウ\"", PlayUntil("LabelName"));
+			state = server.State;
+		}
+		World.Reset();
+		main.state = main.street_state = 0;
+		using (GameServer.Server server = Program.Start(state))
+		{
+			Runner.Idle();
+			Runner.Tap(Play.TouchScreen);
+			Runner.Idle();
+			Assert.Contains("\"中断したクエストを再開しますか？\"", Runner.Screen());
+			Runner.Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+			Runner.Idle();
+			Assert.Contains("\"バトル結果\"", PlayUntil("Button_Back  UIButton  UIButtonMessage OnButtonConfirm", Talk, Card));
+			lock (server.State)
+			{
+				GameServer.User u = server.State.ByLogin("ret0001");
+				Assert.Equal(23 - 6, u.stamina_point);
+				Assert.Equal(2, u.areas["1-1"]);
+			}
 		}
 	}
 }
