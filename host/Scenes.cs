@@ -63,6 +63,8 @@ public static class Scenes
 				new[] { "Gacha/UI Root (GachaCommon)/!scene3_10ren/UI Root (Card)/CardFace" },
 				new[] { "Gacha/UI Root (GachaCommon2)/!scene3/UI Root (Card)/CardFace" },
 				new[] { "Gacha/UI Root (GachaCommon2)/!scene3_10ren/UI Root (Card)/CardFace" },
+				new[] { "Gacha/UI Root (GachaCommon)/!scene3_10ren", "AnimationEvent", "~CardOpen:1:OnEventName:CardOpen" },
+				new[] { "Gacha/UI Root (GachaCommon2)/!scene3_10ren", "AnimationEvent", "~CardOpen:1:OnEventName:CardOpen" },
 			}
 		},
 		{
