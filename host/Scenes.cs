@@ -184,6 +184,12 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu10Quest)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu11Street)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu12Area_new)" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu11Street)", "BraleTor.ExtraStageFesTop FesExplainPopupRoot=!FesExplain" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu11Street)/!FesExplain",
+					"BraleTor.ExtraStageFesExplain ListTitleRoot=Title*3 ListLabelTitle=Title*3/Title ListLabelContent=Title*3/Content ListLabelSub=Title*3/Sub" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu12Area_new)", "BraleTor.ExtraStageFesTop FesExplainPopupRoot=!FesExplain" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu12Area_new)/!FesExplain",
+					"BraleTor.ExtraStageFesExplain ListTitleRoot=Title*3 ListLabelTitle=Title*3/Title ListLabelContent=Title*3/Content ListLabelSub=Title*3/Sub" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu20Deck)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu30Shop2)", "PanelShop2" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)", "SceneGacha.GachaMain" },
@@ -289,7 +295,7 @@ public static class Scenes
 			string[] button = entry[i].Split('>');
 			if (button.Length == 1)
 			{
-				Prefabs.Add(parent.gameObject, entry[i], root, values);
+				Prefabs.Add(parent.gameObject, entry[i], values);
 				continue;
 			}
 			// A button wired in the scene: its click sends the method to the target.
