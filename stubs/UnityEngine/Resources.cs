@@ -1,6 +1,6 @@
 // Stand-in for Unity's Resources: text assets load for real from the folders named "Resources" under the World's
 // resource roots, matched by path without extension (file names without case, as Unity); a prefab, texture, material or
-// clip, missing with the art, is a blank placeholder.
+// clip, missing with the art, is a blank placeholder (a prefab with the content the prefab table gives it).
 using System;
 using System.IO;
 

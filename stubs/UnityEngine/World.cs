@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: the live objects, one frame's step (Start, Update, coroutines, Invoke, LateUpdate,
-// OnGUI once, scene loads, destroys), the scene table and resource roots that the host registers, and the life-cycle calls.
+// OnGUI once, scene loads, destroys), the scene and prefab tables and resource roots that the host registers, and the life-cycle calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
