@@ -169,6 +169,12 @@ public static class Runner
 			{
 				output.WriteLine("error: " + e.Message);
 			}
+			// A link the game opened (Application.OpenURL): where it goes, as a browser would be shown it.
+			if (World.OpenedURL != null)
+			{
+				output.WriteLine("url: " + World.OpenedURL);
+				World.OpenedURL = null;
+			}
 			output.Flush();
 		}
 	}

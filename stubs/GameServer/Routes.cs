@@ -249,7 +249,7 @@ namespace GameServer
 			{
 				int id = call.Int("currency_type");
 				int value = call.Int("value");
-				call.User.currency[id] = Math.Max(0, call.Int("mode") == 2 ? value : call.User.Cur(id) + value);
+				call.User.currency[id] = Math.Max(0, call.Int("mode") == 2 ? value : call.User.Held(id) + value);
 				return null;
 			});
 			Route("/Dev/CardAdd", call =>
@@ -272,9 +272,10 @@ namespace GameServer
 			});
 		}
 
+		// A banner is up from its begin until its end, as the client reads it (one without an end is not shown).
 		IEnumerable<Banner> Banners(int type)
 		{
-			return State.Banners.Where(b => b.banner_type == type && State.Now(b.banner_begin, b.banner_end)).OrderBy(b => b.banner_order);
+			return State.Banners.Where(b => b.banner_type == type && b.banner_begin <= DateTime.Now && DateTime.Now < b.banner_end).OrderBy(b => b.banner_order);
 		}
 
 		IEnumerable<object> Notices(User u)
@@ -326,7 +327,11 @@ namespace GameServer
 			}
 			if (types.Contains(5))
 			{
-				a["currencies"] = s.Master["currency"].Select(r => r.I("currency_id")).Union(u.currency.Keys).Select(id => new { currency_id = id, currency_num = u.Cur(id) });
+				a["currencies"] = s.Master["currency"].Select(r => r.I("currency_id")).Union(u.currency.Keys).Select(id => new { currency_id = id, currency_num = u.Held(id) });
+				// beside the paid gems (currency 1) the free ones, which the client reads among the user's fields
+				var user = a.TryGetValue("user", out object info) ? (Dictionary<string, object>)info : D();
+				user["bonus_gem"] = u.bonus_gem;
+				a["user"] = user;
 			}
 			if (types.Contains(6))
 			{
@@ -418,9 +423,9 @@ namespace GameServer
 			{
 				return Error(911);
 			}
-			u.AddCur(1, p.gem_num + p.give_gem_num);
+			u.currency[1] = u.Held(1) + p.gem_num + p.give_gem_num;
 			u.payments.Add(new Payment { product_id = productId, order = order, price = p.price, gems = p.gem_num + p.give_gem_num, datetime = DateTime.Now });
-			return D("add_currency_gem", p.gem_num + p.give_gem_num, "total_currency_gem", u.Cur(1), "total_give_currency_gem", 0);
+			return D("add_currency_gem", p.gem_num + p.give_gem_num, "total_currency_gem", u.Held(1), "total_give_currency_gem", 0);
 		}
 	}
 }

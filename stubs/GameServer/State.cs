@@ -136,6 +136,8 @@ namespace GameServer
 		// deck_id -> 3 rows of [character type, support user_card_id x3] (0: empty)
 		public Dictionary<int, int[][]> decks { get; set; } = new Dictionary<int, int[][]>();
 		public Dictionary<int, int> currency { get; set; } = new Dictionary<int, int>();
+		// Gems as the client reads them apart: the paid ones are currency 1, the free ones (rewards, presents) bonus_gem.
+		public int bonus_gem { get; set; }
 		// currency id -> amount earned in play (event coins counted for the marathon's episodes)
 		public Dictionary<int, int> earned { get; set; } = new Dictionary<int, int>();
 		public List<Present> presents { get; set; } = new List<Present>();
@@ -174,14 +176,24 @@ namespace GameServer
 		[JsonIgnore]
 		public string session;
 
+		// Of gems (1), the paid and the free together.
 		public int Cur(int id)
+		{
+			return Held(id) + (id == 1 ? bonus_gem : 0);
+		}
+
+		// Currency 1 here is the paid gems alone.
+		public int Held(int id)
 		{
 			return currency.TryGetValue(id, out int n) ? n : 0;
 		}
 
+		// Gems given are free ones; gems spent are taken from the free ones first.
 		public void AddCur(int id, int n)
 		{
-			currency[id] = Cur(id) + n;
+			int free = id != 1 ? 0 : n > 0 ? n : -Math.Min(bonus_gem, -n);
+			bonus_gem += free;
+			currency[id] = Held(id) + n - free;
 		}
 
 		public Card AddCard(long card_id, int level = 1, int rank = 1)
@@ -421,14 +433,14 @@ namespace GameServer
 			new ChallengeDef { challengeCourseId = 3, challengeCourseOrder = 3, challengeCourseType = 7, challengeId = 3, challengeType = 9, challengeName = "カードタイプを学ぶ", challengeLink = "TUTORIAL_2", rewards = { new Reward { rewardType = 2, rewardValue = 2, rewardNum = 1000 } } },
 			new ChallengeDef { challengeCourseId = 4, challengeCourseOrder = 4, challengeCourseType = 4, challengeId = 4, challengeType = 1, challengeName = "エリアを3つクリア", challengeLink = "QUEST", target = 3, rewards = { new Reward { rewardType = 2, rewardValue = 1, rewardNum = 3 } } },
 			new ChallengeDef { challengeCourseId = 5, challengeCourseOrder = 5, challengeCourseType = 5, challengeId = 5, challengeType = 5, challengeName = "3日ログイン", target = 3, rewards = { new Reward { rewardType = 2, rewardValue = 3, rewardNum = 100 } } },
-			new ChallengeDef { challengeCourseId = 6, challengeCourseOrder = 6, challengeCourseType = 2, challengeId = 6, challengeType = 6, challengeName = "VSで1勝", challengeLink = "VS", rewards = { new Reward { rewardType = 2, rewardValue = 11001, rewardNum = 10 } } },
+			new ChallengeDef { challengeCourseId = 6, challengeCourseOrder = 6, challengeCourseType = 2, challengeId = 6, challengeType = 6, challengeName = "VSで1勝", challengeLink = "VS", rewards = { new Reward { rewardType = 2, rewardValue = 5001, rewardNum = 10 } } },
 		};
 		public int VsSeq { get; set; } = 1;
 		public DateTime VsBegin { get; set; } = Always;
 		public DateTime VsEnd { get; set; } = Never;
 		public List<VsData> VsDatas { get; set; } = new List<VsData>
 		{
-			new VsData { id = 1, bp = 1, round = 5, begin = Always, end = Never, charaId = 1, coinId = 11001, rounds = { 0, 10, 20, 30, 50 }, words = { new VsWord { charaId = 1, type = 1, word = "勝負だ！<>かかってこい！" } } },
+			new VsData { id = 1, bp = 1, round = 5, begin = Always, end = Never, charaId = 1, coinId = 5001, rounds = { 0, 10, 20, 30, 50 }, words = { new VsWord { charaId = 1, type = 1, word = "勝負だ！<>かかってこい！" } } },
 		};
 		public List<TagRoom> TagRooms { get; set; } = new List<TagRoom>();
 		public Prices Prices { get; set; } = new Prices();
@@ -522,7 +534,7 @@ namespace GameServer
 			}
 			foreach (var c in StarterCurrency)
 			{
-				fresh.currency[c.Key] = c.Value;
+				fresh.AddCur(c.Key, c.Value);
 			}
 			fresh.stamina_point = MaxSp(fresh);
 			fresh.battle_point = MaxBp(fresh);

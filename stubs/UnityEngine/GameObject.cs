@@ -118,9 +118,14 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
+		// The scene and prefab tables add by name: a game component they place is held there (see GetComponent).
 		public Component AddComponent(string className)
 		{
 			Type type = World.FindType(className);
+			if (type != null && World.building > 0 && !Placeholder.Ngui(type))
+			{
+				Placeholder.Placed.Add(type);
+			}
 			return type == null ? null : AddComponent(type);
 		}
 
@@ -133,7 +138,8 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			if (!asset || !Placeholder.Makes(type))
+			// a game component that a table places is on the objects it is placed on, and no blank one elsewhere
+			if (!asset || !Placeholder.Makes(type) || Placeholder.Placed.Contains(type))
 			{
 				return null;
 			}

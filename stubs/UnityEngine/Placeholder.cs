@@ -10,6 +10,8 @@ namespace UnityEngine
 	internal static class Placeholder
 	{
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+		// The game's components that a scene or prefab table places (a panel's driver): not made blank where it does not.
+		internal static readonly HashSet<Type> Placed = new HashSet<Type>();
 
 		internal static bool Makes(Type type)
 		{
@@ -35,14 +37,14 @@ namespace UnityEngine
 		internal static void Fill(Component c, int depth)
 		{
 			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object"; only what a
-			// widget draws with (atlas, font, material, texture) is a blank asset.
+			// widget draws with (atlas, font, material, texture) is a blank asset, and a scroll view's scroll bar a blank child.
 			bool ngui = Ngui(c.GetType());
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly || f.GetValue(c) != null
-						|| ngui && !Drawn(f.FieldType))
+						|| ngui && !Drawn(f.FieldType) && f.FieldType.Name != "UIScrollBar")
 					{
 						continue;
 					}
@@ -58,7 +60,7 @@ namespace UnityEngine
 					{
 						value = Child(c.transform, f.Name).transform;
 					}
-					else if (ngui)
+					else if (ngui && Drawn(f.FieldType))
 					{
 						value = Asset(f.FieldType, f.Name);
 					}
@@ -119,7 +121,7 @@ namespace UnityEngine
 		}
 
 		// NGUI's own components (global UI*, Tween*, Spring*).
-		static bool Ngui(Type type)
+		internal static bool Ngui(Type type)
 		{
 			return type.Namespace == null && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("Spring"));
 		}

@@ -15,6 +15,7 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false, AutomaticDecompression = DecompressionMethods.All });
+		static int s_Loading;
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		readonly Task m_Task;
 		byte[] m_Bytes;
@@ -39,6 +40,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			Interlocked.Increment(ref s_Loading);
 			m_Task = Task.Run(() => Load(postData, headers, m_Cancel.Token));
 		}
 
@@ -53,6 +55,7 @@ namespace UnityEngine
 			}
 			else
 			{
+				Interlocked.Increment(ref s_Loading);
 				m_Task = Task.Run(async () =>
 				{
 					await Load(null, null, m_Cancel.Token);
@@ -133,6 +136,16 @@ namespace UnityEngine
 			{
 				m_Error = e is OperationCanceledException ? "Aborted" : e.Message;
 			}
+			finally
+			{
+				Interlocked.Decrement(ref s_Loading);
+			}
+		}
+
+		// Downloads not yet done (the World is busy while there are any).
+		internal static bool Loading
+		{
+			get { return Volatile.Read(ref s_Loading) > 0; }
 		}
 
 		public string url { get; private set; }

@@ -49,7 +49,7 @@ namespace UnityEngine
 
 		public static bool Busy
 		{
-			get { return loads.Count > 0 || coroutines.Exists(c => !c.done && !c.Ready && (c.wait is WWW || c.wait is AsyncOperation)); }
+			get { return loads.Count > 0 || WWW.Loading || coroutines.Exists(c => !c.done && !c.Ready && (c.wait is WWW || c.wait is AsyncOperation)); }
 		}
 
 		public static void Step()

@@ -72,10 +72,14 @@ namespace Sollavo.Lib.Web.Api.User
 			}
 			if (res.friends != null) {
 				WebUtil.friendInfo = res.friends;
+				if (Request.GetUserDataParams.friendListStatus == 2) {	// 申請を受けているフレンド: ホームのバッジ
+					main.ChangeFriendRequestNum();
+				}
 			}
 			if (0 <= res.presentCount) {
 				WebUtil.present_box_info.buf_count_all = WebUtil.present_box_info.count_all;
 				WebUtil.present_box_info.count_all = res.presentCount;
+				main.ChangePresentBoxNum();
 			}
 			if (res.challenges != null) {
 				Sollavo.Lib.Web.Api.Challenge.Response.challenges = res.challenges;
