@@ -41,7 +41,7 @@ namespace GameServer
 			Route("/Info/GlobalBanner", call => D("banner_info", Banners(call.Int("banner_type"))), true);
 			Route("/Info/Banner", call => D("banner_info", Banners(1).Concat(Banners(2))), true);
 			Route("/Info/Maintenance", call => D("maintenance_flag", Maintenance != 0 ? s.MaintenanceFlag : 0, "maintenance_message", s.MaintenanceMessage, "banner_info", Banners(4)), true);
-			Route("/Info/Announce", call => D("announce_info", s.Announces.Where(a => State.Now(a.announce_begin, a.announce_end))
+			Route("/Info/Announce", call => D("announce_info", s.Announces.Where(a => a.announce_begin <= DateTime.Now && DateTime.Now < a.announce_end)
 				.OrderByDescending(a => a.announce_begin).Skip(call.Int("offset")).Take(call.Int("limit", 10))), true);
 			Route("/Info/DisableList", call => D("disable_list", s.DisableList), true);
 			Route("/Info/Campaign", call => D("campaigns", s.Campaigns.Where(c => State.Now(c.campaign_begin, c.campaign_end))), true);
@@ -272,7 +272,7 @@ namespace GameServer
 			});
 		}
 
-		// A banner is up from its begin until its end, as the client reads it (one without an end is not shown).
+		// A banner (as an announcement) is up from its begin until its end, as the client reads it (one without an end is not shown).
 		IEnumerable<Banner> Banners(int type)
 		{
 			return State.Banners.Where(b => b.banner_type == type && b.banner_begin <= DateTime.Now && DateTime.Now < b.banner_end).OrderBy(b => b.banner_order);
