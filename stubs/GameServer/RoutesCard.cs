@@ -7,7 +7,7 @@ namespace GameServer
 {
 	public sealed partial class Server
 	{
-		const int PresentPage = 10, RoadGrids = State.RoadGrids, RoadMapsPerRoad = State.RoadMapsPerRoad;
+		const int PresentPage = 10;
 
 		void RegisterCards()
 		{
@@ -213,14 +213,14 @@ namespace GameServer
 			Route("/BattleRoad/Character", call => D("progress_list", s.Master["character_type"].Select(r => r.I("character_type")).Select(c => new
 			{
 				character_type = c, hp_clear = Cleared(call.User, c, 2), atk_clear = Cleared(call.User, c, 3), def_clear = Cleared(call.User, c, 4),
-				fighter_rank = State.RoadRank(call.User, c), max_rank = 1 + 3 * RoadMapsPerRoad, is_lock = !Characters(call.User).Contains(c),
+				fighter_rank = s.RoadRank(call.User, c), max_rank = s.Maps(c).Count, is_lock = !Characters(call.User).Contains(c),
 			})));
 			Route("/BattleRoad/Map", call => D("map_list", State.Maps(call.Int("character_type")).Select(m => MapInfo(call.User, m))));
 			Route("/BattleRoad/MapDepend", call =>
 			{
 				User u = call.User;
 				int map = call.Int("map_id");
-				if (!State.Maps(map / 100).Contains(map) || u.road_maps.Contains(map) || !MapOpenable(u, map))
+				if (!s.Maps(map / 100).Contains(map) || u.road_maps.Contains(map) || !MapOpenable(u, map))
 				{
 					return Error(999);
 				}
@@ -233,48 +233,56 @@ namespace GameServer
 				u.road_maps.Add(map);
 				return null;
 			});
-			Route("/BattleRoad/Grid", call => D("grid_list", Grids(call.User, call.Int("map_id")), "complete_reward_type", 2, "complete_reward_id", 1, "complete_reward_num", 5));
+			Route("/BattleRoad/Grid", call =>
+			{
+				Row m = s.MapRow(call.Int("map_id"));
+				return m == null ? Error(999) : D("grid_list", Grids(call.User, call.Int("map_id")), "complete_reward_type", m.I("reward_type"),
+					"complete_reward_id", m.L("reward_id"), "complete_reward_num", m.I("reward_num"));
+			});
+			// The client names a grid by its number on the map (grid_no), in grid_id and in open_id_list.
 			Route("/BattleRoad/GridUnlock", call =>
 			{
 				User u = call.User;
 				int map = call.Int("map_id");
-				long grid = call.Long("grid_id");
-				int no = (int)(grid - map * 100L);
-				if (!MapUnlocked(u, map) || no < 1 || no > RoadGrids || u.road_grids.Contains(grid) || (no > 1 && !u.road_grids.Contains(grid - 1)))
+				Row grid = s.GridRows(map).Find(g => g.I("grid_no") == call.Int("grid_id"));
+				if (!MapUnlocked(u, map) || grid == null || Open(u, map, grid.I("grid_no")) || (grid.I("before_grid_no") > 0 && !Open(u, map, grid.I("before_grid_no"))))
 				{
 					return Error(999);
 				}
-				if (u.Cur(2) < GridCost(map, no))
+				if (u.Cur(grid.I("currency_id")) < grid.I("currency_num"))
 				{
 					return Error(999);
 				}
-				u.AddCur(2, -GridCost(map, no));
+				u.AddCur(grid.I("currency_id"), -grid.I("currency_num"));
 				return D("grid_list", Grids(u, map), "is_complete", OpenGrid(u, map, grid));
 			});
+			// All closed grids for their costs, or for the gems the client shows: as many as the map's number.
 			Route("/BattleRoad/MapAllOpen", call =>
 			{
 				User u = call.User;
 				int map = call.Int("map_id");
 				bool gem = call.Int("map_open_by_gem") != 0;
-				var closed = Enumerable.Range(1, RoadGrids).Where(n => !u.road_grids.Contains(map * 100L + n)).ToList();
-				int cost = gem ? closed.Count * s.Prices.road_grid_gem : closed.Sum(n => GridCost(map, n));
+				var closed = s.GridRows(map).Where(g => !Open(u, map, g.I("grid_no"))).ToList();
+				var cost = gem ? new Dictionary<int, int> { { 1, map % 10 } }
+					: closed.GroupBy(g => g.I("currency_id")).ToDictionary(c => c.Key, c => c.Sum(g => g.I("currency_num")));
 				if (!MapUnlocked(u, map) || closed.Count == 0)
 				{
 					return Error(999);
 				}
-				if (u.Cur(gem ? 1 : 2) < cost)
+				if (cost.Any(c => u.Cur(c.Key) < c.Value))
 				{
 					return Error(gem ? 431 : 999);
 				}
-				u.AddCur(gem ? 1 : 2, -cost);
+				cost.ToList().ForEach(c => u.AddCur(c.Key, -c.Value));
 				bool complete = false;
-				closed.ForEach(n => complete = OpenGrid(u, map, map * 100L + n));
-				return D("open_id_list", closed.Select(n => map * 100 + n), "is_complete", complete);
+				closed.ForEach(g => complete = OpenGrid(u, map, g));
+				return D("open_id_list", closed.Select(g => g.I("grid_no")), "is_complete", complete);
 			});
-			Route("/BattleRoad/CompleteBonusList", call => D("map_list", s.Master["character_type"].SelectMany(r => State.Maps(r.I("character_type"))).Select(m => new
+			Route("/BattleRoad/CompleteBonusList", call => D("map_list", s.Master["character_type"].SelectMany(r => s.Maps(r.I("character_type"))).Select(m => new
 			{
-				map_id = m, character_type = m / 100, road_type = m / 10 % 10, map_no = m % 10, reward_type = 2, reward_id = 1L, reward_num = 5,
-				depend_item_list = Depend(m).Select(d => new { currency_id = d.Key, amount = d.Value }), is_complete = State.Complete(call.User, m),
+				map_id = m, character_type = m / 100, road_type = m / 10 % 10, map_no = m % 10, reward_type = s.MapRow(m).I("reward_type"),
+				reward_id = s.MapRow(m).L("reward_id"), reward_num = s.MapRow(m).I("reward_num"),
+				depend_item_list = Depend(m).Select(d => new { currency_id = d.Key, amount = d.Value }), is_complete = s.Complete(call.User, m),
 			})));
 			Route("/BattleRoad/Bonus", call => D("chara_bonus_list", RoadBonuses(call.Int("user_id") > 0 ? s.ById(call.Int("user_id")) ?? call.User : call.User)));
 		}
@@ -488,14 +496,16 @@ namespace GameServer
 				}));
 		}
 
-		static Dictionary<int, int> Depend(int map)
+		// What opening a map takes (table battle_road_map): an item counted by the client among its type 4 currencies.
+		Dictionary<int, int> Depend(int map)
 		{
-			return map % 100 == 11 ? new Dictionary<int, int>() : new Dictionary<int, int> { { 11001, 10 * (map % 10) } };
+			Row m = State.MapRow(map);
+			return m == null || m.I("depend_currency_id") == 0 ? new Dictionary<int, int>() : new Dictionary<int, int> { { m.I("depend_currency_id"), m.I("depend_amount") } };
 		}
 
-		static int GridCost(int map, int no)
+		static bool Open(User u, int map, int grid_no)
 		{
-			return 100 * (map % 10) * no;
+			return u.road_grids.Contains(map * 100L + grid_no);
 		}
 
 		bool MapUnlocked(User u, int map)
@@ -515,57 +525,65 @@ namespace GameServer
 
 		object MapInfo(User u, int m)
 		{
+			Row map = State.MapRow(m);
 			return new
 			{
-				map_id = m, map_title = "", road_type = m / 10 % 10, map_no = m % 10,
-				open_count = Enumerable.Range(1, RoadGrids).Count(n => u.road_grids.Contains(m * 100L + n)), max_count = RoadGrids,
+				map_id = m, map_title = map.S("map_title"), road_type = m / 10 % 10, map_no = m % 10,
+				open_count = State.GridRows(m).Count(g => Open(u, m, g.I("grid_no"))), max_count = State.GridRows(m).Count,
 				is_lock = !MapUnlocked(u, m), depend_item = Depend(m).Select(d => new { currency_id = d.Key, amount = d.Value }),
-				reward_type = 2, reward_id = 1L, reward_num = 5,
+				reward_type = map.I("reward_type"), reward_id = map.L("reward_id"), reward_num = map.I("reward_num"),
 			};
+		}
+
+		// A grid's reward of type 3 raises a status of the map's character: reward_id is character * 100 + the status (1 HP, 2 ATK, 3 DEF, 4 CRI, 8 arts).
+		static long GridReward(int map, Row g)
+		{
+			return g.I("reward_type") == 3 ? map / 100 * 100L + g.I("reward_id") : g.L("reward_id");
 		}
 
 		IEnumerable<object> Grids(User u, int map)
 		{
-			return Enumerable.Range(1, RoadGrids).Select(n => new
+			return State.GridRows(map).Select(g => new
 			{
-				grid_id = map * 100L + n, grid_no = n, before_grid_no = n - 1, is_open = u.road_grids.Contains(map * 100L + n), pos_x = 120 * n, pos_y = n % 2 * 80,
-				currency_id = 2, currency_num = GridCost(map, n), reward_type = n == RoadGrids ? 2 : 0, reward_id = n == RoadGrids ? 1L : 0, reward_num = n == RoadGrids ? 1 : 0,
-				is_great = n == RoadGrids,
+				grid_id = map * 100L + g.I("grid_no"), grid_no = g.I("grid_no"), before_grid_no = g.I("before_grid_no"), is_open = Open(u, map, g.I("grid_no")),
+				pos_x = g.I("pos_x"), pos_y = g.I("pos_y"), currency_id = g.I("currency_id"), currency_num = g.I("currency_num"),
+				reward_type = g.I("reward_type"), reward_id = GridReward(map, g), reward_num = g.I("reward_num"), is_great = g.I("is_great") != 0,
 			});
 		}
 
-		// Opens a grid (the last one gives a gem, completing the map five more); tells whether the map is complete.
-		bool OpenGrid(User u, int map, long grid)
+		// Opens a grid, giving its card or currency reward (completing the map, the map's reward to the presents); tells whether the map is complete.
+		bool OpenGrid(User u, int map, Row grid)
 		{
-			u.road_grids.Add(grid);
-			if (grid % 100 == RoadGrids)
+			u.road_grids.Add(map * 100L + grid.I("grid_no"));
+			if (grid.I("reward_type") != 3)
 			{
-				State.Give(u, 2, 1, 1, "ラボ報酬");
+				State.Give(u, grid.I("reward_type"), grid.L("reward_id"), grid.I("reward_num"), "ラボ報酬");
 			}
 			bool complete = State.Complete(u, map);
 			if (complete)
 			{
-				State.Give(u, 2, 1, 5, "ラボ完成報酬", true);
+				Row m = State.MapRow(map);
+				State.Give(u, m.I("reward_type"), m.L("reward_id"), m.I("reward_num"), "ラボ完成報酬", true);
 			}
 			return complete;
 		}
 
-		// Each open grid of a road adds to its status (HP 20, ATK and DEF 10 per map number); base grids add critical.
+		// The status rewards of a character's open grids (type 3); the combo skills' levels grow with the fighter rank.
 		public List<RoadBonus> RoadBonuses(User u)
 		{
 			return Characters(u).OrderBy(c => c).Select(c =>
 			{
-				int Sum(int road, int per) => u.road_grids.Where(g => g / 10000 == c && g / 1000 % 10 == road).Sum(g => per * (int)(g / 100 % 10));
+				int Sum(int status) => u.road_grids.Where(g => g / 10000 == c).Select(g => State.GridRows((int)(g / 100)).Find(r => r.I("grid_no") == g % 100))
+					.Where(r => r != null && r.I("reward_type") == 3 && r.I("reward_id") == status).Sum(r => r.I("reward_num"));
 				int rank = State.RoadRank(u, c);
 				return new RoadBonus
 				{
-					character_type = c, HpBonus = Sum(2, 20), AtkBonus = Sum(3, 10), DefBonus = Sum(4, 10), CriBonus = Sum(1, 1),
+					character_type = c, HpBonus = Sum(1), AtkBonus = Sum(2), DefBonus = Sum(3), CriBonus = Sum(4), ArtsAdd = Sum(8),
 					CsLevel1 = 1 + rank / 3, CsLevel2 = 1 + rank / 4, CsLevel3 = 1 + rank / 5,
 				};
 			}).ToList();
 		}
 	}
-
 	public sealed class RoadBonus
 	{
 		public int character_type { get; set; }

@@ -8,7 +8,7 @@ namespace GameServer
 {
 	public sealed partial class State
 	{
-		public const int SpSeconds = 300, BpSeconds = 60, RankMax = 5, RoadGrids = 6, RoadMapsPerRoad = 3;
+		public const int SpSeconds = 300, BpSeconds = 60, RankMax = 5;
 
 		public Row CardRow(long card_id)
 		{
@@ -282,26 +282,29 @@ namespace GameServer
 				&& (c.challengeCourseEnd == DateTime.MinValue || now < c.challengeCourseEnd)).OrderBy(c => c.challengeCourseOrder).ToList();
 		}
 
-		// The lab: map_id = character * 100 + road * 10 + map_no (road 1 base, 2 HP, 3 ATK, 4 DEF); grid_id = map_id * 100 + grid_no.
-		public static List<int> Maps(int chara)
+		// The lab: map_id = character * 100 + road * 10 + map_no (road 1 base, 2 HP, 3 ATK, 4 DEF), each character's maps those of
+		// table battle_road_map and their grids those of battle_road_grid; an open grid is kept as map_id * 100 + grid_no.
+		public List<int> Maps(int chara)
 		{
-			var maps = new List<int> { chara * 100 + 11 };
-			for (int road = 2; road <= 4; road++)
-			{
-				for (int no = 1; no <= RoadMapsPerRoad; no++)
-				{
-					maps.Add(chara * 100 + road * 10 + no);
-				}
-			}
-			return maps;
+			return Master["battle_road_map"].Select(r => chara * 100 + r.I("road_type") * 10 + r.I("map_no")).ToList();
 		}
 
-		public static bool Complete(User u, int map)
+		public Row MapRow(int map)
 		{
-			return Enumerable.Range(1, RoadGrids).All(n => u.road_grids.Contains(map * 100L + n));
+			return Master.Find("battle_road_map", r => r.I("road_type") == map / 10 % 10 && r.I("map_no") == map % 10);
 		}
 
-		public static int RoadRank(User u, int chara)
+		public List<Row> GridRows(int map)
+		{
+			return Master["battle_road_grid"].Where(r => r.I("road_type") == map / 10 % 10 && r.I("map_no") == map % 10).OrderBy(r => r.I("grid_no")).ToList();
+		}
+
+		public bool Complete(User u, int map)
+		{
+			return GridRows(map).All(g => u.road_grids.Contains(map * 100L + g.I("grid_no")));
+		}
+
+		public int RoadRank(User u, int chara)
 		{
 			return Maps(chara).Count(m => Complete(u, m));
 		}

@@ -362,7 +362,6 @@ namespace GameServer
 		public int recover_bp { get; set; } = 5;
 		public int extra_storage { get; set; } = 5;
 		public int extra_friend { get; set; } = 5;
-		public int road_grid_gem { get; set; } = 1;
 		public int greet_fp { get; set; } = 10;
 	}
 
