@@ -96,8 +96,8 @@ namespace GameServer
 					isSelect = g.Key == select,
 					gachas = g.Select(x => new
 					{
-						x.gachaId, x.gachaStandId, stock = Stock(u, x), gachaRoundMin = 1, gachaRoundMax = 1, x.paymentType, x.paymentValue, x.paymentAmount,
-						buyButtonMessage = x.buyButtonMessage ?? "", gachaRound = 1, gachaChallengeStatus = ChallengeStatus(u, x), gachaChallengeEnd = "",
+						x.gachaId, x.gachaStandId, stock = Stock(u, x), gachaRoundMin = x.count, gachaRoundMax = x.count, x.paymentType, x.paymentValue, x.paymentAmount,
+						buyButtonMessage = x.buyButtonMessage ?? "", gachaRound = x.count, gachaChallengeStatus = ChallengeStatus(u, x), gachaChallengeEnd = "",
 						challenge = u.gacha_pending.TryGetValue(x.gachaId, out List<int> p) ? p.Select(id => GachaCard(s.CardRow(id))) : Enumerable.Empty<object>(),
 					}),
 				}));
@@ -433,14 +433,15 @@ namespace GameServer
 			}
 		}
 
-		// A draw takes the price and gives count cards (a challenge gacha keeps them to buy by GachaChallengeBuy).
+		// A draw of the gacha's round (count cards, the client sends it as gacha_round) takes the price and gives the cards (a challenge gacha keeps them to buy by GachaChallengeBuy).
 		object Draw(Call call, bool challenge)
 		{
 			State s = State;
 			User u = call.User;
 			GachaDef g = s.Gachas.Find(x => x.gachaId == call.Int("gacha_id") && x.gachaStandId == call.Int("gacha_stand_id"))
 				?? s.Gachas.Find(x => x.gachaId == call.Int("gacha_id"));
-			if (g == null || (g.tutorial && u.game_step >= 99) || Stock(u, g) == 0 || (challenge != (g.paymentType == 4)) || u.gacha_pending.ContainsKey(g.gachaId))
+			if (g == null || (g.tutorial && u.game_step >= 99) || Stock(u, g) == 0 || (challenge != (g.paymentType == 4)) || u.gacha_pending.ContainsKey(g.gachaId)
+				|| call.Int("gacha_round") != g.count)
 			{
 				return Error(999);
 			}

@@ -1,6 +1,7 @@
 // Stand-in of the game's server: an HttpListener on 127.0.0.1 answering each API path the client posts to, from the in-memory State.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -137,6 +138,12 @@ namespace GameServer
 			{
 				if (!routes.TryGetValue(path, out Handler handler))
 				{
+					// a gacha stand's poster: its art is missing, an empty image stands in
+					if (State.Gachas.Exists(g => (g.bannerImage ?? "").Split(',').Any(n => path == "/Image/Poster/" + n + ".png")))
+					{
+						context.Response.Close();
+						return;
+					}
 					if (!path.StartsWith("/Image/"))
 					{
 						Console.Error.WriteLine("server: no answer for " + path);
