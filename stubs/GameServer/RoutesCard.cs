@@ -169,7 +169,7 @@ namespace GameServer
 				User u = call.User;
 				if (u.extra_card_num >= 150)
 				{
-					return Error(999);
+					return Error(404);
 				}
 				if (!Pay(u, s.Prices.extra_storage))
 				{
