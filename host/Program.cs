@@ -22,6 +22,8 @@ public static class Program
 		}
 		Scenes.Register();
 		var server = new GameServer.Server(state).Start();
+		// The store's catalogue: the gem products that the game's server lists, at their prices.
+		server.State.Products.ForEach(p => FennefenStoreKit.SetProductPrice(p.product_id, p.price));
 		GameSetting.serverURL = server.Url;
 		Console.Error.WriteLine("game server: " + server.Url);
 		Runner.InFlight.Clear();
