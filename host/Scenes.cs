@@ -105,6 +105,7 @@ public static class Scenes
 			{
 				new[] { "MenuObject", "OtherMenu" },
 				new[] { "UI Root (Ohter)" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/ButtonCardLibrary", "OnButtonCardLibrary>MenuObject" },
 			}
 		},
 		{
@@ -168,6 +169,9 @@ public static class Scenes
 			{
 				new[] { "CardViewerObject", "CardLibraryViewer" },
 				new[] { "UI Root (CardViewer)" },
+				new[] { "UI Root (CardViewer)/Back(cardViewer)/Panel_Chara", "UISprite" },
+				new[] { "UI Root (CardViewer)/Back(cardViewer)/charaName", "UISprite" },
+				new[] { "UI Root (CardViewer)/Panel(Menu00)/gridCharaFace" },
 			}
 		},
 		{

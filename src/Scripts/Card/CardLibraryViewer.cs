@@ -26,6 +26,9 @@ public class CardLibraryViewer : MonoBehaviour {
 	/// </summary>
 	void InitMenu()
 	{
+		// キャラクター画像のアセットバンドル読み込み
+		Menu.LoadAssetBundle();
+
 		// アンカー取得
 		GameObject objectAnchor = main.Find("Anchor(Menu)",	"UI Root (2D)");
 
