@@ -1,4 +1,4 @@
-// The start: registers the scene table, starts the stand-in game server on a free loopback port, points the game's
+// The start: registers the scene and prefab tables, starts the stand-in game server on a free loopback port, points the game's
 // server setting at it, loads the first scene and hands standard input to the runner.
 // Settings: GAME_SERVER_STATE names a JSON file that the server's state is read from when it is there and written
 // back to at the end (a returning player; a second run logs the same user in),
@@ -21,6 +21,7 @@ public static class Program
 			World.ResourceRoots.Add(Path.Combine(root, "src"));
 		}
 		Scenes.Register();
+		Prefabs.Register();
 		var server = new GameServer.Server(state).Start();
 		// The store's catalogue: the gem products that the game's server lists, at their prices.
 		server.State.Products.ForEach(p => FennefenStoreKit.SetProductPrice(p.product_id, p.price));
