@@ -585,6 +585,7 @@ namespace GameServer
 			}).ToList();
 		}
 	}
+
 	public sealed class RoadBonus
 	{
 		public int character_type { get; set; }
