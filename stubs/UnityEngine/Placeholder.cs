@@ -39,6 +39,11 @@ namespace UnityEngine
 			// NGUI's own components (global UI*, Tween*, Spring*) keep theirs: null there means "this object"; only what a
 			// widget draws with (atlas, font, material, texture) is a blank asset, and a scroll view's scroll bar a blank child.
 			bool ngui = Ngui(c.GetType());
+			// An animation's clips are the tables' (AddClip): a blank default clip would play over the code's.
+			if (c is Animation)
+			{
+				return;
+			}
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -48,13 +53,13 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					// A field Prefab<Name> holds a prefab named after its component type or <Name>: the code finds the copies
-					// TutorialMain(Clone) of PrefabTutorial and CharacterEventManagerMain(Clone) of PrefabCharacterEventManagerMain.
+					// A field Prefab<Name> holds a prefab (not live) named after its component type or <Name>: the code finds the
+					// copies TutorialMain(Clone) of PrefabTutorial and CharacterEventManagerMain(Clone) of PrefabCharacterEventManagerMain.
 					string name = !f.Name.StartsWith("Prefab") ? f.Name : f.FieldType == typeof(GameObject) ? f.Name.Substring(6) : f.FieldType.Name;
 					Object value = null;
 					if (f.FieldType == typeof(GameObject))
 					{
-						value = Child(c.transform, name);
+						value = f.Name.StartsWith("Prefab") ? Asset(f.FieldType, name) : Child(c.transform, name);
 					}
 					else if (f.FieldType == typeof(Transform))
 					{
@@ -63,6 +68,10 @@ namespace UnityEngine
 					else if (ngui && Drawn(f.FieldType))
 					{
 						value = Asset(f.FieldType, f.Name);
+					}
+					else if (Makes(f.FieldType) && f.Name.StartsWith("Prefab"))
+					{
+						value = Asset(f.FieldType, name);
 					}
 					else if (Makes(f.FieldType) && depth < 2)
 					{
@@ -134,10 +143,17 @@ namespace UnityEngine
 			{
 				if (type == typeof(GameObject) || type == typeof(Object))
 				{
+					// A prefab: not live; its content, where the prefab table holds it, built as a scene's is.
 					GameObject prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 					prefab.asset = true;
+					prefab.prefab = true;
 					World.objects.Remove(prefab);
-					found = prefab;
+					assets[key] = prefab;
+					if (World.Prefabs.TryGetValue(path, out Action<GameObject> build))
+					{
+						World.Build(() => build(prefab));
+					}
+					return prefab;
 				}
 				else if (Makes(type))
 				{
