@@ -12,12 +12,6 @@ public class HomeTest
 	const string Presents = "\"presents\":[{\"user_present_id\":1,\"present_type\":2,\"present_desc\":\"お詫び\",\"show_begin\":\"2020-01-01 00:00:00\",\"target_id\":1,\"target_value\":5},"
 		+ "{\"user_present_id\":2,\"present_type\":2,\"present_desc\":\"ゼニー\",\"show_begin\":\"2020-01-01 00:00:00\",\"target_id\":2,\"target_value\":500}]";
 
-	// Each test starts as the program does: the home screen's menu state is the main menu, whatever a test before left.
-	public HomeTest()
-	{
-		main.state = (int)main.MAINSTATE.MAIN;
-	}
-
 	static string Text(string path)
 	{
 		return Runner.Find(path).GetComponent<UILabel>().text;
