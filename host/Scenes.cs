@@ -265,8 +265,12 @@ public static class Scenes
 		},
 	};
 
+	// The game's components that the code adds itself where they are missing (main.OnButtonPresentBox): none blank elsewhere.
+	static readonly string[] AddedByCode = { "PresentBox" };
+
 	public static void Register()
 	{
+		World.AddedByCode.UnionWith(AddedByCode);
 		foreach (KeyValuePair<string, string[][]> scene in Table)
 		{
 			World.Scenes[scene.Key] = () => Build(scene.Value);

@@ -120,14 +120,9 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		// The scene and prefab tables add by name: a game component they place is held there (see GetComponent).
 		public Component AddComponent(string className)
 		{
 			Type type = World.FindType(className);
-			if (type != null && World.building > 0 && !Placeholder.Ngui(type))
-			{
-				Placeholder.Placed.Add(type);
-			}
 			return type == null ? null : AddComponent(type);
 		}
 
@@ -140,8 +135,8 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			// a game component that a table places is on the objects it is placed on, and no blank one elsewhere
-			if (!asset || !Placeholder.Makes(type) || Placeholder.Placed.Contains(type))
+			// no blank one of a component that the code adds itself where it is missing
+			if (!asset || !Placeholder.Makes(type) || World.AddedByCode.Contains(type.FullName))
 			{
 				return null;
 			}

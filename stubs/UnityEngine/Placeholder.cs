@@ -10,8 +10,6 @@ namespace UnityEngine
 	internal static class Placeholder
 	{
 		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-		// The game's components that a scene or prefab table places (a panel's driver): not made blank where it does not.
-		internal static readonly HashSet<Type> Placed = new HashSet<Type>();
 
 		internal static bool Makes(Type type)
 		{
@@ -130,7 +128,7 @@ namespace UnityEngine
 		}
 
 		// NGUI's own components (global UI*, Tween*, Spring*).
-		internal static bool Ngui(Type type)
+		static bool Ngui(Type type)
 		{
 			return type.Namespace == null && (type.Name.StartsWith("UI") || type.Name.StartsWith("Tween") || type.Name.StartsWith("Spring"));
 		}

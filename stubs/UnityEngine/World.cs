@@ -13,6 +13,9 @@ namespace UnityEngine
 		// The prefab table: a prefab's name or Resources path → what builds its content under the given root.
 		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
 		public static readonly List<string> ResourceRoots = new List<string>();
+		// The game's components that its code adds itself where they are missing ("get, else add"): a scene or prefab
+		// holds none of them but where the table places one, so no blank one is made (the host names them).
+		public static readonly HashSet<string> AddedByCode = new HashSet<string>();
 		public static string OpenedURL;
 		public static bool QuitRequested;
 
