@@ -136,6 +136,11 @@ public static class Scenes
 			"Versus", new[]
 			{
 				new[] { "VersusRoot" },
+				new[] { "VersusRoot/!Panel(Dialog_Deck_Detail)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_Confirmation)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_HighScore)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_RankUP)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_Reward)" },
 			}
 		},
 		{

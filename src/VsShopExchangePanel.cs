@@ -64,11 +64,11 @@ namespace EvleRex {
 
 			//交換可能回数を持っているかどうか
 			if( ShopItemData.ExistsStock(1) == false || 
-				UserData.getUserCurrencyNumByCurrencyId( 11001 ) < ShopItemData.PaymentAmount ) {
+				UserData.getUserCurrencyNumByCurrencyId( VsShopPanel.VS_CURRENCY_ID ) < ShopItemData.PaymentAmount ) {
 
 						transform.FindChild("Button_Ok").gameObject.SetActive(false);
 						transform.FindChild("Button_Off").gameObject.SetActive(true);
-					main.SetLabelText("Label"  , string.Format( MasterMessage.GetMessage(MasterMessage.Situation.Versus,"SHOP_BUY_CONFIRM_SHORTAGE") , ShopItemData.PaymentAmount-UserData.getUserCurrencyNumByCurrencyId( 11001 ) ), this.gameObject );
+					main.SetLabelText("Label"  , string.Format( MasterMessage.GetMessage(MasterMessage.Situation.Versus,"SHOP_BUY_CONFIRM_SHORTAGE") , ShopItemData.PaymentAmount-UserData.getUserCurrencyNumByCurrencyId( VsShopPanel.VS_CURRENCY_ID ) ), this.gameObject );
 			}else{
 				transform.FindChild("Button_Ok").gameObject.SetActive(true);
 				transform.FindChild("Button_Off").gameObject.SetActive(false);
@@ -80,8 +80,8 @@ namespace EvleRex {
 			Vector3 b = go.transform.localScale;
 
 			go.transform.localScale = b;
-			main.SetLabelText("Coin/CoinNumNow"  	, UserData.getUserCurrencyNumByCurrencyId( 11001 ).ToString() , this.gameObject );
-			main.SetLabelText("Coin/CoinNumAfter" 	, (UserData.getUserCurrencyNumByCurrencyId( 11001 )-ShopItemData.PaymentAmount).ToString() , this.gameObject );
+			main.SetLabelText("Coin/CoinNumNow"  	, UserData.getUserCurrencyNumByCurrencyId( VsShopPanel.VS_CURRENCY_ID ).ToString() , this.gameObject );
+			main.SetLabelText("Coin/CoinNumAfter" 	, (UserData.getUserCurrencyNumByCurrencyId( VsShopPanel.VS_CURRENCY_ID )-ShopItemData.PaymentAmount).ToString() , this.gameObject );
 
 			// 獲得コインの画像表示
 			go = transform.FindChild("ExchangeContents/CoinImage").gameObject;

@@ -373,13 +373,19 @@ namespace GameServer
 			int day = (days - 1) % 7 + 1;
 			string[] columns = { "mon", "tue", "wed", "thu", "fri", "sat", "sun" };
 			Row reward = s.Master.Find("login_reward", r => r.L("login_reward_id") == sheet.L(columns[day - 1] + "_reward_id")) ?? new Row();
+			// the login bonus campaigns running, given with the day's bonus
+			var campaigns = today ? new List<LoginCampaign>() : s.LoginCampaigns.Where(c => State.Now(c.start_at, c.end_at)).ToList();
 			if (!today)
 			{
 				s.Give(u, reward.I("reward_type"), reward.L("reward_value"), reward.I("reward_num"), "ログインボーナス");
 			}
+			foreach (LoginReward r in campaigns.SelectMany(c => c.reward_list))
+			{
+				s.Give(u, r.reward_type, r.reward_value, r.reward_num, "ログインボーナス");
+			}
 			return D("login_received", today ? 1 : 0, "login_sheet", sheet.I("sheet_id"), "next_login_sheet", sheet.I("next_sheet_id"), "login_num", day,
 				"reward", new { reward_type = reward.I("reward_type"), reward_value = reward.L("reward_value"), reward_num = reward.I("reward_num") },
-				"campaign_list", new object[0]);
+				"campaign_list", campaigns);
 		}
 
 		// A store receipt (base64 of the purchase's JSON, signed by the base64 of its SHA-256): 912 when it does not check, 911 when already used.

@@ -1,6 +1,7 @@
 // The stand-in server's answers for quests (from the master's quest, area, phase and enemy tables), tag rooms, tower, marathon and challenges.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json;
 
@@ -274,7 +275,8 @@ namespace GameServer
 			{
 				return Error(503);
 			}
-			if (s.Sp(u, out _) < area.I("use_stamina_point"))
+			int sp = (int)Math.Ceiling(area.I("use_stamina_point") * CampaignRate(quest, 5));
+			if (s.Sp(u, out _) < sp)
 			{
 				return Error(501);
 			}
@@ -282,7 +284,7 @@ namespace GameServer
 			{
 				return Error(510);
 			}
-			u.stamina_point -= area.I("use_stamina_point");
+			u.stamina_point -= sp;
 			if (area.I("use_currency_id") > 0)
 			{
 				u.AddCur(area.I("use_currency_id"), -area.I("use_currency_num"));
@@ -337,6 +339,13 @@ namespace GameServer
 		}
 
 		// Clear: the area clears when all its battles are won (phase_number), giving their rewards, the area's and its condition rewards.
+		// The rate of the running campaigns of a kind (1 exp, 3 zenny, 4 friend points, 5 SP) on a quest (campaign_option); 1 without one.
+		double CampaignRate(int quest, int kind)
+		{
+			return State.Campaigns.Where(c => c.campaign_kind == kind && c.campaign_option == quest.ToString() && State.Now(c.campaign_begin, c.campaign_end))
+				.Aggregate(1.0, (rate, c) => rate * double.Parse(c.campaign_value, CultureInfo.InvariantCulture));
+		}
+
 		object Clear(Call call)
 		{
 			State s = State;
@@ -358,7 +367,9 @@ namespace GameServer
 				return a;
 			}
 			Row area = s.Master.Find("quest_area", r => r.I("quest_id") == play.quest_id && r.I("area_number") == play.area_number) ?? new Row();
-			int exp = battles.Sum(p => p.exp) + area.I("winning_exp"), zenny = battles.Sum(p => p.zenny) + area.I("winning_zenny"), fp = battles.Sum(p => p.fp) + area.I("winning_fp");
+			int exp = (int)((battles.Sum(p => p.exp) + area.I("winning_exp")) * CampaignRate(play.quest_id, 1));
+			int zenny = (int)((battles.Sum(p => p.zenny) + area.I("winning_zenny")) * CampaignRate(play.quest_id, 3));
+			int fp = (int)((battles.Sum(p => p.fp) + area.I("winning_fp")) * CampaignRate(play.quest_id, 4));
 			var drops = battles.SelectMany(p => p.rewards).ToList();
 			bool first = !AreaCleared(u, play.quest_id, play.area_number);
 			u.areas[key] = 2;

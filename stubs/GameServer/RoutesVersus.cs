@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace GameServer
 {
@@ -44,7 +46,7 @@ namespace GameServer
 			{
 				VsPlay v = call.User.vs;
 				VsData d = s.VsDatas.Find(x => x.id == v.mstVsId);
-				return D("status", v.status, "vsSeq", v.vsSeq, "data", v.status == 0 || d == null ? null : VsDataInfo(d), "result", null, "round", v.round, "point", v.point,
+				return D("status", v.status, "vsSeq", v.vsSeq, "data", v.status == 0 || d == null ? null : VsDataInfo(d), "result", v.result, "round", v.round, "point", v.point,
 					"coins", v.coins.Select(c => new { coinId = c.Key, getAmount = 0, totalAmount = c.Value }));
 			});
 			Route("/Versus/VersusList", call =>
@@ -56,21 +58,25 @@ namespace GameServer
 				}
 				var others = s.Users.Where(x => x != u && x.cards.Count > 0 && x.decks.Count > 0).OrderBy(x => Math.Abs(x.user_level - u.user_level)).ThenBy(x => x.user_id).Take(3).ToList();
 				u.vs.targets = others.Select(x => x.user_id).ToList();
-				return D("targets", others.Select((x, i) => Target(x, i + 1, false)), "challengers", new object[0]);
+				// the challengers: the latest players who beat this one in its defences
+				u.vs.challengers = s.Users.SelectMany(x => x.vs_log).Where(l => l.adversary_user_id == u.user_id && l.win_user_id == l.user_id).Reverse()
+					.Select(l => l.user_id).Distinct().Where(id => !u.vs.targets.Contains(id) && s.ById(id) is User c && c.decks.Count > 0).Take(3).ToList();
+				return D("targets", others.Select((x, i) => Target(x, i + 1, false)), "challengers", u.vs.challengers.Select((id, i) => Target(s.ById(id), i + 1, true)));
 			});
 			Route("/Versus/VersusDuel", call =>
 			{
 				User u = call.User;
 				int n = call.Int("target_number");
-				User t = u.vs.status == 0 || n < 1 || n > u.vs.targets.Count ? null : s.ById(u.vs.targets[n - 1]);
+				bool challenger = call.Int("is_challenger") != 0;
+				List<int> list = challenger ? u.vs.challengers : u.vs.targets;
+				User t = u.vs.status == 0 || n < 1 || n > list.Count ? null : s.ById(list[n - 1]);
 				if (t == null)
 				{
 					return Error(999);
 				}
 				u.vs.status = 3;
 				u.vs.target = t.user_id;
-				// "result" (the battle carried over) is also the common string field that WebUtil.ComData reads: it can only be null.
-				return D("target", Target(t, n, false), "result", null);
+				return D("target", Target(t, n, challenger), "result", u.vs.result);
 			});
 			Route("/Versus/VersusResolve", call =>
 			{
@@ -101,7 +107,8 @@ namespace GameServer
 				{
 					u.vs_streak = 0;
 				}
-				u.vs_log.Add(new VsLog { user_id = u.user_id, adversary_user_id = t.user_id, win_user_id = win ? u.user_id : t.user_id });
+				u.vs_log.Add(new VsLog { user_id = u.user_id, adversary_user_id = t.user_id, win_user_id = win ? u.user_id : t.user_id, max_damage = call.Int("max_damage"), record = Json(call.Get("record")) });
+				v.result = Json(call.Get("result"));
 				bool end = !win || v.round >= d.round;
 				v.status = 1;
 				v.target = 0;
@@ -187,28 +194,38 @@ namespace GameServer
 			});
 			Route("/Ranking/RankingRewardList", call =>
 			{
-				int group = call.Int("ranking_seq") / 10 % 10;
-				Row title = s.Master.Find("ranking_title", r => r.I("ranking_group_type") == (group == 4 ? 1 : group == 3 ? 2 : -1));
-				return D("rankingRewards", new[]
-				{
-					new { rankTop = 1, rankBottom = 1, rankingTitleId = title == null ? 0 : title.I("ranking_title_id"), rewards = new List<Reward> { new Reward { rewardType = 2, rewardValue = 1, rewardNum = 10 } } },
-					new { rankTop = 2, rankBottom = 10, rankingTitleId = 0, rewards = new List<Reward> { new Reward { rewardType = 2, rewardValue = 1, rewardNum = 5 } } },
-					new { rankTop = 11, rankBottom = 100, rankingTitleId = 0, rewards = new List<Reward> { new Reward { rewardType = 2, rewardValue = 1, rewardNum = 1 } } },
-				});
+				// the ranking's rank bands and their rewards (table ranking_reward), by its id, term and group
+				int seq = call.Int("ranking_seq");
+				return D("rankingRewards", s.Master["ranking_reward"].Where(r => r.I("ranking_id") == seq % 10 && r.I("ranking_term_type") == seq / 100 && r.I("ranking_group_type") == seq / 10 % 10)
+					.GroupBy(r => (top: r.I("rank_top"), bottom: r.I("rank_bottom"))).OrderBy(g => g.Key.top).Select(g => new
+					{
+						rankTop = g.Key.top, rankBottom = g.Key.bottom, rankingTitleId = g.Max(r => r.I("ranking_title_id")),
+						rewards = g.Select(r => new Reward { rewardType = r.I("reward_type"), rewardValue = r.L("reward_value"), rewardNum = r.I("reward_num"), isRecommend = r.I("is_recommend") != 0 }).ToList(),
+					}));
 			});
 			Route("/Ranking/RankingHistory", call =>
 			{
+				// the ended terms the player has points in, each with its rank in each group (4 all, 3 prefecture, 1 rival) and the title won there
 				User u = call.User;
-				var past = u.points.Keys.Where(k => k != State.PointKey(int.Parse(k.Split(':')[0]), int.Parse(k.Split(':')[1]), s.VsSeq)).OrderByDescending(k => k.Split(':')[2]).ToList();
-				return D("total", past.Count, "list", past.Skip(call.Int("offset")).Take(HistoryPage).Select(k =>
+				Row arena = s.Master.Find("game_event", r => r.I("game_event_type") == 1) ?? new Row();
+				var past = u.points.Keys.Where(k => k != State.PointKey(int.Parse(k.Split(':')[0]), int.Parse(k.Split(':')[1]), s.VsSeq)).OrderByDescending(k => k.Split(':')[2])
+					.SelectMany(k => new[] { 4, 3, 1 }.Select(g => (k, g))).ToList();
+				return D("total", past.Count, "list", past.Skip(call.Int("offset")).Take(HistoryPage).Select(x =>
 				{
-					string[] p = k.Split(':');
-					Row r = s.Master.Find("ranking", x => x.S("ranking_id") == p[0]) ?? new Row();
-					var ranked = s.Users.Where(x => x.points.TryGetValue(k, out int n) && n > 0).OrderByDescending(x => x.points[k]).ThenBy(x => x.user_id).ToList();
+					string[] p = x.k.Split(':');
+					int id = int.Parse(p[0]), term = int.Parse(p[1]);
+					Row r = s.Master.Find("ranking", y => y.I("ranking_id") == id) ?? new Row();
+					var ranked = s.Users.Where(y => y.points.TryGetValue(x.k, out int n) && n > 0 && (x.g == 4 || (x.g == 3 && y.zip_id == u.zip_id)
+						|| (x.g == 1 && (y == u || u.friends.TryGetValue(y.user_id, out int f) && f == 1)))).OrderByDescending(y => y.points[x.k]).ThenBy(y => y.user_id).ToList();
+					int rank = ranked.IndexOf(u) + 1;
+					DateTime begin = term == 3 ? arena.D("game_event_play_begin") : DateTime.ParseExact(p[2], "yyyyMMdd", null);
+					DateTime end = term == 3 ? arena.D("game_event_play_end") : begin.AddDays(term == 1 ? 7 : 1).AddSeconds(-1);
+					Row title = s.Master.Find("ranking_reward", y => y.I("ranking_id") == id && y.I("ranking_term_type") == term && y.I("ranking_group_type") == x.g
+						&& rank >= y.I("rank_top") && rank <= y.I("rank_bottom") && y.I("ranking_title_id") > 0);
 					return new
 					{
-						group_type = 4, point_type = r.I("ranking_point_type"), point_name = r.S("ranking_point_name"), vs_seq = p[1] == "3" ? int.Parse(p[2]) : 0,
-						begin = p[1] == "3" ? "" : p[2], end = "", rank = ranked.IndexOf(u) + 1, title_id = 0,
+						group_type = x.g, point_type = r.I("ranking_point_type"), point_name = r.S("ranking_point_name"), vs_seq = term == 3 ? int.Parse(p[2]) : 0,
+						begin = begin.ToString("yyyy/MM/dd HH:mm"), end = end.ToString("yyyy/MM/dd HH:mm"), rank, title_id = title == null ? 0 : title.I("ranking_title_id"),
 					};
 				}));
 			});
@@ -308,6 +325,19 @@ namespace GameServer
 			State.Give(u, 2, 3, State.Prices.greet_fp, "エール");
 			State.Give(t, 2, 3, State.Prices.greet_fp, "エール");
 			return true;
+		}
+
+		// A JSON text the client sent (a battle's result or record); null if empty or not JSON.
+		static JsonNode Json(string text)
+		{
+			try
+			{
+				return string.IsNullOrEmpty(text) ? null : JsonNode.Parse(text);
+			}
+			catch (JsonException)
+			{
+				return null;
+			}
 		}
 
 		IEnumerable<VsData> VsDatas()

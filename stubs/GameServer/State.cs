@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 
 namespace GameServer
@@ -85,6 +86,9 @@ namespace GameServer
 		public int won { get; set; }
 		public int target { get; set; }
 		public List<int> targets { get; set; } = new List<int>();
+		public List<int> challengers { get; set; } = new List<int>();
+		// the last battle's result (its damage carries over to the next round), as the client sent it
+		public JsonNode result { get; set; }
 		public Dictionary<int, int> coins { get; set; } = new Dictionary<int, int>();
 	}
 
@@ -93,6 +97,8 @@ namespace GameServer
 		public int user_id { get; set; }
 		public int adversary_user_id { get; set; }
 		public int win_user_id { get; set; }
+		public int max_damage { get; set; }
+		public JsonNode record { get; set; }
 	}
 
 	public sealed class Payment
@@ -246,6 +252,23 @@ namespace GameServer
 		public string campaign_option { get; set; }
 	}
 
+	// a login bonus campaign: its rewards come beside the day's login bonus while it runs
+	public sealed class LoginCampaign
+	{
+		public int campaign_id { get; set; }
+		public string detail { get; set; }
+		public DateTime start_at { get; set; }
+		public DateTime end_at { get; set; }
+		public List<LoginReward> reward_list { get; set; } = new List<LoginReward>();
+	}
+
+	public sealed class LoginReward
+	{
+		public int reward_type { get; set; }
+		public long reward_value { get; set; }
+		public int reward_num { get; set; }
+	}
+
 	public sealed class StrongCampaign
 	{
 		public int id { get; set; }
@@ -397,6 +420,7 @@ namespace GameServer
 		public List<Notice> Notices { get; set; } = new List<Notice>();
 		public List<Campaign> Campaigns { get; set; } = new List<Campaign>();
 		public List<StrongCampaign> StrongCampaigns { get; set; } = new List<StrongCampaign>();
+		public List<LoginCampaign> LoginCampaigns { get; set; } = new List<LoginCampaign>();
 		public List<Disable> DisableList { get; set; } = new List<Disable>();
 		public List<Poster> Posters { get; set; } = new List<Poster>();
 		public List<Product> Products { get; set; } = new List<Product>
@@ -428,7 +452,7 @@ namespace GameServer
 		public DateTime VsEnd { get; set; } = Never;
 		public List<VsData> VsDatas { get; set; } = new List<VsData>
 		{
-			new VsData { id = 1, bp = 1, round = 5, begin = Always, end = Never, charaId = 1, coinId = 11001, rounds = { 0, 10, 20, 30, 50 }, words = { new VsWord { charaId = 1, type = 1, word = "勝負だ！<>かかってこい！" } } },
+			new VsData { id = 1, bp = 1, round = 5, begin = Always, end = Never, charaId = 1, coinId = 5001, rounds = { 0, 10, 20, 30, 50 }, words = { new VsWord { charaId = 1, type = 1, word = "勝負だ！<>かかってこい！" } } },
 		};
 		public List<TagRoom> TagRooms { get; set; } = new List<TagRoom>();
 		public Prices Prices { get; set; } = new Prices();

@@ -866,7 +866,7 @@ public class WebUtil : MonoBehaviour
 
 	public class ComData : JsonData{
 		public DateTime datetime;
-		public string result;
+		public object result;		// "success"/"error", or an API's own result (the versus battle's)
 		public int code;
 		public string client_version;
 		public string resource_version;

@@ -7,7 +7,7 @@ namespace EvleRex {
 		// ショップ
 		public const int SHOP_ID = 1000;
 		// バトルコイン
-		public const int VS_CURRENCY_ID = 11001;
+		public const int VS_CURRENCY_ID = 5001;
 		// 無限在庫の印
 		public const int STOK_INFINITY = -999;
 		
