@@ -71,6 +71,8 @@ public static class Scenes
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonDetail", "MarathonDetailPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShop", "MarathonShopPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange", "MarathonShopExchangePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange/ExchangeContents/Item/CardFace" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange/ExchangeContents/Item/Currency" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchangeResult", "MarathonShopExchangeResultPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonEpisode", "MarathonEpisodePanel" },
 				new[] { "UIRootMarathon/Camera/Anchor/!PanelMarathonBack", "MarathonBackPanel" },
