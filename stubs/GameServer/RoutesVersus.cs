@@ -39,7 +39,8 @@ namespace GameServer
 				}
 				u.battle_point -= d.bp;
 				u.deck_id = call.Int("deck_id");
-				u.vs = new VsPlay { status = 1, vsSeq = s.VsSeq, mstVsId = d.id, deck_id = u.deck_id };
+				// the first battle carries nothing over: an empty result
+				u.vs = new VsPlay { status = 1, vsSeq = s.VsSeq, mstVsId = d.id, deck_id = u.deck_id, result = new JsonObject() };
 				return null;
 			});
 			Route("/Versus/Status", call =>
