@@ -14,6 +14,8 @@ namespace UnityEngine
 		internal bool asset = World.building > 0;
 		// The root of a prefab asset: it and what is under it are not live (not found, not woken) until instantiated.
 		internal bool prefab;
+		// Component types that the scene or prefab table says this object holds none of: no placeholder of them is made here.
+		internal readonly List<Type> lacks = new List<Type>();
 		readonly Transform tr;
 
 		public string tag = "Untagged";
@@ -135,7 +137,7 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			if (!asset || !Placeholder.Makes(type))
+			if (!asset || !Placeholder.Makes(type) || lacks.Contains(type))
 			{
 				return null;
 			}

@@ -192,6 +192,7 @@ namespace UnityEngine
 			go.layer = source.layer;
 			go.activeFlag = source.activeFlag;
 			go.asset = source.asset;
+			go.lacks.AddRange(source.lacks);
 			map[source] = go;
 			Transform t = go.transform, st = source.transform;
 			map[st] = t;

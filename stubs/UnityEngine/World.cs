@@ -444,6 +444,12 @@ namespace UnityEngine
 			return x.Length == y.Length && (x.Length == 0 || x[0].ParameterType == y[0].ParameterType);
 		}
 
+		// A scene's or prefab's object holds no component of the named type (the code, finding none, looks elsewhere).
+		public static void Lacks(GameObject go, string type)
+		{
+			go.lacks.Add(FindType(type));
+		}
+
 		internal static Type FindType(string name)
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
