@@ -1,0 +1,103 @@
+using UnityEngine;
+using Xunit;
+
+// The events from their top screens (a marathon quest, a tower floor and its rewards) and the campaigns the server applies.
+public class EventTest
+{
+	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
+	const string Dialog = "MainRoot/UI Root (2D)/DialogCamera/";
+	const string Talk = "CharacterEventSceneTop/CharacterEventManagerMain(Clone)/CharacterEventHud(Clone)/Message";
+	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
+	const string Deck = "\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]}";
+
+	static string Tap(string path)
+	{
+		Runner.Tap(path);
+		Runner.Idle();
+		return Runner.Screen();
+	}
+
+	// The quest list the event's start button shows → its only quest → area 1 → deck OK → Yes, played to the battle's result.
+	static string PlayArea1(string quest)
+	{
+		Tap(Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:001:" + quest + ":" + quest + "/Button");
+		Tap(Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+		Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+		Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		for (int i = 0; i < 300 && !Runner.Screen().Contains("\"バトル結果\""); i++)
+		{
+			foreach (string path in new[] { Talk, Card })
+			{
+				if (GameObject.Find(path) != null)
+				{
+					Runner.Tap(path);
+				}
+			}
+			Runner.Frames(20);
+		}
+		return Runner.Screen();
+	}
+
+	[Fact]
+	public void AMarathonQuestFromTheEventTopEarnsTheEventsCoins()
+	{
+		using GameServer.Server server = Play.Home(Deck);
+		Runner.Send("MainRoot/MainObject", "OnButtonMarathon", null);
+		Runner.Idle();
+		Assert.Contains("01_Label_AreaTitle  UILabel \"春麗の挑戦\"", Tap(Menu + "PanelMarathonTop/StartBtn"));
+		Assert.Contains("\"バトル結果\"", PlayArea1("2001"));
+		lock (server.State)
+		{
+			GameServer.User u = server.State.ByLogin("ret0001");
+			Assert.Equal(2, u.areas["2001-1"]);
+			Assert.Equal(70, u.currency[8001]);
+			Assert.Equal(50, u.earned[8001]);
+		}
+	}
+
+	[Fact]
+	public void TheTowerListsItsFloorsRewardsAndAFloorIsClimbed()
+	{
+		using GameServer.Server server = Play.Home(Deck);
+		Runner.Send("MainRoot/MainObject", "OnButtonTower", null);
+		Runner.Idle();
+		string rewards = Tap(Menu + "PanelTowerTop/Btn/05 RewardBtn");
+		Assert.Matches("\"1階\"\\s+Reward\\s+Label  UILabel \"ゼニーx1000\"[\\s\\S]*\"2階\"\\s+Reward\\s+Label  UILabel \"ジェムx10\"[\\s\\S]*\"3階\"\\s+Reward\\s+Label  UILabel \"\\[SR\\]闘志の春麗\"", rewards);
+		Tap(Menu + "PanelTowerReward/ButtonPanel/Button_Back/Background");
+		Assert.Contains("01_Label_AreaTitle  UILabel \"闘いの塔\"", Tap(Menu + "PanelTowerTop/StartBtn"));
+		Assert.Contains("\"バトル結果\"", PlayArea1("3001"));
+		lock (server.State)
+		{
+			GameServer.User u = server.State.ByLogin("ret0001");
+			Assert.Equal(2, u.areas["3001-1"]);
+			Assert.Equal(23 - 5, u.stamina_point);
+			Assert.True(u.currency[2] >= 5000 + 200 + 1000);
+		}
+	}
+
+	[Fact]
+	public void AnSpCampaignHalvesAQuestsSpAndALoginCampaignAddsItsBonus()
+	{
+		const string Campaigns = "\"Campaigns\":[{\"campaign_begin\":\"2015-01-01 00:00:00\",\"campaign_end\":\"2099-12-31 23:59:59\",\"campaign_kind\":5,\"campaign_value\":\"0.5\",\"campaign_option\":\"1\"}],"
+			+ "\"LoginCampaigns\":[{\"campaign_id\":1,\"detail\":\"冬のログインキャンペーン\",\"start_at\":\"2015-01-01 00:00:00\",\"end_at\":\"2099-12-31 23:59:59\","
+			+ "\"reward_list\":[{\"reward_type\":2,\"reward_value\":1,\"reward_num\":5}]}]";
+		using GameServer.Server server = Play.Start(Deck, Campaigns);
+		Runner.Idle();
+		Runner.Tap(Play.TouchScreen);
+		Runner.Idle();
+		Assert.Contains("LabelTitle  UILabel \"冬のログインキャンペーン\"", Tap(Dialog + "Panel(LoginBonus)(Clone)"));
+		Tap(Dialog + "Panel(LoginBonus)(Clone)");
+		Tap(Menu + "Panel(Menu00Menu)/Button1_street");
+		Tap(Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
+		Assert.Contains("Label_NeedSPNum  UILabel \" 3\"", Tap(Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button"));
+		Tap(Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+		Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+		Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		lock (server.State)
+		{
+			GameServer.User u = server.State.ByLogin("ret0001");
+			Assert.Equal(23 - 3, u.stamina_point);
+			Assert.Equal(120 + 5, u.currency[1]);
+		}
+	}
+}

@@ -1,0 +1,174 @@
+using UnityEngine;
+using Xunit;
+
+// The VS arena from its top screen: a round fought to its result, the medal shop, the battle log, the rankings and their history.
+public class VersusTest
+{
+	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
+	const string Dialog = "MainRoot/UI Root (2D)/DialogCamera/";
+	const string Top = Menu + "Panel(Menu_VS_Top)/";
+	const string Select = Menu + "Panel(Menu_VS_Select)/";
+	const string Talk = "CharacterEventSceneTop/CharacterEventManagerMain(Clone)/CharacterEventHud(Clone)/Message";
+	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
+	const string Deck = "\"currency\":{\"1\":120,\"2\":5000,\"5001\":120},\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011},"
+		+ "{\"user_card_id\":3,\"card_id\":101003013}],\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[3,3,0,0]]}";
+
+	// The player and its two rivals (ケン, same prefecture; ガイル), with the VS points of today's and past rankings given.
+	static GameServer.Server Home(out GameServer.User u, string points = "{}")
+	{
+		GameServer.Server server = Play.Home(Deck + ",\"zip_id\":13,\"points\":" + points);
+		GameServer.State s = server.State;
+		lock (s)
+		{
+			foreach (var (id, name, zip, level) in new[] { (100000020, "ケン", 13, 4), (100000030, "ガイル", 27, 2) })
+			{
+				var rival = new GameServer.User { user_id = id, user_name = name, zip_id = zip, user_level = level, game_step = 99 };
+				rival.AddCard(101001013);
+				rival.decks[1] = new[] { new[] { 1, 1, 0, 0 }, new int[4], new int[4] };
+				s.Users.Add(rival);
+			}
+			u = s.ByLogin("ret0001");
+		}
+		return server;
+	}
+
+	static string Tap(string path)
+	{
+		Runner.Tap(path);
+		Runner.Idle();
+		return Runner.Screen();
+	}
+
+	// Taps through the talks and the battle (a card each turn) until the screen shows what is awaited.
+	static string PlayUntil(string awaited)
+	{
+		for (int i = 0; i < 300 && !Runner.Screen().Contains(awaited); i++)
+		{
+			foreach (string path in new[] { Talk, Card })
+			{
+				if (GameObject.Find(path) != null)
+				{
+					Runner.Tap(path);
+				}
+			}
+			Runner.Frames(20);
+		}
+		return Runner.Screen();
+	}
+
+	[Fact]
+	public void AVsOfOneRoundIsWonFromTheTopAndEndsWithItsRewards()
+	{
+		using GameServer.Server server = Home(out GameServer.User u);
+		lock (server.State)
+		{
+			server.State.VsDatas[0].round = 1;
+		}
+		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
+		Runner.Idle();
+		Tap(Top + "Button_Start/1btn");
+		Assert.Contains("\"このデッキで対戦しますか？\"", Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok"));
+		Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		string list = PlayUntil("PlayerBoxInfo_01");
+		Assert.Contains("PlayerName  UILabel \"ケン\"", list);
+		Assert.Contains("PlayerName  UILabel \"ガイル\"", list);
+
+		Tap(Select + "ListAnim/ScrollList/UITable(PvP)/PlayerBoxInfo_01");
+		Tap(Select + "ButtonConf/ButtonSelect");
+		Assert.Contains("NameR  UILabel \"ケン\"", PlayUntil("BattleHud(Clone)"));
+		PlayUntil("\"バトル結果\"");
+		Runner.Idle();
+		Assert.Contains("LabelNum  UILabel \"730\"", Runner.Screen());
+		lock (server.State)
+		{
+			Assert.Equal(2, u.battle_point);
+			Assert.Equal(121, u.currency[5001]);
+			Assert.Equal(40, u.vs_highscore);
+			Assert.Equal(40, server.State.Points(u, 1, 3));
+			GameServer.VsLog log = Assert.Single(u.vs_log);
+			Assert.Equal(u.user_id, log.win_user_id);
+			Assert.True(log.max_damage > 0);
+			Assert.Equal(0, u.vs.status);
+		}
+	}
+
+	[Fact]
+	public void MedalsAreExchangedForACardAndAnItemUntilTooFewAreLeft()
+	{
+		using GameServer.Server server = Home(out GameServer.User u);
+		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
+		Runner.Idle();
+		Assert.Contains("LabelMedalNum_1  UILabel \"120\"", Tap(Top + "Button_Link/ButtonToMedalExchange"));
+		Tap(Menu + "PanelMedalShop/ListRoot/Panel/UITable/Item:101:0001/Button_Ok/Background");
+		Assert.Contains("\"交換しました。\"", Tap(Menu + "PanelMedalShopExchange/Button_Ok/Background"));
+		Assert.Contains("\"あと30枚足りません。\"", Tap(Menu + "PanelMedalShop/ListRoot/Panel/UITable/Item:102:0002/Button_Ok/Background"));
+		lock (server.State)
+		{
+			Assert.Equal(20, u.currency[5001]);
+			Assert.Contains(u.cards, c => c.card_id == 101003013 && c.user_card_id > 3);
+			Assert.False(u.currency.ContainsKey(2001));
+		}
+	}
+
+	[Fact]
+	public void TheBattleLogListsAttacksAndDefencesAndAnOpponentsTeam()
+	{
+		using GameServer.Server server = Home(out GameServer.User u);
+		lock (server.State)
+		{
+			u.vs_log.Add(new GameServer.VsLog { user_id = u.user_id, adversary_user_id = 100000030, win_user_id = u.user_id });
+			server.State.ById(100000020).vs_log.Add(new GameServer.VsLog { user_id = 100000020, adversary_user_id = u.user_id, win_user_id = 100000020 });
+		}
+		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
+		Runner.Idle();
+		string attacks = Tap(Top + "Btn/03 BattleLogBtn");
+		Assert.Contains("PlayerName  UILabel \"ガイル\"", attacks);
+		Assert.DoesNotContain("PlayerName  UILabel \"ケン\"", attacks);
+		string defences = Tap(Top + "BattleLog/Root/LogList/ButtonDefence");
+		Assert.Contains("PlayerName  UILabel \"ケン\"", defences);
+		string detail = Tap(Top + "BattleLog/Root/LogList/Defence/Panel/UITable/Item_01_0000/Button");
+		Assert.Contains("LabelOther  UILabel \"相手\"", detail);
+		Assert.Contains("NumHP  UILabel \"350\"", detail);
+	}
+
+	[Fact]
+	public void TheEventRankingShowsItsPlayersAndTheRewardsOfTheRankingTables()
+	{
+		using GameServer.Server server = Home(out _, "{\"1:3:1\":300}");
+		lock (server.State)
+		{
+			server.State.ById(100000020).points["1:3:1"] = 500;
+		}
+		const string Ranking = Menu + "Panel(Menu50RankingTOP)/";
+		Runner.Send("MainRoot/MainObject", "OnButtonRanking", null);
+		Runner.Idle();
+		Tap(Ranking + "PanelTab/TabBar/Tab:0003");
+		Tap(Ranking + "btnSideR");
+		string all = Tap(Ranking + "btnSideR");
+		Assert.Matches("Item:0001:341\\s+Button  UIButton  UIButtonMessage OnSelectRankingItem\\s+Label01  UILabel \"VSランキング\"\\s+Label02  UILabel \"集計期間 1/1 0:00～12/31 23:59\"\\s+Label03  UILabel \"2\"", all);
+		string detail = Tap(Ranking + "ScrollList/Grid/Item:0001:341/Button");
+		Assert.Matches("PlayerName  UILabel \"ケン\"[\\s\\S]*RankingPoint  UILabel \"500\"[\\s\\S]*PlayerName  UILabel \"リュウ\"[\\s\\S]*RankingPoint  UILabel \"300\"", detail);
+		string rewards = Tap(Dialog + "Panel(RankingDetail)/button_1reward");
+		Assert.Contains("Title  UISprite title_rank_1", rewards);
+		Assert.Contains("Text  UILabel \"[SSR]真・さくら\"", rewards);
+		Assert.Contains("Num  UILabel \"VSメダルx50\"", rewards);
+	}
+
+	[Fact]
+	public void TheRankingHistoryShowsPastRanksWithTheirDates()
+	{
+		using GameServer.Server server = Home(out _, "{\"1:2:20250101\":120,\"1:1:20241230\":300}");
+		lock (server.State)
+		{
+			server.State.ById(100000020).points["1:2:20250101"] = 500;
+		}
+		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
+		Runner.Idle();
+		string page = Tap(Top + "Btn/04 RankingHistoryBtn");
+		Assert.Contains("LabelRankingTopic  UILabel \"ライバル\"", page);
+		Runner.Send(Menu + "RankingLogPageTopPrefab(Clone)", "OnButtonLeft", null);
+		string popup = Tap(Menu + "RankingLogPageTopPrefab(Clone)/GridRankingList/RankingKindItem_000");
+		Assert.Matches("\"勝ち抜いてメダルを集めよう　2025/01/01 00:00～2025/01/01 23:59\"\\s+LabelRank  UILabel \"2位\"", popup);
+		Assert.Matches("\"勝ち抜いてメダルを集めよう　2024/12/30 00:00～2025/01/05 23:59\"\\s+LabelRank  UILabel \"1位\"", popup);
+	}
+}
