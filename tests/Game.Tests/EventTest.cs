@@ -10,10 +10,12 @@ public class EventTest
 	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
 	const string Deck = "\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]}";
 
+	// A tap, then what it loads and the lists' animations (their buttons take no touch until done).
 	static string Tap(string path)
 	{
 		Runner.Tap(path);
 		Runner.Idle();
+		Runner.Frames(60);
 		return Runner.Screen();
 	}
 

@@ -32,10 +32,12 @@ public class VersusTest
 		return server;
 	}
 
+	// A tap, then what it loads and the lists' animations (their buttons take no touch until done).
 	static string Tap(string path)
 	{
 		Runner.Tap(path);
 		Runner.Idle();
+		Runner.Frames(60);
 		return Runner.Screen();
 	}
 
@@ -73,7 +75,9 @@ public class VersusTest
 		Assert.Contains("PlayerName  UILabel \"ケン\"", list);
 		Assert.Contains("PlayerName  UILabel \"ガイル\"", list);
 
-		Tap(Select + "ListAnim/ScrollList/UITable(PvP)/PlayerBoxInfo_01");
+		string box = Select + "ListAnim/ScrollList/UITable(PvP)/PlayerBoxInfo_0";
+		int ken = GameObject.Find(box + "0/PlayerBoxInfo/PlayerInfo/PlayerName").GetComponent<UILabel>().text == "ケン" ? 0 : 1;
+		Tap(box + ken);
 		Tap(Select + "ButtonConf/ButtonSelect");
 		Assert.Contains("NameR  UILabel \"ケン\"", PlayUntil("BattleHud(Clone)"));
 		PlayUntil("\"バトル結果\"");
