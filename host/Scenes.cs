@@ -74,6 +74,8 @@ public static class Scenes
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonDetail", "MarathonDetailPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShop", "MarathonShopPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange", "MarathonShopExchangePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange/ExchangeContents/Item/CardFace" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange/ExchangeContents/Item/Currency" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchangeResult", "MarathonShopExchangeResultPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonEpisode", "MarathonEpisodePanel" },
 				new[] { "UIRootMarathon/Camera/Anchor/!PanelMarathonBack", "MarathonBackPanel" },
@@ -142,6 +144,11 @@ public static class Scenes
 			"Versus", new[]
 			{
 				new[] { "VersusRoot" },
+				new[] { "VersusRoot/!Panel(Dialog_Deck_Detail)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_Confirmation)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_HighScore)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_RankUP)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_Reward)" },
 			}
 		},
 		{
@@ -228,6 +235,8 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu13AreaMain)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu31RecoverSPBP)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu50RankingTOP)", "PanelRankingTop" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu50RankingTOP)/ScrollList/!ItemBase", "-UIButton" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu50RankingTOP)/ScrollList/!ItemBase/Button", "UIButton" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu84PvPResult)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1err)" },
@@ -242,6 +251,8 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Menu32CardBoxExt)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(ProfileGemDialogue)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(RankingDetail)" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(RankingReward)/ScrollListRanking/!ItemBase/RewardListItem/CardFace:0001/CardFace" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(RankingReward)/ScrollListRanking/!ItemBase/RewardListItem/CardFace:0002/CardFace" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Information)", "Information" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Information)/offsetPanel_typeA/Window1textPanel/UITable/!ListMenu001" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(PresentBox)", "PresentBox" },
