@@ -99,7 +99,7 @@ public class EventTest
 		{
 			GameServer.User u = server.State.ByLogin("ret0001");
 			Assert.Equal(23 - 3, u.stamina_point);
-			Assert.Equal(120 + 5, u.currency[1]);
+			Assert.Equal(5, u.bonus_gem);
 		}
 	}
 }

@@ -155,7 +155,7 @@ public class VersusTest
 		string rewards = Tap(Dialog + "Panel(RankingDetail)/button_1reward");
 		Assert.Contains("Title  UISprite title_rank_1", rewards);
 		Assert.Contains("Text  UILabel \"[SSR]真・さくら\"", rewards);
-		Assert.Contains("Num  UILabel \"VSメダルx50\"", rewards);
+		Assert.Contains("Num  UILabel \"メダルx50\"", rewards);
 	}
 
 	[Fact]
