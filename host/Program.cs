@@ -21,7 +21,7 @@ public static class Program
 			World.ResourceRoots.Add(Path.Combine(root, "src"));
 		}
 		Scenes.Register();
-		var server = new GameServer.Server(state).Start();
+		var server = new GameServer.Server(state) { Archive = Path.Combine(root, "src", "Resources") }.Start();
 		GameSetting.serverURL = server.Url;
 		Console.Error.WriteLine("game server: " + server.Url);
 		Runner.InFlight.Clear();

@@ -12,11 +12,17 @@ public static class Scenes
 		{
 			"Title2", new[]
 			{
-				new[] { "TitleRoot/Title", "SfsTitle.Title2", "TutorialSetupper" },
-				new[] { "TitleRoot/MainObject", "WebUtil" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene", "SceneTest" },
+				new[] { "TitleRoot/MainObject", "WebUtil", "SfsTitle.Title2", "TutorialSetupper" },
 				new[] { "BackButtonController", "BackButtonController" },
 				new[] { "TouchEffectCamera" },
-				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor_Title02/PanelTitleEnd/MainTitle/TouchScreen", "OnTouchScreen>TitleRoot/Title" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!TouchScreen", "OnTouchScreen>TitleRoot/MainObject" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!ButtonMigration" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor/!Panel(Agreement)/Button_Yes", "OnButtonAgreementYes>TitleRoot/MainObject" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Migration/Panel(Migration_Input02)/Input", "UIInput" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Migration/Panel(Migration_Input02)/Input/SerialCode", "UILabel" },
+				new[] { "TitleRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1)" },
+				new[] { "TitleRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog2)" },
 			}
 		},
 		{

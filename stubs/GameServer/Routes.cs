@@ -53,8 +53,8 @@ namespace GameServer
 				s.Logs.Add(call.User.user_id + " " + call.Get("type") + " " + call.Get("log"));
 				return null;
 			});
-			// The asset bundle version table: the stand-in serves no asset bundles.
-			Route("/AssetBundle/AssetBundleVersionTable.txt", call => D("resourceVersion", ResourceVersion, "table", new object[0]), true);
+			// The asset bundle version table: the bundles made from the Archive folder (Bundles.cs).
+			Route("/AssetBundle/AssetBundleVersionTable.txt", call => D("resourceVersion", s.ResourceVersion, "table", VersionTable()), true);
 
 			Route("/User/UserCreate", call =>
 			{
@@ -71,6 +71,10 @@ namespace GameServer
 				if (u.account_level >= 4)
 				{
 					return Error(206);
+				}
+				if (DateTime.Now < u.frozen_until)
+				{
+					return Error(205);
 				}
 				u.session = call.SetSession = Guid.NewGuid().ToString("N");
 				return D("user_id", u.user_id);

@@ -51,10 +51,8 @@ namespace GameServer
 
 	public sealed partial class Server : IDisposable
 	{
-		public const string ClientVersion = "1.0.0";
 		public readonly State State;
 		public string Url { get; private set; }
-		public string ResourceVersion = "1.00.00";
 		// A maintenance code (150-152) answers every call but the status calls with it.
 		public int Maintenance;
 		readonly HttpListener listener = new HttpListener();
@@ -119,6 +117,10 @@ namespace GameServer
 		void Answer(HttpListenerContext context)
 		{
 			string path = context.Request.Url.AbsolutePath;
+			if (Bundle(context, path))
+			{
+				return;
+			}
 			var call = new Call { State = State };
 			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			foreach (var form in new[] { HttpUtility.ParseQueryString(context.Request.Url.Query), HttpUtility.ParseQueryString(body) })
@@ -159,10 +161,10 @@ namespace GameServer
 			answer.TryAdd("code", 0);
 			answer.TryAdd("result", answer["code"].GetValue<int>() == 0 ? "success" : "error");
 			answer.TryAdd("datetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-			answer.TryAdd("client_version", ClientVersion);
-			answer.TryAdd("clientVersion", ClientVersion);
-			answer.TryAdd("resource_version", ResourceVersion);
-			answer.TryAdd("resourceVersion", ResourceVersion);
+			answer.TryAdd("client_version", State.ClientVersion);
+			answer.TryAdd("clientVersion", State.ClientVersion);
+			answer.TryAdd("resource_version", State.ResourceVersion);
+			answer.TryAdd("resourceVersion", State.ResourceVersion);
 			if (call.SetSession != null)
 			{
 				context.Response.Headers.Add("Set-Cookie", "session=" + call.SetSession + "; path=/");

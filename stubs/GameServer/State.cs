@@ -163,6 +163,8 @@ namespace GameServer
 		public List<int> road_maps { get; set; } = new List<int>();
 		public List<long> road_grids { get; set; } = new List<long>();
 		public List<string> codes_used { get; set; } = new List<string>();
+		// a temporary freeze: logging in answers 205 until then
+		public DateTime frozen_until { get; set; }
 		public string migration_code { get; set; }
 		public DateTime migration_expire { get; set; }
 		// "ranking id:term:period" -> points
@@ -384,6 +386,10 @@ namespace GameServer
 		public List<long> StarterCards { get; set; } = new List<long> { 101001011, 101002011, 101003011, 101015011, 101001012 };
 		public int[][] StarterDeck { get; set; } = { new[] { 1, 1, 5, 0 }, new[] { 2, 2, 0, 0 }, new[] { 3, 3, 0, 0 } };
 		public Dictionary<int, int> StarterCurrency { get; set; } = new Dictionary<int, int> { { 1, 50 }, { 2, 1000 }, { 3, 0 } };
+		// The versions every answer carries: a client older than ClientVersion is asked to update; a change of
+		// ResourceVersion while the client plays sends it back to the title to reload its data.
+		public string ClientVersion { get; set; } = "1.0.0";
+		public string ResourceVersion { get; set; } = "1.00.00";
 		public string MaintenanceMessage { get; set; } = "ただいまメンテナンス中です。しばらくお待ちください。";
 		public int MaintenanceFlag { get; set; } = 1;
 		public bool GameRetire { get; set; }

@@ -133,7 +133,7 @@ namespace UnityEngine
 					return c;
 				}
 			}
-			if (!asset || !Placeholder.Makes(type))
+			if (!asset || !Placeholder.Makes(type) || AddedByCode.Has(type))
 			{
 				return null;
 			}

@@ -1,7 +1,10 @@
 // Stand-in for Unity's textures and plain assets: Texture, Texture2D (an in-memory pixel array; LoadImage reads the
-// size from a PNG or JPEG header, pixels are not decoded), TextAsset (text and bytes), AssetBundle (a placeholder that
-// holds no assets).
+// size from a PNG or JPEG header, pixels are not decoded), TextAsset (text and bytes), AssetBundle (the files of a
+// downloaded zip archive).
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Text;
 
 namespace UnityEngine
@@ -129,11 +132,44 @@ namespace UnityEngine
 		}
 	}
 
+	// An asset bundle holds the files of the archive that the server serves for it (a zip); an asset is named by its
+	// file name without its last extension, as Unity names them. Text loads as it is; art, missing here, is a blank asset.
 	public class AssetBundle : Object
 	{
+		readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+
+		internal static AssetBundle Open(byte[] data)
+		{
+			AssetBundle bundle = new AssetBundle();
+			try
+			{
+				using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
+				{
+					foreach (ZipArchiveEntry entry in zip.Entries)
+					{
+						MemoryStream ms = new MemoryStream();
+						using (Stream s = entry.Open())
+						{
+							s.CopyTo(ms);
+						}
+						bundle.files[Path.GetFileNameWithoutExtension(entry.Name)] = ms.ToArray();
+					}
+				}
+			}
+			catch (InvalidDataException)
+			{
+				return null;
+			}
+			return bundle;
+		}
+
 		public Object Load(string name, Type type)
 		{
-			return null;
+			if (!files.TryGetValue(name, out byte[] data))
+			{
+				return type == typeof(TextAsset) ? null : Placeholder.Asset(type, name);
+			}
+			return type.IsAssignableFrom(typeof(TextAsset)) ? new TextAsset(data) { name = name } : Placeholder.Asset(type, name);
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP (GET, or POST with a body) run in the background over System.Net.Http;
-// file:// URLs are read from disk. Textures made from the data are blank (only the image's size is read); clips and
-// asset bundles are placeholders.
+// file:// URLs are read from disk. Textures made from the data are blank (only the image's size is read); clips are
+// placeholders; an asset bundle holds the files of the archive downloaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -166,7 +166,7 @@ namespace UnityEngine
 			{
 				if (m_AssetBundle == null && Ok)
 				{
-					m_AssetBundle = new AssetBundle();
+					m_AssetBundle = AssetBundle.Open(m_Bytes);
 				}
 				return m_AssetBundle;
 			}

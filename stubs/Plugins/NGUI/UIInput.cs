@@ -103,9 +103,13 @@ public class UIInput : MonoBehaviour
 		UpdateLabel();
 	}
 
-	// The label's first text is the default text, unless one is given.
+	// The label's first text is the default text, unless one is given; with no label set, the one on it or below it, as NGUI takes it.
 	void Init()
 	{
+		if (label == null)
+		{
+			label = GetComponentInChildren<UILabel>();
+		}
 		if (mDefaultText == null)
 		{
 			mDefaultText = label != null ? label.text : "";

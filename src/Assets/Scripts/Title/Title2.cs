@@ -275,6 +275,10 @@ namespace SfsTitle {
 		void OnButtonLoginRetry()
 		{
 			switch (_MaintenancePattern) {
+				case 0:
+					// ログイン前(機種変更の確認・規約の後)に止まった：タイトルに戻してタップを待つ
+					BackSceneTitle();
+					break;
 				case 1:
 					StartCoroutine(CreateUserWait());
 					break;

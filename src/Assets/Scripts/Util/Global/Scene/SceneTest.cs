@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 
 public class SceneTest : MonoBehaviour {
-	// SceneList の番号: タイトル画面の場面 (Title2 でオープニングをスキップした時の飛び先)
-	public enum SCENE { TITLE = 2 }
+	// SceneList の番号: ロゴ、オープニング (Title2 はここでタップされたらスキップする)、タイトル画面の場面
+	public enum SCENE { LOGO, OPENING, TITLE }
 	
 	public List<GameObject> SceneList;
 	public int skip;
