@@ -101,6 +101,12 @@ public class AssetLoader {
 		while( loadingSet.Contains( container ) && wait.MoveNext() ) {
 			yield return wait.Current;
 		}
+		// アセットバンドルの設定を待っていたコンテナには、揃った設定を渡す
+		AssetBundleContainer bundle = container as AssetBundleContainer;
+		if( bundle != null ) {
+			bundle.assetBundleDirectoryURL = containerFactory.assetBundleDirectoryURL;
+			bundle.versionTable = containerFactory.assetBundleVersionTable;
+		}
 		IEnumerator load = container.LoadStart( loadpath );
 		while( loadingSet.Contains( container ) && load.MoveNext() ) {
 			yield return load.Current;

@@ -2,6 +2,9 @@
 // "/Archive/" 以下のパスは GameSetting.archiveMappingPath のディレクトリからロードする
 public static class AssetResource {
 	public const string ArchiveDirectory = "/Archive/";
+	// AssetBundleCaching がダウンロードを飛ばすフォルダはアプリ内のリソースから読む
+	// (タイトルの事前読込のマスター・メッセージは、ログイン後のアセットバンドルの準備より先に読む)
+	private static readonly string[] AppDirectories = { "Tutorial/", "Help/", "Card/", "Quest/SF4/", "Quest/SF4Thumbnail/", "MasterDB/", "Message/" };
 
 	public static AssetLoader assetLoader {
 		get;
@@ -16,6 +19,11 @@ public static class AssetResource {
 		}
 		AssetContainerFactory factory = assetLoader.containerFactory;
 		factory.AddMapping( ArchiveDirectory, GameSetting.archiveMappingPath );
+		if( GameSetting.archiveMappingPath == "/AssetBundle/" ) {
+			foreach( string dir in AppDirectories ) {
+				factory.AddMapping( ArchiveDirectory + dir, "/Resources/" + dir );
+			}
+		}
 		if( caching != null && caching.versionTable.isReady ) {
 			factory.SetAssetBundle( Util.RemoveSlashTail( GameSetting.assetBundleDirectoryURL ), caching.versionTable );
 		}
