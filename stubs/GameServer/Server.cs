@@ -161,10 +161,14 @@ namespace GameServer
 			answer.TryAdd("code", 0);
 			answer.TryAdd("result", answer["code"].GetValue<int>() == 0 ? "success" : "error");
 			answer.TryAdd("datetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-			answer.TryAdd("client_version", State.ClientVersion);
-			answer.TryAdd("clientVersion", State.ClientVersion);
-			answer.TryAdd("resource_version", State.ResourceVersion);
-			answer.TryAdd("resourceVersion", State.ResourceVersion);
+			// the versions the client checks itself against, on the game's calls (the status calls before them carry none)
+			if (!path.StartsWith("/Info/"))
+			{
+				answer.TryAdd("client_version", State.ClientVersion);
+				answer.TryAdd("clientVersion", State.ClientVersion);
+				answer.TryAdd("resource_version", State.ResourceVersion);
+				answer.TryAdd("resourceVersion", State.ResourceVersion);
+			}
 			if (call.SetSession != null)
 			{
 				context.Response.Headers.Add("Set-Cookie", "session=" + call.SetSession + "; path=/");

@@ -85,6 +85,8 @@ public class TitleTest
 			server.State.ClientVersion = "1.1.0";
 			Runner.Tap("MainRoot/UI Root (2D)/DialogCamera/Panel(Dialogue1)(Clone)/Button_A/Background");
 			Runner.Idle();
+			Runner.Tap(Play.TouchScreen);
+			Runner.Idle();
 			string title = Runner.Screen();
 			Assert.DoesNotContain("MainRoot", title);
 			Assert.Contains("message  UILabel \"新しいバージョンがあります。\"", title);
