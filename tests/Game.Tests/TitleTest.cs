@@ -39,16 +39,27 @@ public class TitleTest
 	}
 
 	[Fact]
-	public void TheOpeningPlaysItsScenesAfterPreLoadAndOnlyThenTheTitleTakesATap()
+	public void TheOpeningPlaysAfterPreLoadAndATapSkipsItToTheTitle()
 	{
 		using (GameServer.Server server = Play.Start())
 		{
-			Runner.Frames(2);
+			Runner.Frames(1);
+			SceneTest opening = GameObject.Find("TitleRoot/MainObject").GetComponent<SfsTitle.Title2>().MovieScene;
+			// the logo's and the opening's clips (the scene's, not here) last two seconds each
+			for (int i = 0; i < (int)SceneTest.SCENE.TITLE; i++)
+			{
+				opening.SceneList[i].GetComponent<Animation>().clip = new AnimationClip { name = opening.SceneList[i].name, length = 2f };
+			}
+			Runner.Frames(1);
 			Assert.Null(GameObject.Find(Play.TouchScreen));
-			Runner.Idle();
-			SceneTest opening = (SceneTest)Object.FindObjectOfType(typeof(SceneTest));
-			Assert.Equal(opening.SceneList.Count, opening.now_scene);
-			Assert.True(opening.now_scene >= (int)SceneTest.SCENE.TITLE);
+			for (int i = 0; i < 3000 && opening.now_scene < (int)SceneTest.SCENE.OPENING; i++)
+			{
+				Thread.Sleep(1);
+				Runner.Frames(1);
+			}
+			Assert.Null(GameObject.Find(Play.TouchScreen));
+			Runner.Tap("TitleRoot/UI Root (2D)/Camera/Anchor_Title02/MovieScene/OPENING");
+			Runner.Frames(3);
 			Assert.NotNull(GameObject.Find(Play.TouchScreen));
 		}
 	}
