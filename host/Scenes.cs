@@ -15,11 +15,17 @@ public static class Scenes
 		{
 			"Title2", new[]
 			{
-				new[] { "TitleRoot/Title", "SfsTitle.Title2", "TutorialSetupper" },
-				new[] { "TitleRoot/MainObject", "WebUtil" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene", "SceneTest" },
+				new[] { "TitleRoot/MainObject", "WebUtil", "SfsTitle.Title2", "TutorialSetupper" },
 				new[] { "BackButtonController", "BackButtonController" },
 				new[] { "TouchEffectCamera" },
-				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor_Title02/PanelTitleEnd/MainTitle/TouchScreen", "OnTouchScreen>TitleRoot/Title" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!TouchScreen", "OnTouchScreen>TitleRoot/MainObject" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!ButtonMigration" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor/!Panel(Agreement)/Button_Yes", "OnButtonAgreementYes>TitleRoot/MainObject" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Migration/Panel(Migration_Input02)/Input", "UIInput" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Migration/Panel(Migration_Input02)/Input/SerialCode", "UILabel" },
+				new[] { "TitleRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1)" },
+				new[] { "TitleRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog2)" },
 			}
 		},
 		{
@@ -276,8 +282,9 @@ public static class Scenes
 		},
 	};
 
-	// The game's components that the code adds itself where they are missing (main.OnButtonPresentBox): none blank elsewhere.
-	static readonly string[] AddedByCode = { "PresentBox" };
+	// The game's components that the code adds itself where they are missing (main.OnButtonPresentBox,
+	// OtherMenu.OnButtonMigration, Title2's migration): none blank elsewhere.
+	static readonly string[] AddedByCode = { "PresentBox", "MigrationIssue", "MigrationInput" };
 
 	public static void Register()
 	{
