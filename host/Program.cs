@@ -22,7 +22,9 @@ public static class Program
 		}
 		Scenes.Register();
 		Prefabs.Register();
-		var server = new GameServer.Server(state).Start();
+		var server = new GameServer.Server(state) { Archive = Path.Combine(root, "src", "Resources") }.Start();
+		// The store's catalogue: the gem products that the game's server lists, at their prices.
+		server.State.Products.ForEach(p => FennefenStoreKit.SetProductPrice(p.product_id, p.price));
 		GameSetting.serverURL = server.Url;
 		Console.Error.WriteLine("game server: " + server.Url);
 		Runner.InFlight.Clear();

@@ -15,11 +15,17 @@ public static class Scenes
 		{
 			"Title2", new[]
 			{
-				new[] { "TitleRoot/Title", "SfsTitle.Title2", "TutorialSetupper" },
-				new[] { "TitleRoot/MainObject", "WebUtil" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene", "SceneTest" },
+				new[] { "TitleRoot/MainObject", "WebUtil", "SfsTitle.Title2", "TutorialSetupper" },
 				new[] { "BackButtonController", "BackButtonController" },
 				new[] { "TouchEffectCamera" },
-				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor_Title02/PanelTitleEnd/MainTitle/TouchScreen", "OnTouchScreen>TitleRoot/Title" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!TouchScreen", "OnTouchScreen>TitleRoot/MainObject" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!ButtonMigration" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/Anchor/!Panel(Agreement)/Button_Yes", "OnButtonAgreementYes>TitleRoot/MainObject" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Migration/Panel(Migration_Input02)/Input", "UIInput" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Migration/Panel(Migration_Input02)/Input/SerialCode", "UILabel" },
+				new[] { "TitleRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1)" },
+				new[] { "TitleRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog2)" },
 			}
 		},
 		{
@@ -74,6 +80,8 @@ public static class Scenes
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonDetail", "MarathonDetailPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShop", "MarathonShopPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange", "MarathonShopExchangePanel" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange/ExchangeContents/Item/CardFace" },
+				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchange/ExchangeContents/Item/Currency" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonShopExchangeResult", "MarathonShopExchangeResultPanel" },
 				new[] { "UIRootMarathon/Camera/Anchor(Menu)/!PanelMarathonEpisode", "MarathonEpisodePanel" },
 				new[] { "UIRootMarathon/Camera/Anchor/!PanelMarathonBack", "MarathonBackPanel" },
@@ -110,6 +118,7 @@ public static class Scenes
 			{
 				new[] { "MenuObject", "OtherMenu" },
 				new[] { "UI Root (Ohter)" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/ButtonCardLibrary", "OnButtonCardLibrary>MenuObject" },
 			}
 		},
 		{
@@ -141,6 +150,11 @@ public static class Scenes
 			"Versus", new[]
 			{
 				new[] { "VersusRoot" },
+				new[] { "VersusRoot/!Panel(Dialog_Deck_Detail)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_Confirmation)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_HighScore)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_RankUP)" },
+				new[] { "VersusRoot/!Panel(Dialog_VS_Reward)" },
 			}
 		},
 		{
@@ -173,6 +187,9 @@ public static class Scenes
 			{
 				new[] { "CardViewerObject", "CardLibraryViewer" },
 				new[] { "UI Root (CardViewer)" },
+				new[] { "UI Root (CardViewer)/Back(cardViewer)/Panel_Chara", "UISprite" },
+				new[] { "UI Root (CardViewer)/Back(cardViewer)/charaName", "UISprite" },
+				new[] { "UI Root (CardViewer)/Panel(Menu00)/gridCharaFace" },
 			}
 		},
 		{
@@ -195,6 +212,7 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)", "SceneGacha.GachaMain" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu90Challenge)", "PanelChallenge" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Profile)/offsetCard/CardFace" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Profile)/UserProfile/Profile2UserName" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Modal)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor/!Panel(Back10QuestSelect)" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor/!Panel(Back11Street)" },
@@ -235,6 +253,8 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu31RecoverSPBP)/!Message_enough/Label", "UILabel mText=すでに満タンです。" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu31RecoverSPBP)/!Message_enough/Button_Back", "OnButtonShopRecoverBack>MainRoot/MainObject" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu50RankingTOP)", "PanelRankingTop" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu50RankingTOP)/ScrollList/!ItemBase", "-UIButton" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu50RankingTOP)/ScrollList/!ItemBase/Button", "UIButton" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu84PvPResult)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Menu99Dialog1err)" },
@@ -249,14 +269,21 @@ public static class Scenes
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Menu32CardBoxExt)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(ProfileGemDialogue)" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(RankingDetail)" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(RankingReward)/ScrollListRanking/!ItemBase/RewardListItem/CardFace:0001/CardFace" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(RankingReward)/ScrollListRanking/!ItemBase/RewardListItem/CardFace:0002/CardFace" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Information)", "Information" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(Information)/offsetPanel_typeA/Window1textPanel/UITable/!ListMenu001" },
 				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(PresentBox)", "PresentBox" },
+				new[] { "MainRoot/UI Root (2D)/DialogCamera/!Panel(PresentBox)/Window1textPanel/UITable/!ListBase" },
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Panel(Wait)" },
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Anchor_Nowloading" },
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Anchor_NowCommu" },
 				new[] { "MainRoot/UI Root (2D)/LoadingCamera/!Anchor_Communication" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/!PanelGachaMenu" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/PanelBanner", "Sollavo.Game.Gacha.GachaPoster" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/PanelTab/Items/Button_normal" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/PanelTab/Items/Button_premium" },
+				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Panel(Menu40Gacha)/PanelTab/Items/Button_now" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Result/Window1textPanel/UITable/ListMenu001/CardFace" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Recommended/Window1textPanel/UITable/ListMenu001/contents/contents/CardFace" },
 				new[] { "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/!Recommended/Window1textPanel/UITable/ListMenu002/contents/Card1/CardFace" },
@@ -267,8 +294,13 @@ public static class Scenes
 		},
 	};
 
+	// The game's components that the code adds itself where they are missing (main.OnButtonPresentBox,
+	// OtherMenu.OnButtonMigration, Title2's migration): none blank elsewhere.
+	static readonly string[] AddedByCode = { "PresentBox", "MigrationIssue", "MigrationInput" };
+
 	public static void Register()
 	{
+		World.AddedByCode.UnionWith(AddedByCode);
 		foreach (KeyValuePair<string, string[][]> scene in Table)
 		{
 			World.Scenes[scene.Key] = () => Build(scene.Value);

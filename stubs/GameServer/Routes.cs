@@ -41,7 +41,7 @@ namespace GameServer
 			Route("/Info/GlobalBanner", call => D("banner_info", Banners(call.Int("banner_type"))), true);
 			Route("/Info/Banner", call => D("banner_info", Banners(1).Concat(Banners(2))), true);
 			Route("/Info/Maintenance", call => D("maintenance_flag", Maintenance != 0 ? s.MaintenanceFlag : 0, "maintenance_message", s.MaintenanceMessage, "banner_info", Banners(4)), true);
-			Route("/Info/Announce", call => D("announce_info", s.Announces.Where(a => State.Now(a.announce_begin, a.announce_end))
+			Route("/Info/Announce", call => D("announce_info", s.Announces.Where(a => a.announce_begin <= DateTime.Now && DateTime.Now < a.announce_end)
 				.OrderByDescending(a => a.announce_begin).Skip(call.Int("offset")).Take(call.Int("limit", 10))), true);
 			Route("/Info/DisableList", call => D("disable_list", s.DisableList), true);
 			Route("/Info/Campaign", call => D("campaigns", s.Campaigns.Where(c => State.Now(c.campaign_begin, c.campaign_end))), true);
@@ -53,8 +53,8 @@ namespace GameServer
 				s.Logs.Add(call.User.user_id + " " + call.Get("type") + " " + call.Get("log"));
 				return null;
 			});
-			// The asset bundle version table: the stand-in serves no asset bundles.
-			Route("/AssetBundle/AssetBundleVersionTable.txt", call => D("resourceVersion", ResourceVersion, "table", new object[0]), true);
+			// The asset bundle version table: the bundles made from the Archive folder (Bundles.cs).
+			Route("/AssetBundle/AssetBundleVersionTable.txt", call => D("resourceVersion", s.ResourceVersion, "table", VersionTable()), true);
 
 			Route("/User/UserCreate", call =>
 			{
@@ -71,6 +71,10 @@ namespace GameServer
 				if (u.account_level >= 4)
 				{
 					return Error(206);
+				}
+				if (DateTime.Now < u.frozen_until)
+				{
+					return Error(205);
 				}
 				u.session = call.SetSession = Guid.NewGuid().ToString("N");
 				return D("user_id", u.user_id);
@@ -249,7 +253,7 @@ namespace GameServer
 			{
 				int id = call.Int("currency_type");
 				int value = call.Int("value");
-				call.User.currency[id] = Math.Max(0, call.Int("mode") == 2 ? value : call.User.Cur(id) + value);
+				call.User.currency[id] = Math.Max(0, call.Int("mode") == 2 ? value : call.User.Held(id) + value);
 				return null;
 			});
 			Route("/Dev/CardAdd", call =>
@@ -272,9 +276,10 @@ namespace GameServer
 			});
 		}
 
+		// A banner (as an announcement) is up from its begin until its end, as the client reads it (one without an end is not shown).
 		IEnumerable<Banner> Banners(int type)
 		{
-			return State.Banners.Where(b => b.banner_type == type && State.Now(b.banner_begin, b.banner_end)).OrderBy(b => b.banner_order);
+			return State.Banners.Where(b => b.banner_type == type && b.banner_begin <= DateTime.Now && DateTime.Now < b.banner_end).OrderBy(b => b.banner_order);
 		}
 
 		IEnumerable<object> Notices(User u)
@@ -326,7 +331,11 @@ namespace GameServer
 			}
 			if (types.Contains(5))
 			{
-				a["currencies"] = s.Master["currency"].Select(r => r.I("currency_id")).Union(u.currency.Keys).Select(id => new { currency_id = id, currency_num = u.Cur(id) });
+				a["currencies"] = s.Master["currency"].Select(r => r.I("currency_id")).Union(u.currency.Keys).Select(id => new { currency_id = id, currency_num = u.Held(id) });
+				// beside the paid gems (currency 1) the free ones, which the client reads among the user's fields
+				var user = a.TryGetValue("user", out object info) ? (Dictionary<string, object>)info : D();
+				user["bonus_gem"] = u.bonus_gem;
+				a["user"] = user;
 			}
 			if (types.Contains(6))
 			{
@@ -373,13 +382,19 @@ namespace GameServer
 			int day = (days - 1) % 7 + 1;
 			string[] columns = { "mon", "tue", "wed", "thu", "fri", "sat", "sun" };
 			Row reward = s.Master.Find("login_reward", r => r.L("login_reward_id") == sheet.L(columns[day - 1] + "_reward_id")) ?? new Row();
+			// the login bonus campaigns running, given with the day's bonus
+			var campaigns = today ? new List<LoginCampaign>() : s.LoginCampaigns.Where(c => State.Now(c.start_at, c.end_at)).ToList();
 			if (!today)
 			{
 				s.Give(u, reward.I("reward_type"), reward.L("reward_value"), reward.I("reward_num"), "ログインボーナス");
 			}
+			foreach (LoginReward r in campaigns.SelectMany(c => c.reward_list))
+			{
+				s.Give(u, r.reward_type, r.reward_value, r.reward_num, "ログインボーナス");
+			}
 			return D("login_received", today ? 1 : 0, "login_sheet", sheet.I("sheet_id"), "next_login_sheet", sheet.I("next_sheet_id"), "login_num", day,
 				"reward", new { reward_type = reward.I("reward_type"), reward_value = reward.L("reward_value"), reward_num = reward.I("reward_num") },
-				"campaign_list", new object[0]);
+				"campaign_list", campaigns);
 		}
 
 		// A store receipt (base64 of the purchase's JSON, signed by the base64 of its SHA-256): 912 when it does not check, 911 when already used.
@@ -418,9 +433,9 @@ namespace GameServer
 			{
 				return Error(911);
 			}
-			u.AddCur(1, p.gem_num + p.give_gem_num);
+			u.currency[1] = u.Held(1) + p.gem_num + p.give_gem_num;
 			u.payments.Add(new Payment { product_id = productId, order = order, price = p.price, gems = p.gem_num + p.give_gem_num, datetime = DateTime.Now });
-			return D("add_currency_gem", p.gem_num + p.give_gem_num, "total_currency_gem", u.Cur(1), "total_give_currency_gem", 0);
+			return D("add_currency_gem", p.gem_num + p.give_gem_num, "total_currency_gem", u.Held(1), "total_give_currency_gem", 0);
 		}
 	}
 }

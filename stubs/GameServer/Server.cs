@@ -1,6 +1,7 @@
 // Stand-in of the game's server: an HttpListener on 127.0.0.1 answering each API path the client posts to, from the in-memory State.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -51,10 +52,8 @@ namespace GameServer
 
 	public sealed partial class Server : IDisposable
 	{
-		public const string ClientVersion = "1.0.0";
 		public readonly State State;
 		public string Url { get; private set; }
-		public string ResourceVersion = "1.00.00";
 		// A maintenance code (150-152) answers every call but the status calls with it.
 		public int Maintenance;
 		readonly HttpListener listener = new HttpListener();
@@ -119,6 +118,10 @@ namespace GameServer
 		void Answer(HttpListenerContext context)
 		{
 			string path = context.Request.Url.AbsolutePath;
+			if (Bundle(context, path))
+			{
+				return;
+			}
 			var call = new Call { State = State };
 			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			foreach (var form in new[] { HttpUtility.ParseQueryString(context.Request.Url.Query), HttpUtility.ParseQueryString(body) })
@@ -137,6 +140,12 @@ namespace GameServer
 			{
 				if (!routes.TryGetValue(path, out Handler handler))
 				{
+					// a gacha stand's poster: its art is missing, an empty image stands in
+					if (State.Gachas.Exists(g => (g.bannerImage ?? "").Split(',').Any(n => path == "/Image/Poster/" + n + ".png")))
+					{
+						context.Response.Close();
+						return;
+					}
 					if (!path.StartsWith("/Image/"))
 					{
 						Console.Error.WriteLine("server: no answer for " + path);
@@ -159,10 +168,14 @@ namespace GameServer
 			answer.TryAdd("code", 0);
 			answer.TryAdd("result", answer["code"].GetValue<int>() == 0 ? "success" : "error");
 			answer.TryAdd("datetime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
-			answer.TryAdd("client_version", ClientVersion);
-			answer.TryAdd("clientVersion", ClientVersion);
-			answer.TryAdd("resource_version", ResourceVersion);
-			answer.TryAdd("resourceVersion", ResourceVersion);
+			// the versions the client checks itself against, on the game's calls (the status calls before them carry none)
+			if (!path.StartsWith("/Info/"))
+			{
+				answer.TryAdd("client_version", State.ClientVersion);
+				answer.TryAdd("clientVersion", State.ClientVersion);
+				answer.TryAdd("resource_version", State.ResourceVersion);
+				answer.TryAdd("resourceVersion", State.ResourceVersion);
+			}
 			if (call.SetSession != null)
 			{
 				context.Response.Headers.Add("Set-Cookie", "session=" + call.SetSession + "; path=/");

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 
 namespace GameServer
@@ -85,6 +86,9 @@ namespace GameServer
 		public int won { get; set; }
 		public int target { get; set; }
 		public List<int> targets { get; set; } = new List<int>();
+		public List<int> challengers { get; set; } = new List<int>();
+		// the last battle's result (its damage carries over to the next round), as the client sent it
+		public JsonNode result { get; set; }
 		public Dictionary<int, int> coins { get; set; } = new Dictionary<int, int>();
 	}
 
@@ -93,6 +97,8 @@ namespace GameServer
 		public int user_id { get; set; }
 		public int adversary_user_id { get; set; }
 		public int win_user_id { get; set; }
+		public int max_damage { get; set; }
+		public JsonNode record { get; set; }
 	}
 
 	public sealed class Payment
@@ -136,6 +142,8 @@ namespace GameServer
 		// deck_id -> 3 rows of [character type, support user_card_id x3] (0: empty)
 		public Dictionary<int, int[][]> decks { get; set; } = new Dictionary<int, int[][]>();
 		public Dictionary<int, int> currency { get; set; } = new Dictionary<int, int>();
+		// Gems as the client reads them apart: the paid ones are currency 1, the free ones (rewards, presents) bonus_gem.
+		public int bonus_gem { get; set; }
 		// currency id -> amount earned in play (event coins counted for the marathon's episodes)
 		public Dictionary<int, int> earned { get; set; } = new Dictionary<int, int>();
 		public List<Present> presents { get; set; } = new List<Present>();
@@ -166,6 +174,8 @@ namespace GameServer
 		public List<int> road_maps { get; set; } = new List<int>();
 		public List<long> road_grids { get; set; } = new List<long>();
 		public List<string> codes_used { get; set; } = new List<string>();
+		// a temporary freeze: logging in answers 205 until then
+		public DateTime frozen_until { get; set; }
 		public string migration_code { get; set; }
 		public DateTime migration_expire { get; set; }
 		// "ranking id:term:period" -> points
@@ -177,14 +187,24 @@ namespace GameServer
 		[JsonIgnore]
 		public string session;
 
+		// Of gems (1), the paid and the free together.
 		public int Cur(int id)
+		{
+			return Held(id) + (id == 1 ? bonus_gem : 0);
+		}
+
+		// Currency 1 here is the paid gems alone.
+		public int Held(int id)
 		{
 			return currency.TryGetValue(id, out int n) ? n : 0;
 		}
 
+		// Gems given are free ones; gems spent are taken from the free ones first.
 		public void AddCur(int id, int n)
 		{
-			currency[id] = Cur(id) + n;
+			int free = id != 1 ? 0 : n > 0 ? n : -Math.Min(bonus_gem, -n);
+			bonus_gem += free;
+			currency[id] = Held(id) + n - free;
 		}
 
 		public Card AddCard(long card_id, int level = 1, int rank = 1)
@@ -247,6 +267,23 @@ namespace GameServer
 		public int campaign_kind { get; set; }
 		public string campaign_value { get; set; }
 		public string campaign_option { get; set; }
+	}
+
+	// a login bonus campaign: its rewards come beside the day's login bonus while it runs
+	public sealed class LoginCampaign
+	{
+		public int campaign_id { get; set; }
+		public string detail { get; set; }
+		public DateTime start_at { get; set; }
+		public DateTime end_at { get; set; }
+		public List<LoginReward> reward_list { get; set; } = new List<LoginReward>();
+	}
+
+	public sealed class LoginReward
+	{
+		public int reward_type { get; set; }
+		public long reward_value { get; set; }
+		public int reward_num { get; set; }
 	}
 
 	public sealed class StrongCampaign
@@ -365,7 +402,6 @@ namespace GameServer
 		public int recover_bp { get; set; } = 5;
 		public int extra_storage { get; set; } = 5;
 		public int extra_friend { get; set; } = 5;
-		public int road_grid_gem { get; set; } = 1;
 		public int greet_fp { get; set; } = 10;
 	}
 
@@ -387,6 +423,10 @@ namespace GameServer
 		public List<long> StarterCards { get; set; } = new List<long> { 101001011, 101002011, 101003011, 101015011, 101001012 };
 		public int[][] StarterDeck { get; set; } = { new[] { 1, 1, 5, 0 }, new[] { 2, 2, 0, 0 }, new[] { 3, 3, 0, 0 } };
 		public Dictionary<int, int> StarterCurrency { get; set; } = new Dictionary<int, int> { { 1, 50 }, { 2, 1000 }, { 3, 0 } };
+		// The versions every answer carries: a client older than ClientVersion is asked to update; a change of
+		// ResourceVersion while the client plays sends it back to the title to reload its data.
+		public string ClientVersion { get; set; } = "1.0.0";
+		public string ResourceVersion { get; set; } = "1.00.00";
 		public string MaintenanceMessage { get; set; } = "ただいまメンテナンス中です。しばらくお待ちください。";
 		public int MaintenanceFlag { get; set; } = 1;
 		public bool GameRetire { get; set; }
@@ -400,6 +440,7 @@ namespace GameServer
 		public List<Notice> Notices { get; set; } = new List<Notice>();
 		public List<Campaign> Campaigns { get; set; } = new List<Campaign>();
 		public List<StrongCampaign> StrongCampaigns { get; set; } = new List<StrongCampaign>();
+		public List<LoginCampaign> LoginCampaigns { get; set; } = new List<LoginCampaign>();
 		public List<Disable> DisableList { get; set; } = new List<Disable>();
 		public List<Poster> Posters { get; set; } = new List<Poster>();
 		public List<Product> Products { get; set; } = new List<Product>
@@ -424,14 +465,14 @@ namespace GameServer
 			new ChallengeDef { challengeCourseId = 3, challengeCourseOrder = 3, challengeCourseType = 7, challengeId = 3, challengeType = 11, challengeName = "カードタイプを学ぶ", challengeLink = "TUTORIAL_2", rewards = { new Reward { rewardType = 2, rewardValue = 2, rewardNum = 1000 } } },
 			new ChallengeDef { challengeCourseId = 4, challengeCourseOrder = 4, challengeCourseType = 4, challengeId = 4, challengeType = 1, challengeName = "エリアを3つクリア", challengeLink = "QUEST", target = 3, rewards = { new Reward { rewardType = 2, rewardValue = 1, rewardNum = 3 } } },
 			new ChallengeDef { challengeCourseId = 5, challengeCourseOrder = 5, challengeCourseType = 5, challengeId = 5, challengeType = 5, challengeName = "3日ログイン", target = 3, rewards = { new Reward { rewardType = 2, rewardValue = 3, rewardNum = 100 } } },
-			new ChallengeDef { challengeCourseId = 6, challengeCourseOrder = 6, challengeCourseType = 2, challengeId = 6, challengeType = 6, challengeName = "VSで1勝", challengeLink = "VS", rewards = { new Reward { rewardType = 2, rewardValue = 11001, rewardNum = 10 } } },
+			new ChallengeDef { challengeCourseId = 6, challengeCourseOrder = 6, challengeCourseType = 2, challengeId = 6, challengeType = 6, challengeName = "VSで1勝", challengeLink = "VS", rewards = { new Reward { rewardType = 2, rewardValue = 5001, rewardNum = 10 } } },
 		};
 		public int VsSeq { get; set; } = 1;
 		public DateTime VsBegin { get; set; } = Always;
 		public DateTime VsEnd { get; set; } = Never;
 		public List<VsData> VsDatas { get; set; } = new List<VsData>
 		{
-			new VsData { id = 1, bp = 1, round = 5, begin = Always, end = Never, charaId = 1, coinId = 11001, rounds = { 0, 10, 20, 30, 50 }, words = { new VsWord { charaId = 1, type = 1, word = "勝負だ！<>かかってこい！" } } },
+			new VsData { id = 1, bp = 1, round = 5, begin = Always, end = Never, charaId = 1, coinId = 5001, rounds = { 0, 10, 20, 30, 50 }, words = { new VsWord { charaId = 1, type = 1, word = "勝負だ！<>かかってこい！" } } },
 		};
 		public List<TagRoom> TagRooms { get; set; } = new List<TagRoom>();
 		public Prices Prices { get; set; } = new Prices();
@@ -525,7 +566,7 @@ namespace GameServer
 			}
 			foreach (var c in StarterCurrency)
 			{
-				fresh.currency[c.Key] = c.Value;
+				fresh.AddCur(c.Key, c.Value);
 			}
 			fresh.stamina_point = MaxSp(fresh);
 			fresh.battle_point = MaxBp(fresh);

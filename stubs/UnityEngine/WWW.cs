@@ -1,6 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP (GET, or POST with a body) run in the background over System.Net.Http;
-// file:// URLs are read from disk. Textures made from the data are blank (only the image's size is read); clips and
-// asset bundles are placeholders.
+// file:// URLs are read from disk. Textures made from the data are blank (only the image's size is read); clips are
+// placeholders; an asset bundle holds the files of the archive downloaded.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +15,7 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false, AutomaticDecompression = DecompressionMethods.All });
+		static int s_Loading;
 		readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
 		readonly Task m_Task;
 		byte[] m_Bytes;
@@ -39,6 +40,7 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
+			Interlocked.Increment(ref s_Loading);
 			m_Task = Task.Run(() => Load(postData, headers, m_Cancel.Token));
 		}
 
@@ -53,6 +55,7 @@ namespace UnityEngine
 			}
 			else
 			{
+				Interlocked.Increment(ref s_Loading);
 				m_Task = Task.Run(async () =>
 				{
 					await Load(null, null, m_Cancel.Token);
@@ -133,6 +136,16 @@ namespace UnityEngine
 			{
 				m_Error = e is OperationCanceledException ? "Aborted" : e.Message;
 			}
+			finally
+			{
+				Interlocked.Decrement(ref s_Loading);
+			}
+		}
+
+		// Downloads not yet done (the World is busy while there are any).
+		internal static bool Loading
+		{
+			get { return Volatile.Read(ref s_Loading) > 0; }
 		}
 
 		public string url { get; private set; }
@@ -166,7 +179,7 @@ namespace UnityEngine
 			{
 				if (m_AssetBundle == null && Ok)
 				{
-					m_AssetBundle = new AssetBundle();
+					m_AssetBundle = AssetBundle.Open(m_Bytes);
 				}
 				return m_AssetBundle;
 			}

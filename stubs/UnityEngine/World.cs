@@ -13,6 +13,9 @@ namespace UnityEngine
 		// The prefab table: a prefab's name or Resources path → what builds its content under the given root.
 		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>();
 		public static readonly List<string> ResourceRoots = new List<string>();
+		// The game's components that its code adds itself where they are missing ("get, else add"): a scene or prefab
+		// holds none of them but where the table places one, so no blank one is made (the host names them).
+		public static readonly HashSet<string> AddedByCode = new HashSet<string>();
 		public static string OpenedURL;
 		public static bool QuitRequested;
 
@@ -53,7 +56,7 @@ namespace UnityEngine
 
 		public static bool Busy
 		{
-			get { return loads.Count > 0 || coroutines.Exists(c => !c.done && !c.Ready && (c.wait is WWW || c.wait is AsyncOperation)); }
+			get { return loads.Count > 0 || WWW.Loading || coroutines.Exists(c => !c.done && !c.Ready && (c.wait is WWW || c.wait is AsyncOperation)); }
 		}
 
 		public static void Step()
@@ -449,6 +452,12 @@ namespace UnityEngine
 		{
 			ParameterInfo[] x = a.GetParameters(), y = b.GetParameters();
 			return x.Length == y.Length && (x.Length == 0 || x[0].ParameterType == y[0].ParameterType);
+		}
+
+		// A scene's or prefab's object holds no component of the named type (the code, finding none, looks elsewhere).
+		public static void Lacks(GameObject go, string type)
+		{
+			go.lacks.Add(FindType(type));
 		}
 
 		internal static Type FindType(string name)

@@ -46,7 +46,7 @@ public class TutorialTest
 			Runner.Idle();
 			Runner.Tap(Play.TouchScreen);
 			Runner.Idle();
-			Runner.Send("TitleRoot/Title", "OnButtonAgreementYes", null);
+			Runner.Tap("TitleRoot/UI Root (2D)/Camera/Anchor/Panel(Agreement)/Button_Yes");
 			Runner.Idle();
 			Assert.Contains("Registration1", PlayUntil("Registration1"));
 			Runner.Tap(Regist + "Registration1/Button_ok");
