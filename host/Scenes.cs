@@ -15,8 +15,10 @@ public static class Scenes
 		{
 			"Title2", new[]
 			{
-				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene", "SceneTest" },
-				new[] { "TitleRoot/MainObject", "WebUtil", "SfsTitle.Title2", "TutorialSetupper" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene", "SceneTest SceneList=LOGO,OPENING,TITLE" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene/LOGO", "~Logo:0.5" },
+				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene/OPENING", "~Opening:0.5" },
+				new[] { "TitleRoot/MainObject", "WebUtil", "SfsTitle.Title2 MovieScene=/TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/MovieScene", "TutorialSetupper" },
 				new[] { "BackButtonController", "BackButtonController" },
 				new[] { "TouchEffectCamera" },
 				new[] { "TitleRoot/UI Root (2D)/Camera/!Anchor_Title02/PanelTitleEnd/MainTitle/!TouchScreen", "OnTouchScreen>TitleRoot/MainObject" },

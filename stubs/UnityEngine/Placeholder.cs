@@ -73,7 +73,7 @@ namespace UnityEngine
 					}
 					else if (Makes(f.FieldType) && depth < 2)
 					{
-						value = Held(c, name, f.FieldType) ?? Child(c.transform, name).AddComponent(f.FieldType, depth + 1);
+						value = Child(c.transform, name).AddComponent(f.FieldType, depth + 1);
 					}
 					else if (!typeof(Component).IsAssignableFrom(f.FieldType) && typeof(Object).IsAssignableFrom(f.FieldType))
 					{
@@ -93,7 +93,7 @@ namespace UnityEngine
 
 		// An inspector array or List is empty, as Unity gives one left unset; one of objects or components that the class
 		// reads by an enum holds a blank one for each member of that enum, named after the field (the code's convention:
-		// Panel[(int)PANEL_LABEL.MAIN], ObjectList with OBJECT_LABEL; a last MAX is the count; SceneList with SCENE).
+		// Panel[(int)PANEL_LABEL.MAIN], ObjectList with OBJECT_LABEL; a last MAX is the count).
 		static IList List(Component c, FieldInfo f)
 		{
 			Type item = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
@@ -101,7 +101,7 @@ namespace UnityEngine
 			List<string> names = new List<string>();
 			for (Type t = c.GetType(); (item == typeof(GameObject) || Makes(item)) && t != f.DeclaringType.BaseType; t = t.BaseType)
 			{
-				Type index = t.GetNestedType(label, BindingFlags.Public | BindingFlags.NonPublic) ?? t.GetNestedType(label.Substring(0, label.Length - 6), BindingFlags.Public | BindingFlags.NonPublic);
+				Type index = t.GetNestedType(label, BindingFlags.Public | BindingFlags.NonPublic);
 				names.AddRange(index == null ? new string[0] : Enum.GetNames(index));
 				names.Remove("MAX");
 			}
@@ -120,20 +120,6 @@ namespace UnityEngine
 				}
 			}
 			return list;
-		}
-
-		// The component of that type that the scene already holds on an object of the field's name, under the same root
-		// (the inspector's reference to it: Title2.MovieScene).
-		static Component Held(Component c, string name, Type type)
-		{
-			foreach (Component held in c.transform.root.gameObject.GetComponentsInChildren<Component>(true))
-			{
-				if (held.name == name && type.IsInstanceOfType(held) && held.gameObject.asset)
-				{
-					return held;
-				}
-			}
-			return null;
 		}
 
 		static bool Drawn(Type type)

@@ -43,14 +43,8 @@ public class TitleTest
 	{
 		using (GameServer.Server server = Play.Start())
 		{
-			Runner.Frames(1);
+			Runner.Frames(2);
 			SceneTest opening = GameObject.Find("TitleRoot/MainObject").GetComponent<SfsTitle.Title2>().MovieScene;
-			// the logo's and the opening's clips (the scene's, not here) last two seconds each
-			for (int i = 0; i < (int)SceneTest.SCENE.TITLE; i++)
-			{
-				opening.SceneList[i].GetComponent<Animation>().clip = new AnimationClip { name = opening.SceneList[i].name, length = 2f };
-			}
-			Runner.Frames(1);
 			Assert.Null(GameObject.Find(Play.TouchScreen));
 			for (int i = 0; i < 3000 && opening.now_scene < (int)SceneTest.SCENE.OPENING; i++)
 			{
