@@ -1,12 +1,12 @@
 using System;
 
-// Settings of this client build: its version, the debug flag, and where the game server and its files are.
-// The server's base URL is read at start from GAME_SERVER_URL (the host may also set serverURL before the first request);
-// where the game's /Archive/ files come from, from GAME_ARCHIVE_MAPPING ("/AssetBundle/": the server's asset bundles).
+// ビルドの設定: クライアントのバージョン、デバッグフラグ、ゲームサーバーとそのファイルの場所
+// サーバーのURLは起動時に環境変数 GAME_SERVER_URL から読む (最初の通信の前にホストが serverURL を設定してもよい)
 public class GameSetting
 {
 	public const string ClientVersion = "1.0.0";
 
+	// デバッグビルド (環境変数 GAME_DEBUG=1)
 	public static bool isDebug = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
 
 	public static string serverURL = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL"))

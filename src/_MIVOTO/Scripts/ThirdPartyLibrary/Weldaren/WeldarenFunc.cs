@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using Weldaren;
 
 public class WeldarenFunc : MonoBehaviour {
-    public static string WELDAREN_CONNET_URL  = Environment.GetEnvironmentVariable("WELDAREN_FRONTAPI_HOST") ?? "127.0.0.1"; // front API host (a setting)
+    public static string WELDAREN_CONNET_URL  = Environment.GetEnvironmentVariable("WELDAREN_FRONTAPI_HOST") ?? "127.0.0.1"; // フロントAPIのホスト (環境変数 WELDAREN_FRONTAPI_HOST で指定する)
     public const int MAX_COUNT = 100;
     public const string RESOURCE_TYPE_ICON = "11";
     public const int CHAT_COUNT = 10;
