@@ -4,40 +4,16 @@ using Xunit;
 // The events from their top screens (a marathon quest, a tower floor and its rewards) and the campaigns the server applies.
 public class EventTest
 {
-	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
-	const string Dialog = "MainRoot/UI Root (2D)/DialogCamera/";
-	const string Talk = "CharacterEventSceneTop/CharacterEventManagerMain(Clone)/CharacterEventHud(Clone)/Message";
-	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
 	const string Deck = "\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]}";
-
-	// A tap, then what it loads and the lists' animations (their buttons take no touch until done).
-	static string Tap(string path)
-	{
-		Runner.Tap(path);
-		Runner.Idle();
-		Runner.Frames(60);
-		return Runner.Screen();
-	}
 
 	// The quest list the event's start button shows → its only quest → area 1 → deck OK → Yes, played to the battle's result.
 	static string PlayArea1(string quest)
 	{
-		Tap(Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:001:" + quest + ":" + quest + "/Button");
-		Tap(Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
-		Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok");
-		Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
-		for (int i = 0; i < 300 && !Runner.Screen().Contains("\"バトル結果\""); i++)
-		{
-			foreach (string path in new[] { Talk, Card })
-			{
-				if (GameObject.Find(path) != null)
-				{
-					Runner.Tap(path);
-				}
-			}
-			Runner.Frames(20);
-		}
-		return Runner.Screen();
+		Play.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:001:" + quest + ":" + quest + "/Button");
+		Play.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+		Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+		Play.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		return Play.Until("\"バトル結果\"", Play.Talk, Play.Card);
 	}
 
 	[Fact]
@@ -46,12 +22,12 @@ public class EventTest
 		using GameServer.Server server = Play.Home(Deck);
 		Runner.Send("MainRoot/MainObject", "OnButtonMarathon", null);
 		Runner.Idle();
-		for (int i = 0; i < 30 && GameObject.Find(Talk) != null; i++)
+		for (int i = 0; i < 30 && GameObject.Find(Play.Talk) != null; i++)
 		{
-			Runner.Tap(Talk); // the first episode's skit, which the top plays on a first visit
+			Runner.Tap(Play.Talk); // the first episode's skit, which the top plays on a first visit
 			Runner.Idle();
 		}
-		Assert.Contains("01_Label_AreaTitle  UILabel \"春麗の挑戦\"", Tap(Menu + "PanelMarathonTop/StartBtn"));
+		Assert.Contains("01_Label_AreaTitle  UILabel \"春麗の挑戦\"", Play.Tap(Play.Menu + "PanelMarathonTop/StartBtn"));
 		Assert.Contains("\"バトル結果\"", PlayArea1("2001"));
 		lock (server.State)
 		{
@@ -68,10 +44,10 @@ public class EventTest
 		using GameServer.Server server = Play.Home(Deck);
 		Runner.Send("MainRoot/MainObject", "OnButtonTower", null);
 		Runner.Idle();
-		string rewards = Tap(Menu + "PanelTowerTop/Btn/05 RewardBtn");
+		string rewards = Play.Tap(Play.Menu + "PanelTowerTop/Btn/05 RewardBtn");
 		Assert.Matches("\"1階\"\\s+Reward\\s+Label  UILabel \"ゼニーx1000\"[\\s\\S]*\"2階\"\\s+Reward\\s+Label  UILabel \"ジェムx10\"[\\s\\S]*\"3階\"\\s+Reward\\s+Label  UILabel \"\\[SR\\]闘志の春麗\"", rewards);
-		Tap(Menu + "PanelTowerReward/ButtonPanel/Button_Back/Background");
-		Assert.Contains("01_Label_AreaTitle  UILabel \"闘いの塔\"", Tap(Menu + "PanelTowerTop/StartBtn"));
+		Play.Tap(Play.Menu + "PanelTowerReward/ButtonPanel/Button_Back/Background");
+		Assert.Contains("01_Label_AreaTitle  UILabel \"闘いの塔\"", Play.Tap(Play.Menu + "PanelTowerTop/StartBtn"));
 		Assert.Contains("\"バトル結果\"", PlayArea1("3001"));
 		lock (server.State)
 		{
@@ -92,14 +68,14 @@ public class EventTest
 		Runner.Idle();
 		Runner.Tap(Play.TouchScreen);
 		Runner.Idle();
-		Assert.Contains("LabelTitle  UILabel \"冬のログインキャンペーン\"", Tap(Dialog + "Panel(LoginBonus)(Clone)"));
-		Tap(Dialog + "Panel(LoginBonus)(Clone)");
-		Tap(Menu + "Panel(Menu00Menu)/Button1_street");
-		Tap(Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
-		Assert.Contains("Label_NeedSPNum  UILabel \" 3\"", Tap(Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button"));
-		Tap(Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
-		Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok");
-		Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		Assert.Contains("LabelTitle  UILabel \"冬のログインキャンペーン\"", Play.Tap(Play.Dialog + "Panel(LoginBonus)(Clone)"));
+		Play.Tap(Play.Dialog + "Panel(LoginBonus)(Clone)");
+		Play.Tap(Play.Menu + "Panel(Menu00Menu)/Button1_street");
+		Play.Tap(Play.Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
+		Assert.Contains("Label_NeedSPNum  UILabel \" 3\"", Play.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button"));
+		Play.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+		Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+		Play.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
 		lock (server.State)
 		{
 			GameServer.User u = server.State.ByLogin("ret0001");

@@ -5,37 +5,16 @@ using Xunit;
 // skit, the extra stage after a Fes area, the help pages and an instant tutorial from its challenge.
 public class TutorialTest
 {
-	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
-	const string Dialog = "MainRoot/UI Root (2D)/DialogCamera/";
-	const string Talk = "CharacterEventSceneTop/CharacterEventManagerMain(Clone)/CharacterEventHud(Clone)/Message";
 	const string MiniTalk = "CharacterMiniEventSceneTop/CharacterMiniEventManagerMain(Clone)/CharacterMiniEventHud(Clone)/MAIN";
 	const string Tutorial = "TutorialMain(Clone)/UI Root (2D)/TutorialCamera/Anchor/";
 	const string Regist = Tutorial + "Panel (Registration)/";
-	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
 	static readonly string[] Touches =
 	{
-		Talk, MiniTalk, Tutorial + "Panel (TouchRegion)/SlicedSprite (TutorialFrameWords)", Tutorial + "Panel (AppealRegion)/Colider", Card,
+		Play.Talk, MiniTalk, Tutorial + "Panel (TouchRegion)/SlicedSprite (TutorialFrameWords)", Tutorial + "Panel (AppealRegion)/Colider", Play.Card,
 		Tutorial + "Panel (TouchRegion)/Panel(Menu91BattleResult)(Clone)/Button_Back", "Gacha/UI Root (GachaCommon)/scene1/CharaR",
-		Dialog + "Panel(Menu91BattleResult)(Clone)/Button_Back", Dialog + "Panel(Menu91ConditionResult)(Clone)/Button_Back/Background",
-		Dialog + "Panel(Menu91BattleResultAreaClear)(Clone)/Button_Back/Background",
+		Play.Dialog + "Panel(Menu91BattleResult)(Clone)/Button_Back", Play.Dialog + "Panel(Menu91ConditionResult)(Clone)/Button_Back/Background",
+		Play.Dialog + "Panel(Menu91BattleResultAreaClear)(Clone)/Button_Back/Background",
 	};
-
-	// Touches what the talks, the tutorials' hands and the battle wait for until the screen shows what is awaited.
-	static string PlayUntil(string awaited)
-	{
-		for (int i = 0; i < 600 && !Runner.Screen().Contains(awaited); i++)
-		{
-			foreach (string path in Touches)
-			{
-				if (GameObject.Find(path) != null)
-				{
-					Runner.Tap(path);
-				}
-			}
-			Runner.Frames(20);
-		}
-		return Runner.Screen();
-	}
 
 	[Fact]
 	public void ANewPlayerGoesFromTheTermsThroughTheTutorialToTheHomeScreen()
@@ -48,7 +27,7 @@ public class TutorialTest
 			Runner.Idle();
 			Runner.Tap("TitleRoot/UI Root (2D)/Camera/Anchor/Panel(Agreement)/Button_Yes");
 			Runner.Idle();
-			Assert.Contains("Registration1", PlayUntil("Registration1"));
+			Assert.Contains("Registration1", Play.Until("Registration1", Touches));
 			Runner.Tap(Regist + "Registration1/Button_ok");
 			Runner.Idle();
 			Assert.DoesNotContain("Registration3", Runner.Screen());
@@ -60,7 +39,7 @@ public class TutorialTest
 			Assert.Contains("PlayerLocation  UILabel \"大阪府\"", Runner.Screen());
 			Runner.Tap(Regist + "Registration3/Button_A");
 			Runner.Idle();
-			Assert.Contains("Num_Lv  UILabel \"  1\"", PlayUntil("Num_Lv"));
+			Assert.Contains("Num_Lv  UILabel \"  1\"", Play.Until("Num_Lv", Touches));
 			lock (server.State)
 			{
 				GameServer.User u = server.State.ByLogin(PlayerPrefs.GetString("login_id"));
@@ -79,10 +58,10 @@ public class TutorialTest
 			Runner.Send("MainRoot/MainObject", "OnButtonMarathon", null);
 			Runner.Idle();
 			Assert.Contains("LabelMessage  UILabel \"あっ、もしかしてリュウさん？\"", Runner.Screen());
-			Runner.Tap(Talk);
+			Runner.Tap(Play.Talk);
 			Runner.Idle();
 			Assert.Contains("LabelMessage  UILabel \"よう、さくら。こいつが噂の新人か？\"", Runner.Screen());
-			Assert.Contains("PanelMarathonTop", PlayUntil("PanelMarathonTop"));
+			Assert.Contains("PanelMarathonTop", Play.Until("PanelMarathonTop", Touches));
 			lock (server.State)
 			{
 				Assert.Equal(1, server.State.ByLogin("ret0001").marathon[2]);
@@ -97,23 +76,23 @@ public class TutorialTest
 			+ "\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]},\"areas\":{\"1-1\":2,\"1-2\":2}";
 		using (GameServer.Server server = Play.Home(seed))
 		{
-			Runner.Tap(Menu + "Panel(Menu00Menu)/Button1_street");
+			Runner.Tap(Play.Menu + "Panel(Menu00Menu)/Button1_street");
 			Runner.Idle();
-			Runner.Tap(Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
+			Runner.Tap(Play.Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
 			Runner.Idle();
-			Runner.Tap(Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button");
+			Runner.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button");
 			Runner.Idle();
-			Runner.Tap(Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999997/Button");
+			Runner.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999997/Button");
 			Runner.Idle();
-			Runner.Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+			Runner.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
 			Runner.Idle();
-			Runner.Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+			Runner.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
 			Runner.Idle();
-			PlayUntil("エクストラステージ出現！");
-			Runner.Tap(Menu + "Panel(ChallengeCheck)/Button_Ok/Background");
+			Play.Until("エクストラステージ出現！", Touches);
+			Runner.Tap(Play.Menu + "Panel(ChallengeCheck)/Button_Ok/Background");
 			Runner.Idle();
-			Assert.Contains("NameR  UILabel \"ガイル\"", PlayUntil("NameR  UILabel \"ガイル\""));
-			PlayUntil("Label_StageTitle");
+			Assert.Contains("NameR  UILabel \"ガイル\"", Play.Until("NameR  UILabel \"ガイル\"", Touches));
+			Play.Until("Label_StageTitle", Touches);
 			lock (server.State)
 			{
 				GameServer.User u = server.State.ByLogin("ret0001");
@@ -128,22 +107,22 @@ public class TutorialTest
 	{
 		using (GameServer.Server server = Play.Home())
 		{
-			Runner.Tap(Menu + "Panel(Menu01Menu)/Button_Hint");
+			Runner.Tap(Play.Menu + "Panel(Menu01Menu)/Button_Hint");
 			Runner.Idle();
 			Assert.Contains("text01  UILabel \"バトルではカードをタップして攻撃しよう。", Runner.Screen());
 			Runner.Tap("MainRoot/UI Root (2D)/Anchor_Help_Tutorial/dummyimage01");
 			Runner.Idle();
 			Assert.Contains("text01  UILabel \"SCゲージがたまったらスーパーコンボで大ダメージ！\"", Runner.Screen());
 
-			Runner.Tap(Menu + "Panel(Menu01Menu)/Button_challenge");
+			Runner.Tap(Play.Menu + "Panel(Menu01Menu)/Button_challenge");
 			Runner.Idle();
-			Runner.Tap(Menu + "Panel(Menu90Challenge)/Main/UIList/UIGrid/Item:2002");
+			Runner.Tap(Play.Menu + "Panel(Menu90Challenge)/Main/UIList/UIGrid/Item:2002");
 			Runner.Idle();
 			Assert.Contains("LabelProgress  UILabel \"進行状況：チュートリアルを見よう\"", Runner.Screen());
-			Runner.Tap(Menu + "Panel(Menu90Challenge)/Dialog/Button_Challenge");
+			Runner.Tap(Play.Menu + "Panel(Menu90Challenge)/Dialog/Button_Challenge");
 			Runner.Idle();
 			Assert.Contains("Teamrank  UISprite Teamrank03", Runner.Screen());
-			PlayUntil("Panel(Menu90Challenge)");
+			Play.Until("Panel(Menu90Challenge)", Touches);
 			lock (server.State)
 			{
 				Assert.Contains(2, server.State.ByLogin("ret0001").challenges_achieved);

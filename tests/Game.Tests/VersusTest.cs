@@ -4,12 +4,8 @@ using Xunit;
 // The VS arena from its top screen: a round fought to its result, the medal shop, the battle log, the rankings and their history.
 public class VersusTest
 {
-	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
-	const string Dialog = "MainRoot/UI Root (2D)/DialogCamera/";
-	const string Top = Menu + "Panel(Menu_VS_Top)/";
-	const string Select = Menu + "Panel(Menu_VS_Select)/";
-	const string Talk = "CharacterEventSceneTop/CharacterEventManagerMain(Clone)/CharacterEventHud(Clone)/Message";
-	const string Card = "BattleSceneTop2/BattleManagerMain(Clone)/BattleHud(Clone)/CARD_ATK_1";
+	const string Top = Play.Menu + "Panel(Menu_VS_Top)/";
+	const string Select = Play.Menu + "Panel(Menu_VS_Select)/";
 	const string Deck = "\"currency\":{\"1\":120,\"2\":5000,\"5001\":120},\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011},"
 		+ "{\"user_card_id\":3,\"card_id\":101003013}],\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[3,3,0,0]]}";
 
@@ -32,32 +28,6 @@ public class VersusTest
 		return server;
 	}
 
-	// A tap, then what it loads and the lists' animations (their buttons take no touch until done).
-	static string Tap(string path)
-	{
-		Runner.Tap(path);
-		Runner.Idle();
-		Runner.Frames(60);
-		return Runner.Screen();
-	}
-
-	// Taps through the talks and the battle (a card each turn) until the screen shows what is awaited.
-	static string PlayUntil(string awaited)
-	{
-		for (int i = 0; i < 300 && !Runner.Screen().Contains(awaited); i++)
-		{
-			foreach (string path in new[] { Talk, Card })
-			{
-				if (GameObject.Find(path) != null)
-				{
-					Runner.Tap(path);
-				}
-			}
-			Runner.Frames(20);
-		}
-		return Runner.Screen();
-	}
-
 	[Fact]
 	public void AVsOfOneRoundIsWonFromTheTopAndEndsWithItsRewards()
 	{
@@ -68,19 +38,19 @@ public class VersusTest
 		}
 		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
 		Runner.Idle();
-		Tap(Top + "Button_Start/1btn");
-		Assert.Contains("\"このデッキで対戦しますか？\"", Tap(Dialog + "Panel(DeckSelect)/Window/Button_Ok"));
-		Tap(Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
-		string list = PlayUntil("PlayerBoxInfo_01");
+		Play.Tap(Top + "Button_Start/1btn");
+		Assert.Contains("\"このデッキで対戦しますか？\"", Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok"));
+		Play.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		string list = Play.Until("PlayerBoxInfo_01", Play.Talk, Play.Card);
 		Assert.Contains("PlayerName  UILabel \"ケン\"", list);
 		Assert.Contains("PlayerName  UILabel \"ガイル\"", list);
 
 		string box = Select + "ListAnim/ScrollList/UITable(PvP)/PlayerBoxInfo_0";
 		int ken = GameObject.Find(box + "0/PlayerBoxInfo/PlayerInfo/PlayerName").GetComponent<UILabel>().text == "ケン" ? 0 : 1;
-		Tap(box + ken);
-		Tap(Select + "ButtonConf/ButtonSelect");
-		Assert.Contains("NameR  UILabel \"ケン\"", PlayUntil("BattleHud(Clone)"));
-		PlayUntil("\"バトル結果\"");
+		Play.Tap(box + ken);
+		Play.Tap(Select + "ButtonConf/ButtonSelect");
+		Assert.Contains("NameR  UILabel \"ケン\"", Play.Until("BattleHud(Clone)", Play.Talk, Play.Card));
+		Play.Until("\"バトル結果\"", Play.Talk, Play.Card);
 		Runner.Idle();
 		Assert.Contains("LabelNum  UILabel \"730\"", Runner.Screen());
 		lock (server.State)
@@ -102,10 +72,10 @@ public class VersusTest
 		using GameServer.Server server = Home(out GameServer.User u);
 		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
 		Runner.Idle();
-		Assert.Contains("LabelMedalNum_1  UILabel \"120\"", Tap(Top + "Button_Link/ButtonToMedalExchange"));
-		Tap(Menu + "PanelMedalShop/ListRoot/Panel/UITable/Item:101:0001/Button_Ok/Background");
-		Assert.Contains("\"交換しました。\"", Tap(Menu + "PanelMedalShopExchange/Button_Ok/Background"));
-		Assert.Contains("\"あと30枚足りません。\"", Tap(Menu + "PanelMedalShop/ListRoot/Panel/UITable/Item:102:0002/Button_Ok/Background"));
+		Assert.Contains("LabelMedalNum_1  UILabel \"120\"", Play.Tap(Top + "Button_Link/ButtonToMedalExchange"));
+		Play.Tap(Play.Menu + "PanelMedalShop/ListRoot/Panel/UITable/Item:101:0001/Button_Ok/Background");
+		Assert.Contains("\"交換しました。\"", Play.Tap(Play.Menu + "PanelMedalShopExchange/Button_Ok/Background"));
+		Assert.Contains("\"あと30枚足りません。\"", Play.Tap(Play.Menu + "PanelMedalShop/ListRoot/Panel/UITable/Item:102:0002/Button_Ok/Background"));
 		lock (server.State)
 		{
 			Assert.Equal(20, u.currency[5001]);
@@ -125,12 +95,12 @@ public class VersusTest
 		}
 		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
 		Runner.Idle();
-		string attacks = Tap(Top + "Btn/03 BattleLogBtn");
+		string attacks = Play.Tap(Top + "Btn/03 BattleLogBtn");
 		Assert.Contains("PlayerName  UILabel \"ガイル\"", attacks);
 		Assert.DoesNotContain("PlayerName  UILabel \"ケン\"", attacks);
-		string defences = Tap(Top + "BattleLog/Root/LogList/ButtonDefence");
+		string defences = Play.Tap(Top + "BattleLog/Root/LogList/ButtonDefence");
 		Assert.Contains("PlayerName  UILabel \"ケン\"", defences);
-		string detail = Tap(Top + "BattleLog/Root/LogList/Defence/Panel/UITable/Item_01_0000/Button");
+		string detail = Play.Tap(Top + "BattleLog/Root/LogList/Defence/Panel/UITable/Item_01_0000/Button");
 		Assert.Contains("LabelOther  UILabel \"相手\"", detail);
 		Assert.Contains("NumHP  UILabel \"350\"", detail);
 	}
@@ -143,16 +113,16 @@ public class VersusTest
 		{
 			server.State.ById(100000020).points["1:3:1"] = 500;
 		}
-		const string Ranking = Menu + "Panel(Menu50RankingTOP)/";
+		const string Ranking = Play.Menu + "Panel(Menu50RankingTOP)/";
 		Runner.Send("MainRoot/MainObject", "OnButtonRanking", null);
 		Runner.Idle();
-		Tap(Ranking + "PanelTab/TabBar/Tab:0003");
-		Tap(Ranking + "btnSideR");
-		string all = Tap(Ranking + "btnSideR");
+		Play.Tap(Ranking + "PanelTab/TabBar/Tab:0003");
+		Play.Tap(Ranking + "btnSideR");
+		string all = Play.Tap(Ranking + "btnSideR");
 		Assert.Matches("Item:0001:341\\s+Button  UIButton  UIButtonMessage OnSelectRankingItem\\s+Label01  UILabel \"VSランキング\"\\s+Label02  UILabel \"集計期間 1/1 0:00～12/31 23:59\"\\s+Label03  UILabel \"2\"", all);
-		string detail = Tap(Ranking + "ScrollList/Grid/Item:0001:341/Button");
+		string detail = Play.Tap(Ranking + "ScrollList/Grid/Item:0001:341/Button");
 		Assert.Matches("PlayerName  UILabel \"ケン\"[\\s\\S]*RankingPoint  UILabel \"500\"[\\s\\S]*PlayerName  UILabel \"リュウ\"[\\s\\S]*RankingPoint  UILabel \"300\"", detail);
-		string rewards = Tap(Dialog + "Panel(RankingDetail)/button_1reward");
+		string rewards = Play.Tap(Play.Dialog + "Panel(RankingDetail)/button_1reward");
 		Assert.Contains("Title  UISprite title_rank_1", rewards);
 		Assert.Contains("Text  UILabel \"[SSR]真・さくら\"", rewards);
 		Assert.Contains("Num  UILabel \"メダルx50\"", rewards);
@@ -168,10 +138,10 @@ public class VersusTest
 		}
 		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
 		Runner.Idle();
-		string page = Tap(Top + "Btn/04 RankingHistoryBtn");
+		string page = Play.Tap(Top + "Btn/04 RankingHistoryBtn");
 		Assert.Contains("LabelRankingTopic  UILabel \"ライバル\"", page);
-		Runner.Send(Menu + "RankingLogPageTopPrefab(Clone)", "OnButtonLeft", null);
-		string popup = Tap(Menu + "RankingLogPageTopPrefab(Clone)/GridRankingList/RankingKindItem_000");
+		Runner.Send(Play.Menu + "RankingLogPageTopPrefab(Clone)", "OnButtonLeft", null);
+		string popup = Play.Tap(Play.Menu + "RankingLogPageTopPrefab(Clone)/GridRankingList/RankingKindItem_000");
 		Assert.Matches("\"勝ち抜いてメダルを集めよう　2025/01/01 00:00～2025/01/01 23:59\"\\s+LabelRank  UILabel \"2位\"", popup);
 		Assert.Matches("\"勝ち抜いてメダルを集めよう　2024/12/30 00:00～2025/01/05 23:59\"\\s+LabelRank  UILabel \"1位\"", popup);
 	}
