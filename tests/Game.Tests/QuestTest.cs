@@ -7,30 +7,12 @@ public class QuestTest
 	const string Cards = "\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],"
 		+ "\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]}";
 
-	// Quest → street 1 → area 1 → deck OK → Yes: the quest has begun.
-	static void StartArea1()
-	{
-		Runner.Tap(Play.Menu + "Panel(Menu00Menu)/Button1_street");
-		Runner.Idle();
-		Runner.Tap(Play.Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
-		Runner.Idle();
-		Runner.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button");
-		Runner.Idle();
-		Runner.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
-		Runner.Idle();
-		Runner.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
-		Runner.Idle();
-		Assert.Contains("\"クエストを開始しますか？\"", Runner.Screen());
-		Runner.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
-		Runner.Idle();
-	}
-
 	[Fact]
 	public void AStreetAreaIsPlayedToItsClearAndTheNextAreaOpens()
 	{
 		using (GameServer.Server server = Play.Home(Cards))
 		{
-			StartArea1();
+			Play.StartStreetArea("99999999");
 			Assert.Contains("LabelName  UILabel \"リュウ\"", Play.Until("LabelName"));
 			Assert.Contains("NameR  UILabel \"リュウの門下生\"", Play.Until("BattleHud(Clone)", Play.Talk, Play.Card));
 
@@ -62,7 +44,7 @@ public class QuestTest
 		GameServer.State state;
 		using (GameServer.Server server = Play.Home(Cards))
 		{
-			StartArea1();
+			Play.StartStreetArea("99999999");
 			Assert.Contains("LabelName  UILabel \"リュウ\"", Play.Until("LabelName"));
 			state = server.State;
 		}

@@ -76,18 +76,7 @@ public class TutorialTest
 			+ "\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]},\"areas\":{\"1-1\":2,\"1-2\":2}";
 		using (GameServer.Server server = Play.Home(seed))
 		{
-			Runner.Tap(Play.Menu + "Panel(Menu00Menu)/Button1_street");
-			Runner.Idle();
-			Runner.Tap(Play.Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
-			Runner.Idle();
-			Runner.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button");
-			Runner.Idle();
-			Runner.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999997/Button");
-			Runner.Idle();
-			Runner.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
-			Runner.Idle();
-			Runner.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
-			Runner.Idle();
+			Play.StartStreetArea("99999997");
 			Play.Until("エクストラステージ出現！", Touches);
 			Runner.Tap(Play.Menu + "Panel(ChallengeCheck)/Button_Ok/Background");
 			Runner.Idle();
