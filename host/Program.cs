@@ -2,14 +2,15 @@
 // server setting at it, loads the first scene and hands standard input to the runner.
 // Settings: GAME_SERVER_STATE names a JSON file that the server's state is read from when it is there and written
 // back to at the end (a returning player; a second run logs the same user in),
-// GAME_SERVER_MAINTENANCE a maintenance code (150) the server answers with; UNITY_PREFS_DIR keeps the prefs.
+// GAME_SERVER_MAINTENANCE a maintenance code (150) the server answers with; UNITY_PREFS_DIR keeps the prefs;
+// GAME_SERVER_URL the server of another run to use instead of starting one (a second player, the tag battle).
 using System;
 using System.IO;
 using UnityEngine;
 
 public static class Program
 {
-	public static GameServer.Server Start(GameServer.State state)
+	public static GameServer.Server Start(GameServer.State state, string url = null)
 	{
 		string root = AppContext.BaseDirectory;
 		while (!File.Exists(Path.Combine(root, "src", "Game.csproj")))
@@ -21,11 +22,14 @@ public static class Program
 			World.ResourceRoots.Add(Path.Combine(root, "src"));
 		}
 		Scenes.Register();
-		var server = new GameServer.Server(state).Start();
-		GameSetting.serverURL = server.Url;
-		Console.Error.WriteLine("game server: " + server.Url);
+		var server = string.IsNullOrEmpty(url) ? new GameServer.Server(state).Start() : null;
+		GameSetting.serverURL = server?.Url ?? url;
+		Console.Error.WriteLine("game server: " + GameSetting.serverURL);
 		Runner.InFlight.Clear();
 		Runner.InFlight.Add(() => WebUtil.WebSync != null && WebUtil.WebSync.state == WebFunc.SyncState.STATE.CONNECT);
+		// a tag room's socket connected and waiting for the room's answer to its entry
+		Runner.InFlight.Add(() => GameObject.Find("WebSocketHandler")?.GetComponent<SfsConnection.WebSocketHandler>() is SfsConnection.WebSocketHandler ws
+			&& ws.Useable() && !ws.IsWaitState);
 		Application.LoadLevel("Title2");
 		return server;
 	}
@@ -33,11 +37,15 @@ public static class Program
 	public static void Main()
 	{
 		string seed = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
-		using (GameServer.Server server = Start(File.Exists(seed) ? GameServer.State.Load(seed) : null))
+		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		using (GameServer.Server server = Start(File.Exists(seed) ? GameServer.State.Load(seed) : null, url))
 		{
-			int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), out server.Maintenance);
+			if (server != null)
+			{
+				int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_MAINTENANCE"), out server.Maintenance);
+			}
 			Runner.Run(Console.In, Console.Out);
-			if (!string.IsNullOrEmpty(seed))
+			if (server != null && !string.IsNullOrEmpty(seed))
 			{
 				lock (server.State)
 				{

@@ -118,6 +118,11 @@ public static class Scenes
 			"TagBattle", new[]
 			{
 				new[] { "UIRootTagBattle/TagBattleMenuTop", "PelveTor.TagBattleMenuTop" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelList/UIGrid/BaseItem/CardFace" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
 			}
 		},
 		{

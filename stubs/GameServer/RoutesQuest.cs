@@ -42,10 +42,11 @@ namespace GameServer
 			Route("/Quest/SpecialList", call =>
 			{
 				int type = call.Int("quest_type");
-				IEnumerable<object> Of(int qt) => type != qt && type >= 2 && type <= 4 ? Enumerable.Empty<object>()
+				IEnumerable<object> Of(int qt) => type != qt ? Enumerable.Empty<object>()
 					: s.Master["quest"].Where(q => q.I("quest_type") == qt && State.Now(q.D("quest_begin"), q.D("quest_end")))
 						.Select(q => new { sId = q.I("quest_id"), qId = q.I("quest_id"), day = 0, begin = q.D("quest_begin"), end = q.D("quest_end") });
-				return D("normal", Of(2), "marathon", Of(3), "tower", Of(4));
+				// the list asked for by its type; a tag quest (11) is listed as a special one
+				return D("normal", Of(type == 11 ? 11 : 2), "marathon", Of(3), "tower", Of(4));
 			});
 			Route("/Quest/SpecialEvent", call =>
 			{
@@ -104,12 +105,12 @@ namespace GameServer
 				var hosts = call.Ints("user_ids");
 				return D("rooms", s.TagRooms.Where(r => r.Open && r.UserId != u.user_id && s.ById(r.UserId) != null && (hosts.Count == 0 || hosts.Contains(r.UserId))
 					&& r.ConnectionType == call.Int("connection_type", r.ConnectionType) && (string.IsNullOrEmpty(r.TestWord) || r.TestWord == call.Get("test_word"))
-					&& (call.Int("friend_limit") == 0 || u.friends.TryGetValue(r.UserId, out int f) && f == 1)).Select(r =>
+					&& (call.Int("friend_limit") == 0 || u.friends.TryGetValue(r.UserId, out int f) && f == 1)).Select((r, index) =>
 				{
 					User host = s.ById(r.UserId);
 					return new
 					{
-						r.UserId, UserLv = host.user_level, UserName = host.user_name, r.SpecialId, r.QuestId, r.AreaNumber, r.CardId, DeviceIndex = 0, r.BattleRank,
+						r.UserId, UserLv = host.user_level, UserName = host.user_name, r.SpecialId, r.QuestId, r.AreaNumber, r.CardId, DeviceIndex = index, r.BattleRank,
 						r.RankLimitType, r.RankLimitValue, r.Comment, IsFriend = u.friends.TryGetValue(r.UserId, out int fs) && fs == 1 ? 1 : 0, Url = RoomUrl(r), r.RoomKey,
 					};
 				}));

@@ -119,6 +119,11 @@ namespace GameServer
 		void Answer(HttpListenerContext context)
 		{
 			string path = context.Request.Url.AbsolutePath;
+			if (context.Request.IsWebSocketRequest && path.StartsWith("/Tag/"))
+			{
+				Task.Run(() => TagRoomSocket(context, path.Substring(5)));
+				return;
+			}
 			var call = new Call { State = State };
 			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			foreach (var form in new[] { HttpUtility.ParseQueryString(context.Request.Url.Query), HttpUtility.ParseQueryString(body) })

@@ -3,8 +3,8 @@
 // "type:id:endpoint:data": Send(text) sends "3:::text"; a heartbeat "2::" is answered; an event frame
 // "5:::{"name":..,"args":[..]}" is raised as Message with that name and the frame's JSON as MessageText,
 // a "3" or "4" frame as Message "message", a "7" frame as Error, a "0" frame closes.
-// Connecting and closing run on a pool thread (WebSocketSharp's own Async calls need BeginInvoke, missing
-// on .NET); as in SocketIO4Net, the events are raised on the socket's threads.
+// Connecting runs in the call, as SocketIO4Net's handshake does; closing runs on a pool thread (WebSocketSharp's
+// own Async calls need BeginInvoke, missing on .NET); as in SocketIO4Net, the events are raised on the socket's threads.
 using System;
 using System.Threading.Tasks;
 
@@ -55,7 +55,7 @@ namespace SocketIOClient
 				}
 				SocketConnectionClosed?.Invoke(this, EventArgs.Empty);
 			};
-			Task.Run(() => ws.Connect());
+			ws.Connect();
 		}
 
 		public void Send(string msg)
