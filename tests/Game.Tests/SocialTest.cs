@@ -16,8 +16,12 @@ public class SocialTest
 	public void JoinsATagRoomAndReachesTheLeader()
 	{
 		using GameServer.Server server = Play.Home();
-		GameServer.User leader = server.State.Create("ret0002", "ケン", 1);
-		server.State.TagRooms.Add(new GameServer.TagRoom { RoomKey = "room1", UserId = leader.user_id, SpecialId = 2001, QuestId = 2001, AreaNumber = 1, CardId = 101001013, ConnectionType = 2, Open = true });
+		GameServer.User leader;
+		lock (server.State)
+		{
+			leader = server.State.Create("ret0002", "ケン", 1);
+			server.State.TagRooms.Add(new GameServer.TagRoom { RoomKey = "room1", UserId = leader.user_id, SpecialId = 2001, QuestId = 2001, AreaNumber = 1, CardId = 101001013, ConnectionType = 2, Open = true });
+		}
 		var got = new ConcurrentQueue<JsonData>();
 		var socket = new SocketIOClient.Client("ws" + server.Url.Substring(4) + "/Tag/room1");
 		socket.Message += (s, e) => got.Enqueue(JsonMapper.ToObject((string)JsonMapper.ToObject(e.Message.MessageText)["args"][0]));
@@ -27,15 +31,15 @@ public class SocialTest
 		Runner.Send("MainRoot/MainObject", "OnButtonTagMode", null);
 		Runner.Idle();
 		Runner.Tap(Tag + "/Panel(Top)/ButtonJoin");
-		Runner.Frames(100);
 		Runner.Idle();
+		Runner.Frames(100);
 		string item = Tag + "/Panel(WaitingList)/PanelList/UIGrid/Item_000";
 		Assert.Equal("ケン", Runner.Find(item + "/LabelUserName").GetComponent<UILabel>().text);
 		Assert.Equal(101001013L, Runner.Find(item + "/CardFace").GetComponent<CardFace>().cardInfo.cardID);
 		Assert.Null(GameObject.Find(Tag + "/Panel(WaitingList)/PanelList/UIGrid/Item_001"));
 
 		Runner.Tap(item);
-		Runner.Send("MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)", "OnButtonOk", null);
+		Runner.Tap("MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)/Window/Button_Ok");
 		Runner.Idle();
 		Runner.Frames(60);
 		for (int i = 0; i < 100 && !got.Any(m => (string)m["api"] == "Send"); i++)
