@@ -363,7 +363,7 @@ namespace GameServer
 		public int extra_storage { get; set; } = 5;
 		public int extra_friend { get; set; } = 5;
 		public int road_grid_gem { get; set; } = 1;
-		public int greet_fp { get; set; } = 10;
+		public int greet_fp { get; set; } = 2;
 	}
 
 	public sealed partial class State

@@ -39,17 +39,82 @@ public class SocialTest
 		Assert.Null(GameObject.Find(Tag + "/Panel(WaitingList)/PanelList/UIGrid/Item_001"));
 
 		Runner.Tap(item);
-		Runner.Tap("MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)/Window/Button_Ok");
 		Runner.Idle();
-		Runner.Frames(60);
-		for (int i = 0; i < 100 && !got.Any(m => (string)m["api"] == "Send"); i++)
+		Runner.Tap("MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)/Window/Button_Ok");
+		for (int i = 0; i < 300 && !got.Any(m => (string)m["api"] == "Send"); i++)
 		{
-			Thread.Sleep(20);
+			Runner.Frames(1);
+			Thread.Sleep(10);
 		}
 		socket.Dispose();
 		Assert.Contains(got, m => (string)m["api"] == "ResEntry" && (int)m["status"] == 0);
 		Assert.Contains(got, m => (string)m["api"] == "Entry" && (int)m["user_id"] == 100000010);
 		JsonData sent = got.First(m => (string)m["api"] == "Send");
 		Assert.Equal(100000010, (int)JsonMapper.ToObject((string)sent["msg"])["UserInfo"]["UserId"]);
+	}
+
+	const string Friend = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)";
+
+	// Friends of the player, on the server: each with the player as a friend too.
+	static GameServer.User[] Friends(GameServer.Server server, params string[] names)
+	{
+		lock (server.State)
+		{
+			GameServer.User me = server.State.ById(100000010);
+			return names.Select((name, i) =>
+			{
+				GameServer.User f = server.State.Create("friend" + i, name, 1);
+				f.friends[me.user_id] = me.friends[f.user_id] = 1;
+				return f;
+			}).ToArray();
+		}
+	}
+
+	// K1: a cheer to a friend shows and gives the client's points to both.
+	[Fact]
+	public void CheersAFriendWithTheClientsPoints()
+	{
+		using GameServer.Server server = Play.Home();
+		GameServer.User[] friends = Friends(server, "ケン", "春麗");
+		int before = server.State.ById(100000010).Cur(3);
+		Runner.Send("MainRoot/MainObject", "OnButtonFriend", null);
+		Runner.Idle();
+		Runner.Tap(Friend + "/Panel(Menu00FriendTop)/Button01FriendList");
+		Runner.Idle();
+		Assert.Equal("春麗", Runner.Find(Friend + "/Panel(Menu10FriendList)/UITable/FriendItem01/PlayerBoxInfo/PlayerInfo/PlayerName").GetComponent<UILabel>().text);
+		Runner.Tap(Friend + "/Panel(Menu10FriendList)/UITable/FriendItem01");
+		Runner.Idle();
+		Assert.Equal("2フレンドポイント獲得", Runner.Find(Friend + "/Panel(Menu12Cheer)/GetPtNum").GetComponent<UILabel>().text);
+		Assert.Equal(before + 2, server.State.ById(100000010).Cur(3));
+		Assert.Equal(2, friends[1].Cur(3) - friends[0].Cur(3));
+	}
+
+	// K1: a player's id typed into the search finds him, and a request is sent to him; an unknown id finds no one.
+	[Fact]
+	public void FindsAPlayerByIdAndAsksHim()
+	{
+		using GameServer.Server server = Play.Home();
+		GameServer.User other;
+		lock (server.State)
+		{
+			other = server.State.Create("ret0005", "ダルシム", 1);
+		}
+		Runner.Send("MainRoot/MainObject", "OnButtonFriend", null);
+		Runner.Idle();
+		Runner.Tap(Friend + "/Panel(Menu00FriendTop)/Button04SeachFriendID");
+		Runner.TypeText(Friend + "/Panel(Menu40SeachFriendID)/Input", "100000099");
+		Runner.Tap(Friend + "/Panel(Menu40SeachFriendID)/offset_button");
+		Runner.Idle();
+		Assert.Equal("ユーザーが見つかりません。", Runner.Find("MainRoot/UI Root (2D)/DialogCamera/Panel(Menu99Dialog1)/message").GetComponent<UILabel>().text);
+		Runner.Tap("MainRoot/UI Root (2D)/DialogCamera/Panel(Menu99Dialog1)/Button_Back");
+		Runner.Find(Friend + "/Panel(Menu40SeachFriendID)/Input").GetComponent<UIInput>().text = "";
+		Runner.TypeText(Friend + "/Panel(Menu40SeachFriendID)/Input", other.user_id.ToString());
+		Runner.Tap(Friend + "/Panel(Menu40SeachFriendID)/offset_button");
+		Runner.Idle();
+		Assert.Equal("ダルシム", Runner.Find(Friend + "/Panel(Menu31ApplyFriendRequest)/PlayerBoxInfoAll/PlayerBoxInfo/PlayerInfo/PlayerName").GetComponent<UILabel>().text);
+		Runner.Tap(Friend + "/Panel(Menu31ApplyFriendRequest)/Button_Yes");
+		Runner.Idle();
+		Assert.Equal("ダルシムさんにフレンド申請しました。", Runner.Find(Friend + "/Panel(Menu41FriendDialog)/message_continue").GetComponent<UILabel>().text);
+		Assert.Equal(2, server.State.ById(100000010).friends[other.user_id]);
 	}
 }

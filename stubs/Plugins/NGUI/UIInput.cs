@@ -103,9 +103,13 @@ public class UIInput : MonoBehaviour
 		UpdateLabel();
 	}
 
-	// The label's first text is the default text, unless one is given.
+	// An input without its label takes its child's, as NGUI's does; the label's first text is the default text, unless one is given.
 	void Init()
 	{
+		if (label == null)
+		{
+			label = GetComponentInChildren<UILabel>();
+		}
 		if (mDefaultText == null)
 		{
 			mDefaultText = label != null ? label.text : "";

@@ -3,8 +3,9 @@
 // "type:id:endpoint:data": Send(text) sends "3:::text"; a heartbeat "2::" is answered; an event frame
 // "5:::{"name":..,"args":[..]}" is raised as Message with that name and the frame's JSON as MessageText,
 // a "3" or "4" frame as Message "message", a "7" frame as Error, a "0" frame closes.
-// Connecting runs in the call, as SocketIO4Net's handshake does; closing runs on a pool thread (WebSocketSharp's
-// own Async calls need BeginInvoke, missing on .NET); as in SocketIO4Net, the events are raised on the socket's threads.
+// Connecting runs in the call, as SocketIO4Net's handshake does, and Opened is raised once it is done (a message
+// that came during WebSocketSharp's own open event would go to BeginInvoke, missing on .NET, as its Async calls
+// do: closing runs on a pool thread); as in SocketIO4Net, the other events are raised on the socket's threads.
 using System;
 using System.Threading.Tasks;
 
@@ -40,11 +41,7 @@ namespace SocketIOClient
 			string u = url.StartsWith("http", StringComparison.OrdinalIgnoreCase) ? "ws" + url.Substring(4) : url;
 			ws = new WebSocketSharp.WebSocket(u);
 			ws.Log.Output = (data, file) => { };
-			ws.OnOpen += (s, e) =>
-			{
-				opened = true;
-				Opened?.Invoke(this, EventArgs.Empty);
-			};
+			ws.OnOpen += (s, e) => opened = true;
 			ws.OnMessage += (s, e) => Receive(e.Data);
 			ws.OnError += (s, e) => Error?.Invoke(this, new ErrorEventArgs(e.Message, e.Exception ?? new Exception(e.Message)));
 			ws.OnClose += (s, e) =>
@@ -56,6 +53,10 @@ namespace SocketIOClient
 				SocketConnectionClosed?.Invoke(this, EventArgs.Empty);
 			};
 			ws.Connect();
+			if (opened)
+			{
+				Opened?.Invoke(this, EventArgs.Empty);
+			}
 		}
 
 		public void Send(string msg)
