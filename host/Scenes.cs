@@ -115,6 +115,12 @@ public static class Scenes
 			{
 				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoTop)" },
 				new[] { "UI Root (Weldaren)/!Panel(WeldarenCPPopup)" },
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoList01)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoApproval)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoInvitation)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(00Menu99WeldarenCaptalkList01)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(00Menu99WeldarenCaptalk01)/UITable/!item1" },
+				new[] { "UI Root (Weldaren)/!Panel(00Menu99WeldarenCaptalk01)/UITable/!item3" },
 			}
 		},
 		{

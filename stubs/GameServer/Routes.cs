@@ -211,7 +211,8 @@ namespace GameServer
 				return null;
 			});
 			Route("/Weldaren/PushSend", call => call.User.devices.Contains(call.Get("device_id")) ? null : Error(999));
-			Route("/Weldaren/IxmerixCheck", call => null);
+			// the trophies the player holds, for the platform id he checks them with
+			Route("/Weldaren/IxmerixCheck", call => call.Get("id").Length == 0 ? Error(999) : D("achievement_ids", call.User.achievements));
 			Route("/Weldaren/IxmerixAchieve", call =>
 			{
 				int id = call.Int("achievement_id");

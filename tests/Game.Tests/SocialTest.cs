@@ -117,4 +117,46 @@ public class SocialTest
 		Assert.Equal("ダルシムさんにフレンド申請しました。", Runner.Find(Friend + "/Panel(Menu41FriendDialog)/message_continue").GetComponent<UILabel>().text);
 		Assert.Equal(2, server.State.ById(100000010).friends[other.user_id]);
 	}
+
+	// K2: signed in on the platform, the Captomo friend list opened twice shows each platform friend once.
+	[Fact]
+	public void WeldarenFriendsListedOnceEachTime()
+	{
+		Weldaren.WeldarenFront.Reset();
+		string saved = System.IO.Path.Combine(Application.persistentDataPath, "Weldaren");
+		if (System.IO.Directory.Exists(saved))
+		{
+			System.IO.Directory.Delete(saved, true);
+		}
+		using GameServer.Server server = Play.Home();
+		const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
+		Runner.Send("MainRoot/MainObject", "OnButtonCOGCA", null);
+		Runner.Idle();
+		Runner.Tap(Menu + "Panel(WeldarenCP)/Button_Yes");
+		Runner.Idle();
+		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputID", "player");
+		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputPass", "password");
+		Runner.Tap(Menu + "Panel(Menu99WeldarenLogin)/ButtonLogin");
+		Runner.Idle();
+		Runner.Tap(Menu + "Panel(Menu99WeldarenHome)/ButtonCaptomo");
+		Runner.Idle();
+		for (int i = 0; i < 2; i++)
+		{
+			Runner.Tap(Menu + "Panel(Menu99WeldarenCaptomoTop)/ButtonCaptomoList");
+			Runner.Idle();
+			Transform list = Runner.Find(Menu + "Panel(Menu99WeldarenCaptomoList01)/UIList").transform;
+			Assert.Equal(new[] { "ソラ", "リク" }, list.Cast<Transform>().Where(c => c.gameObject.activeSelf)
+				.Select(c => c.Find("LabelName_" + c.name.Substring("Button_".Length)).GetComponent<UILabel>().text));
+			Runner.Tap(Menu + "Panel(Menu99WeldarenCaptomoList01)/Button_Back");
+			Runner.Idle();
+		}
+	}
+
+	// K3: at start the device registers for push, and the server keeps the device.
+	[Fact]
+	public void TheDeviceRegistersForPushAtStart()
+	{
+		using GameServer.Server server = Play.Home();
+		Assert.Contains(SystemInfo.deviceUniqueIdentifier, server.State.ById(100000010).devices);
+	}
 }

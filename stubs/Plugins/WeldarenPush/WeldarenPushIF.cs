@@ -1,6 +1,9 @@
 // Stand-ins for the Weldaren push plugins' native bridges (Android and iOS): they keep the name of the listener
-// object, and registering the device gets no token here, so the listener is never sent OnRegistered, OnMessage or
-// anything else: push registers and delivers nothing.
+// object; registering the device answers, a frame later as a device does, with the device's token sent to the
+// listener as OnRegistered. No message is ever delivered.
+using System.Collections;
+using UnityEngine;
+
 public class WeldarenPushForAndroidIF
 {
 	public string Listener { get; private set; }
@@ -12,6 +15,7 @@ public class WeldarenPushForAndroidIF
 
 	public void RegisterDevice()
 	{
+		WeldarenPushForIOSIF.Answer(Listener);
 	}
 }
 
@@ -26,5 +30,21 @@ public class WeldarenPushForIOSIF
 
 	public void RegisterDevice()
 	{
+		Answer(Listener);
+	}
+
+	internal static void Answer(string listener)
+	{
+		GameObject go = GameObject.Find(listener);
+		if (go != null)
+		{
+			go.GetComponent<MonoBehaviour>().StartCoroutine(Registered(go));
+		}
+	}
+
+	static IEnumerator Registered(GameObject listener)
+	{
+		yield return null;
+		listener.SendMessage("OnRegistered", "token-" + SystemInfo.deviceUniqueIdentifier);
 	}
 }
