@@ -123,11 +123,7 @@ public class SocialTest
 	public void WeldarenFriendsListedOnceEachTime()
 	{
 		Weldaren.WeldarenFront.Reset();
-		string saved = System.IO.Path.Combine(Application.persistentDataPath, "Weldaren");
-		if (System.IO.Directory.Exists(saved))
-		{
-			System.IO.Directory.Delete(saved, true);
-		}
+		ForgetWeldaren();
 		using GameServer.Server server = Play.Home();
 		const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
 		Runner.Send("MainRoot/MainObject", "OnButtonCOGCA", null);
@@ -149,6 +145,17 @@ public class SocialTest
 				.Select(c => c.Find("LabelName_" + c.name.Substring("Button_".Length)).GetComponent<UILabel>().text));
 			Runner.Tap(Menu + "Panel(Menu99WeldarenCaptomoList01)/Button_Back");
 			Runner.Idle();
+		}
+		ForgetWeldaren();
+	}
+
+	// The platform sign-in the game saved (read once a run, at the first start): a later run starts signed out.
+	static void ForgetWeldaren()
+	{
+		string saved = System.IO.Path.Combine(Application.persistentDataPath, "Weldaren");
+		if (System.IO.Directory.Exists(saved))
+		{
+			System.IO.Directory.Delete(saved, true);
 		}
 	}
 
