@@ -23,7 +23,7 @@ public static class Program
 		}
 		Scenes.Register();
 		Prefabs.Register();
-		var server = string.IsNullOrEmpty(url) ? new GameServer.Server(state).Start() : null;
+		var server = string.IsNullOrEmpty(url) ? new GameServer.Server(state) { Development = GameSetting.isDebug }.Start() : null;
 		GameSetting.serverURL = server?.Url ?? url;
 		Console.Error.WriteLine("game server: " + GameSetting.serverURL);
 		Runner.InFlight.Clear();

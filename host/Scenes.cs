@@ -110,6 +110,17 @@ public static class Scenes
 			{
 				new[] { "MenuObject", "OtherMenu" },
 				new[] { "UI Root (Ohter)" },
+				new[] { "UI Root (Ohter)/!Panel(Other90InvitationCode)/Input", "UIInput" },
+				new[] { "UI Root (Ohter)/!Panel(Other91SerialCode)/Input", "UIInput" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/Button_Title", "OnButtonTitle>MainRoot/MainObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA000/ButtonA000", "OnButtonA000>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA001/ButtonA001", "OnButtonA001>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA002/ButtonA002", "OnButtonA002>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA003/ButtonA003", "OnButtonA003>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA004/ButtonA004", "OnButtonA004>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA005/ButtonA005", "OnButtonA005>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA006/ButtonA006", "OnButtonA006>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA007/ButtonA007", "OnButtonA007>MenuObject" },
 			}
 		},
 		{

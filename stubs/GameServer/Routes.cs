@@ -169,7 +169,7 @@ namespace GameServer
 				string code = call.Get("code").Trim();
 				if (!s.Codes.TryGetValue(code, out List<Reward> rewards))
 				{
-					return Error(302);
+					return Error(421);
 				}
 				if (u.codes_used.Contains(code))
 				{

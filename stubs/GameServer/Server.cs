@@ -57,6 +57,8 @@ namespace GameServer
 		public string ResourceVersion = "1.00.00";
 		// A maintenance code (150-152) answers every call but the status calls with it.
 		public int Maintenance;
+		// A development server (a debug build's) answers the debug calls /Dev/*; another refuses them.
+		public bool Development;
 		readonly HttpListener listener = new HttpListener();
 		readonly Dictionary<string, Handler> routes = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
 		// the paths answered before login; the others want the session's user
@@ -153,6 +155,7 @@ namespace GameServer
 				call.User = session == null ? null : State.BySession(session.Value);
 				object result = Maintenance != 0 && !path.StartsWith("/Info/") ? Error(Maintenance)
 					: call.User == null && !open.Contains(path) ? Error(200)
+					: path.StartsWith("/Dev/") && !Development ? Error(999)
 					: handler(call) ?? new Dictionary<string, object>();
 				if (call.User != null)
 				{
