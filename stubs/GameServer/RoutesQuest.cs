@@ -314,6 +314,13 @@ namespace GameServer
 			u.quest = play;
 			string key = quest + "-" + number;
 			u.areas[key] = u.areas.TryGetValue(key, out int st) ? st : 0;
+			// a tag battle's partner plays the same phases (his run has no Begin of its own) and clears them with the leader
+			User partner = play.tag_user_id == 0 ? null : s.ById(play.tag_user_id);
+			if (partner != null && partner != u)
+			{
+				partner.quest = new QuestPlay { special_id = play.special_id, quest_id = quest, area_number = number, tag_user_id = u.user_id, phases = play.phases };
+				partner.areas[key] = partner.areas.TryGetValue(key, out int pst) ? pst : 0;
+			}
 			return D("phases", play.phases, "words", words);
 		}
 
