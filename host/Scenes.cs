@@ -141,6 +141,7 @@ public static class Scenes
 			{
 				new[] { "UIRootTagBattle/TagBattleMenuTop", "PelveTor.TagBattleMenuTop" },
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelList/UIGrid/BaseItem/CardFace" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(CardSelect)/CardSet/Panel(Sort)/Button_CardParameter" },
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
