@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using LitJson;
@@ -51,6 +52,28 @@ public class SocialTest
 		Assert.Contains(got, m => (string)m["api"] == "Entry" && (int)m["user_id"] == 100000010);
 		JsonData sent = got.First(m => (string)m["api"] == "Send");
 		Assert.Equal(100000010, (int)JsonMapper.ToObject((string)sent["msg"])["UserInfo"]["UserId"]);
+	}
+
+	// J1: the partner's run has no /Quest/Begin of its own: the leader's begin with him lets his clear after the battle count.
+	[Fact]
+	public void ThePartnerClearsTheTagQuestTheLeaderBegan()
+	{
+		using GameServer.Server server = Play.Home();
+		lock (server.State)
+		{
+			server.State.Create("ret0002", "ケン", 1);
+		}
+		using var leader = new System.Net.Http.HttpClient();
+		leader.PostAsync(server.Url + "/User/UserLogin", new System.Net.Http.FormUrlEncodedContent(new[] { KeyValuePair.Create("login_id", "ret0002") })).Result.Dispose();
+		leader.PostAsync(server.Url + "/Quest/Begin", new System.Net.Http.FormUrlEncodedContent(new[] { KeyValuePair.Create("quest_id", "2001"),
+			KeyValuePair.Create("area_number", "1"), KeyValuePair.Create("tag_user_id", "100000010") })).Result.Dispose();
+		int code = -1;
+		Sollavo.Lib.Web.Response.Quest.ClearResponse cleared = null;
+		main.mainObj.StartCoroutine(Sollavo.Lib.Web.Api.Quest.Clear.Call((c, r) => { code = c; cleared = r; }, 2001, 1, 1, "{}"));
+		Runner.Idle();
+		Assert.Equal(0, code);
+		Assert.Equal(1, cleared.isFirstClear);
+		Assert.Equal(2, server.State.ById(100000010).areas["2001-1"]);
 	}
 
 	const string Friend = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)";
