@@ -51,7 +51,7 @@ namespace GameServer
 			WebSocket socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
 			var me = new RoomMember { Socket = socket };
 			var buffer = new byte[16384];
-			var text = new StringBuilder();
+			var text = new System.IO.MemoryStream();
 			try
 			{
 				while (socket.State == WebSocketState.Open)
@@ -61,13 +61,13 @@ namespace GameServer
 					{
 						break;
 					}
-					text.Append(Encoding.UTF8.GetString(buffer, 0, got.Count));
+					text.Write(buffer, 0, got.Count);
 					if (!got.EndOfMessage)
 					{
 						continue;
 					}
-					string frame = text.ToString();
-					text.Clear();
+					string frame = Encoding.UTF8.GetString(text.ToArray());
+					text.SetLength(0);
 					if (frame.StartsWith("0::"))
 					{
 						break;
