@@ -121,6 +121,17 @@ public static class Scenes
 				new[] { "MenuObject", "OtherMenu" },
 				new[] { "UI Root (Ohter)" },
 				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/ButtonCardLibrary", "OnButtonCardLibrary>MenuObject" },
+				new[] { "UI Root (Ohter)/!Panel(Other90InvitationCode)/Input", "UIInput" },
+				new[] { "UI Root (Ohter)/!Panel(Other91SerialCode)/Input", "UIInput" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/Button_Title", "OnButtonTitle>MainRoot/MainObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA000/ButtonA000", "OnButtonA000>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA001/ButtonA001", "OnButtonA001>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA002/ButtonA002", "OnButtonA002>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA003/ButtonA003", "OnButtonA003>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA004/ButtonA004", "OnButtonA004>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA005/ButtonA005", "OnButtonA005>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA006/ButtonA006", "OnButtonA006>MenuObject" },
+				new[] { "UI Root (Ohter)/Panel(Menu60Other)/UITable/GridItemA007/ButtonA007", "OnButtonA007>MenuObject" },
 			}
 		},
 		{
@@ -128,12 +139,24 @@ public static class Scenes
 			{
 				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoTop)" },
 				new[] { "UI Root (Weldaren)/!Panel(WeldarenCPPopup)" },
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoList01)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoApproval)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(Menu99WeldarenCaptomoInvitation)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(00Menu99WeldarenCaptalkList01)/UIList/!ItemCaptomoList" },
+				new[] { "UI Root (Weldaren)/!Panel(00Menu99WeldarenCaptalk01)/UITable/!item1" },
+				new[] { "UI Root (Weldaren)/!Panel(00Menu99WeldarenCaptalk01)/UITable/!item3" },
 			}
 		},
 		{
 			"TagBattle", new[]
 			{
 				new[] { "UIRootTagBattle/TagBattleMenuTop", "PelveTor.TagBattleMenuTop" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelList/UIGrid/BaseItem/CardFace" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(CardSelect)/CardSet/Panel(Sort)/Button_CardParameter" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
 			}
 		},
 		{

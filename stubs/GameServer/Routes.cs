@@ -173,7 +173,7 @@ namespace GameServer
 				string code = call.Get("code").Trim();
 				if (!s.Codes.TryGetValue(code, out List<Reward> rewards))
 				{
-					return Error(302);
+					return Error(421);
 				}
 				if (u.codes_used.Contains(code))
 				{
@@ -215,7 +215,8 @@ namespace GameServer
 				return null;
 			});
 			Route("/Weldaren/PushSend", call => call.User.devices.Contains(call.Get("device_id")) ? null : Error(999));
-			Route("/Weldaren/IxmerixCheck", call => null);
+			// the trophies the player holds, for the platform id he checks them with
+			Route("/Weldaren/IxmerixCheck", call => call.Get("id").Length == 0 ? Error(999) : D("achievement_ids", call.User.achievements));
 			Route("/Weldaren/IxmerixAchieve", call =>
 			{
 				int id = call.Int("achievement_id");

@@ -56,6 +56,8 @@ namespace GameServer
 		public string Url { get; private set; }
 		// A maintenance code (150-152) answers every call but the status calls with it.
 		public int Maintenance;
+		// A development server (a debug build's) answers the debug calls /Dev/*; another refuses them.
+		public bool Development;
 		readonly HttpListener listener = new HttpListener();
 		readonly Dictionary<string, Handler> routes = new Dictionary<string, Handler>(StringComparer.OrdinalIgnoreCase);
 		// the paths answered before login; the others want the session's user
@@ -122,6 +124,11 @@ namespace GameServer
 			{
 				return;
 			}
+			if (context.Request.IsWebSocketRequest && path.StartsWith("/Tag/"))
+			{
+				Task.Run(() => TagRoomSocket(context, path.Substring(5)));
+				return;
+			}
 			var call = new Call { State = State };
 			string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
 			foreach (var form in new[] { HttpUtility.ParseQueryString(context.Request.Url.Query), HttpUtility.ParseQueryString(body) })
@@ -157,6 +164,7 @@ namespace GameServer
 				call.User = session == null ? null : State.BySession(session.Value);
 				object result = Maintenance != 0 && !path.StartsWith("/Info/") ? Error(Maintenance)
 					: call.User == null && !open.Contains(path) ? Error(200)
+					: path.StartsWith("/Dev/") && !Development ? Error(999)
 					: handler(call) ?? new Dictionary<string, object>();
 				if (call.User != null)
 				{

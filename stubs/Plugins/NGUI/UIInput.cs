@@ -103,7 +103,7 @@ public class UIInput : MonoBehaviour
 		UpdateLabel();
 	}
 
-	// The label's first text is the default text, unless one is given; with no label set, the one on it or below it, as NGUI takes it.
+	// An input without its label takes its child's, as NGUI's does; the label's first text is the default text, unless one is given.
 	void Init()
 	{
 		if (label == null)
