@@ -358,7 +358,7 @@ namespace EvleRex
 			UnityEngine.GameObject shopBtnObj = transform.FindChild("Button_Link/ButtonToMedalExchange").gameObject;
 
 			// 所持している通貨の数を表示する
-			main.SetLabelText("Label", UserData.getUserCurrencyNumByCurrencyId(11001).ToString(), shopBtnObj);
+			main.SetLabelText("Label", UserData.getUserCurrencyNumByCurrencyId(VsShopPanel.VS_CURRENCY_ID).ToString(), shopBtnObj);
 
 		}
 
