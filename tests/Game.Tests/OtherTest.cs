@@ -127,4 +127,18 @@ public class OtherTest
 			GameSetting.isDebug = false;
 		}
 	}
+
+	// L4: the web site, the terms and the support form (with the player's id) open their pages.
+	[Fact]
+	public void TheWebPagesOpenFromTheirButtons()
+	{
+		using GameServer.Server server = Play.Home();
+		OpenOther();
+		Runner.Tap(Menu + "Panel(Menu60Other)/UITable/Button06");
+		Assert.Equal("http://www.game-site.example/", World.OpenedURL);
+		Runner.Tap(Menu + "Panel(Menu60Other)/UITable/Button11");
+		Assert.Equal("http://www.game-site.example/rule.html", World.OpenedURL);
+		Runner.Tap(Menu + "Panel(Menu60Other)/UITable/Button09");
+		Assert.StartsWith("https://support.example/mail/inquiry/?title=sfb&id=100000010&os=android", World.OpenedURL);
+	}
 }

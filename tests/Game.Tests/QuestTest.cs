@@ -67,4 +67,29 @@ public class QuestTest
 			}
 		}
 	}
+
+	// C2: a special quest's area takes a street key: with none, the game refuses; with one, it asks and spends it.
+	[Fact]
+	public void ASpecialQuestTakesAKeyAndIsRefusedWithoutOne()
+	{
+		foreach (int keys in new[] { 0, 1 })
+		{
+			using (GameServer.Server server = Play.Home(Cards + ",\"currency\":{\"1\":120,\"2\":5000,\"10001\":" + keys + "}"))
+			{
+				Play.Tap(Play.Menu + "Panel(Menu00Menu)/Button1_street");
+				Play.Tap(Play.Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem02/Button02Tower");
+				Play.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:001:1001:1001/Button");
+				Play.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+				string key = Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+				if (keys == 0)
+				{
+					Assert.Contains("\"キーが足りません。\"", key);
+					continue;
+				}
+				Assert.Contains("NumAfter  UILabel \"0\"", key);
+				Assert.Contains("LabelName  UILabel \"リュウ\"", Play.Tap(Play.Dialog + "Panel(DeckSelect)/MessagePlay/Button_Yes"));
+				Assert.Equal(0, server.State.ByLogin("ret0001").currency[10001]);
+			}
+		}
+	}
 }

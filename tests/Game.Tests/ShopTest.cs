@@ -77,4 +77,20 @@ public class ShopTest
 			Assert.Equal(120 - 50, Player(server).Cur(1));
 		}
 	}
+
+	// C6: SP refilled for gems from the shop.
+	[Fact]
+	public void SpIsRefilledForGems()
+	{
+		using (GameServer.Server server = Play.Home("\"stamina_point\":5,\"stamina_time\":\"" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "\""))
+		{
+			string recover = Play.Menu + "Panel(Menu31RecoverSPBP)/";
+			Runner.Send("MainRoot/MainObject", "OnButtonSaikyo", null);
+			Runner.Idle();
+			Assert.Contains("\"ジェムを5個使ってSPを全回復しますか？\"", Play.Tap(Play.Menu + "Panel(Menu30Shop2)/ScrollList/UITable/GridItem2/Button02"));
+			Assert.Contains("\"SPが全回復しました。\"", Play.Tap(recover + "Message_recoverSP/Button_Yes"));
+			Assert.Equal(23, Player(server).stamina_point);
+			Assert.Equal(120 - 5, Player(server).Cur(1));
+		}
+	}
 }

@@ -214,4 +214,44 @@ public class TitleTest
 			Assert.True(World.QuitRequested);
 		}
 	}
+
+	// A6: a restricted account is told so at login; the inquiry link names it, and a lift lets it in.
+	[Fact]
+	public void ARestrictedAccountIsLiftedAtLogin()
+	{
+		using (GameServer.Server server = Play.Start("\"account_level\":3"))
+		{
+			const string Panel = "TitleRoot/UI Root (2D)/Camera/Anchor/Panel(AccountRestrictions)/";
+			Runner.Idle();
+			Runner.Tap(Play.TouchScreen);
+			Runner.Idle();
+			Assert.Contains("利用を制限されています", Runner.Screen());
+			Runner.Tap(Panel + "Button_Url");
+			Assert.Equal("https://support.example/mail/inquiry/?title=sfb&id=100000010", World.OpenedURL);
+			Runner.Tap(Panel + "Button_Lift");
+			Runner.Idle();
+			Assert.Contains("Num_Lv  UILabel \"  3\"", Runner.Screen());
+			Assert.Equal(1, server.State.ByLogin("ret0001").account_level);
+		}
+	}
+
+	// A11, A12: the update schedule's link, and the service-end notice with its redirect.
+	[Fact]
+	public void TheUpdateScheduleAndTheServiceEndNoticeOpenTheirPages()
+	{
+		using (GameServer.Server server = Play.Start(null, "\"ShowUpdateSchedule\":true,\"GameRetire\":true,\"GameRetireMessage\":\"サービスを終了しました。\","
+			+ "\"GameRetireRedirectMessage\":\"次のゲームへ\",\"GameRetireRedirectUrl\":\"http://www.game-site.example/next\""))
+		{
+			const string Notice = "TitleRoot/UI Root (2D)/DialogCamera/Panel(ServiceEnd)/offsetPanel_typeA/";
+			Runner.Idle();
+			Runner.Tap(Title + "ButtonUpdatesInfo");
+			Assert.Equal("http://www.game-updates.example/update.html", World.OpenedURL);
+			Runner.Tap(Play.TouchScreen);
+			Runner.Idle();
+			Assert.Contains("IDNum  UILabel \"100000010\"", Runner.Screen());
+			Runner.Tap(Notice + "Button_more/Background");
+			Assert.Equal("http://www.game-site.example/next", World.OpenedURL);
+			Assert.DoesNotContain("MainRoot", Runner.Screen());
+		}
+	}
 }
