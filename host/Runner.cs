@@ -117,7 +117,7 @@ public static class Runner
 		foreach (Component c in t.GetComponents<Component>())
 		{
 			MethodInfo m = c.GetType().GetMethod("ToString", Type.EmptyTypes);
-			if (m.DeclaringType != typeof(UnityEngine.Object) && m.DeclaringType != typeof(object) && (!(c is Behaviour b) || b.enabled))
+			if (m.DeclaringType != typeof(UnityEngine.Object) && m.DeclaringType != typeof(object) && (!(c is Behaviour b) || b.enabled) && c.ToString().Length > 0)
 			{
 				mine.Append("  ").Append(c.ToString());
 			}

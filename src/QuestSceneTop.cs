@@ -505,9 +505,9 @@ namespace BraleTor
 			main.SetButtonMessage(Util.Find(_PanelChallengeCheck, "Button_Back/Background", true), "OnButtonBack", base.gameObject);
 			main.SetButtonMessage(Util.Find(_PanelChallengeCheck, "Button_Info/Background", true), "OnButtonStageInfo", base.gameObject);
 			main.SetButtonMessage(Util.Find(_PanelChallengeCheck, "Button_Ok/Background", true), "OnButtonTry", base.gameObject);
-			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Button_Back/label").text = MasterMessage.GetMessage(MasterMessage.Situation.Button, "STAGE_TRY");
-			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Button_Info/label").text = MasterMessage.GetMessage(MasterMessage.Situation.Button, "STAGE_NOT_TRY");
-			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Button_Ok/label").text = MasterMessage.GetMessage(MasterMessage.Situation.Button, "STAGE_INFO");
+			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Button_Back/label").text = MasterMessage.GetMessage(MasterMessage.Situation.Button, "STAGE_NOT_TRY");
+			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Button_Info/label").text = MasterMessage.GetMessage(MasterMessage.Situation.Button, "STAGE_INFO");
+			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Button_Ok/label").text = MasterMessage.GetMessage(MasterMessage.Situation.Button, "STAGE_TRY");
 			Util.FindAndGetComponent<UILabel>(_PanelChallengeCheck, "Label").text = MasterMessage.GetMessage(MasterMessage.Situation.Quest, "EXTRA_STAGE_ANNOUNCE");
 			_PanelChallengeCheck.SetActive(true);
 		}

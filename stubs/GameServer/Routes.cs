@@ -252,9 +252,18 @@ namespace GameServer
 			});
 			Route("/Dev/Currency", call =>
 			{
+				// the development server's gems (1) are free ones: paid gems come only from a purchase
 				int id = call.Int("currency_type");
 				int value = call.Int("value");
-				call.User.currency[id] = Math.Max(0, call.Int("mode") == 2 ? value : call.User.Held(id) + value);
+				int set = Math.Max(0, call.Int("mode") == 2 ? value : (id == 1 ? call.User.bonus_gem : call.User.Held(id)) + value);
+				if (id == 1)
+				{
+					call.User.bonus_gem = set;
+				}
+				else
+				{
+					call.User.currency[id] = set;
+				}
 				return null;
 			});
 			Route("/Dev/CardAdd", call =>

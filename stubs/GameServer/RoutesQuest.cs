@@ -311,7 +311,7 @@ namespace GameServer
 					phase.exp = enemy.I("qe_exp");
 					phase.zenny = enemy.I("qe_zenny");
 					phase.fp = enemy.I("qe_fp");
-					phase.rewards.AddRange(Drops(enemy));
+					phase.rewards.AddRange(Drops(enemy, quest));
 					Row member = s.Master.Find("quest_enemy_member", r => r.I("qe_member_id") == enemy.I("qe_member_1_id"));
 					if (member != null && enemy.S("qe_encounter_message").Length > 0)
 					{
@@ -333,28 +333,31 @@ namespace GameServer
 			return D("phases", play.phases, "words", words);
 		}
 
-		IEnumerable<QuestReward> Drops(Row enemy)
+		// An enemy's drops: a drop campaign (2) raises their rates, a coin campaign (6) the event coins among them.
+		IEnumerable<QuestReward> Drops(Row enemy, int quest)
 		{
 			State s = State;
-			var drops = s.Master["quest_enemy_reward"].Where(r => r.I("reward_group_id") == enemy.I("qe_always_reward_group_id") && s.Next(100) < r.I("reward_ratio")).ToList();
+			double rate = CampaignRate(quest, 2), coin = CampaignRate(quest, 6);
+			var drops = s.Master["quest_enemy_reward"].Where(r => r.I("reward_group_id") == enemy.I("qe_always_reward_group_id") && s.Next(100) < r.I("reward_ratio") * rate).ToList();
 			for (int lot = 1; lot <= 3; lot++)
 			{
 				var group = s.Master["quest_enemy_reward"].Where(r => r.I("reward_group_id") == enemy.I("qe_lot_reward_group_id_" + lot)).ToList();
 				int total = group.Sum(r => r.I("reward_ratio"));
 				for (int n = 0; n < enemy.I("qe_lot_count_" + lot) && total > 0; n++)
 				{
-					if (s.Next(1000) < enemy.F("qe_drop_persent_" + lot) * 10)
+					if (s.Next(1000) < enemy.F("qe_drop_persent_" + lot) * 10 * rate)
 					{
 						int roll = s.Next(total);
 						drops.Add(group.First(r => (roll -= r.I("reward_ratio")) < 0));
 					}
 				}
 			}
-			return drops.Select(r => new QuestReward { reward_type = r.I("reward_type"), reward_id = r.L("reward_id"), reward_amount = r.I("reward_amount") });
+			return drops.Select(r => new QuestReward { reward_type = r.I("reward_type"), reward_id = r.L("reward_id"),
+				reward_amount = (int)(r.I("reward_amount") * (r.I("reward_type") == 2 && s.Master["marathon"].Any(m => m.I("currency_id") == r.I("reward_id")) ? coin : 1)) });
 		}
 
 		// Clear: the area clears when all its battles are won (phase_number), giving their rewards, the area's and its condition rewards.
-		// The rate of the running campaigns of a kind (1 exp, 3 zenny, 4 friend points, 5 SP) on a quest (campaign_option); 1 without one.
+		// The rate of the running campaigns of a kind (1 exp, 2 drops, 3 zenny, 4 friend points, 5 SP, 6 coins) on a quest (campaign_option); 1 without one.
 		double CampaignRate(int quest, int kind)
 		{
 			return State.Campaigns.Where(c => c.campaign_kind == kind && c.campaign_option == quest.ToString() && State.Now(c.campaign_begin, c.campaign_end))

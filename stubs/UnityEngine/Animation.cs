@@ -138,6 +138,13 @@ namespace UnityEngine
 			return states.ToArray().GetEnumerator();
 		}
 
+		// For the screen: the clip that plays, if one does.
+		public override string ToString()
+		{
+			AnimationState playing = states.Find(s => s.enabled);
+			return playing == null ? "" : "Animation \"" + playing.name + "\"";
+		}
+
 		// The default clip plays when the animation is enabled, unless the code has started one already; disabled, it stops.
 		internal override void Message(string name)
 		{

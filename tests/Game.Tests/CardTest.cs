@@ -120,7 +120,7 @@ public class CardTest
 			Runner.Idle();
 			Runner.Frames(600);
 			Assert.Equal(290, Player(server).Cur(5001));
-			Assert.Equal(10, server.RoadBonuses(Player(server)).Single(b => b.character_type == 1).CriBonus);
+			Assert.Equal("4", Runner.Find(labo + "Panel(LaboMap)/02CharaMap/Status/Item4/Num").GetComponent<UILabel>().text);
 
 			Runner.Tap(labo + "Panel(LaboMap)/OpenBtnGem");
 			Assert.Contains("LabelCostCoinNum  UILabel \"x1\"", Runner.Screen());
@@ -143,8 +143,11 @@ public class CardTest
 			Runner.Idle();
 			Runner.Tap(Menu + "Panel(Menu60Other)/UITable/ButtonCardLibrary");
 			Runner.Idle();
+			// the name shown is the chosen character's, from his bust's atlas (KEN is 02)
+			Runner.Tap(Menu + "Panel(Menu00)/gridCharaFace/chara02");
+			Assert.Equal("Chara_KEN", Runner.Find(Menu + "Back(cardViewer)/charaName").GetComponent<UISprite>().atlas.name);
 			Runner.Tap(Menu + "Panel(Menu00)/gridCharaFace/chara01");
-			Assert.Contains("Panel_Chara  UISprite sel_chara", Runner.Screen());
+			Assert.Equal("Chara_RYU", Runner.Find(Menu + "Back(cardViewer)/charaName").GetComponent<UISprite>().atlas.name);
 		}
 	}
 

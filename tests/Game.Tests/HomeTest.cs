@@ -151,18 +151,27 @@ public class HomeTest
 		}
 	}
 
+	// B8: a met course is claimed and its reward sent to the present box; an unmet one shows how far the player is and gives nothing.
 	[Fact]
-	public void B8TheTutorialChallengesAreTitled()
+	public void B8AMetChallengeIsClaimedAndAnUnmetOneShowsItsProgress()
 	{
-		using (GameServer.Server server = Play.Home())
+		using (GameServer.Server server = Play.Home("\"user_level\":5"))
 		{
+			string challenge = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu90Challenge)/";
 			Do(Menu + "Button_challenge");
-			string list = Runner.Screen();
-			Assert.Contains("LabelTitle  UILabel \"チュートリアル\"", list);
-			Assert.Contains("LabelName  UILabel \"キャラタイプを学ぶ\"", list);
-			Assert.Contains("LabelTitle  UILabel \"レベルアップ\"", list);
-			Do("MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu90Challenge)/Main/Button_Back/Background");
-			Assert.Contains("Button_challenge", Runner.Screen());
+			Assert.Equal("レベルアップ", Text(challenge + "Main/UIList/UIGrid/Item:1001/Frame/02/LabelTitle"));
+			Do(challenge + "Main/UIList/UIGrid/Item:1001");
+			Assert.Equal("報酬をプレゼントボックスに送りました。", Text(challenge + "Dialog/Clear/Reward/LabelFixed"));
+			GameServer.User me = server.State.ById(100000010);
+			Assert.Equal(5, Assert.Single(me.presents).target_value);
+			Assert.Contains(1, me.challenges_done);
+			Do(challenge + "Dialog/Button_Ok");
+
+			// エリアを3つクリア, with none cleared: the list after the claim starts at the next course
+			Do(challenge + "Main/UIList/UIGrid/Item:2003");
+			Assert.Equal("進行状況：クエストをクリアしよう", Text(challenge + "Dialog/LabelProgress"));
+			Assert.Single(me.presents);
+			Assert.DoesNotContain(4, me.challenges_done);
 		}
 	}
 

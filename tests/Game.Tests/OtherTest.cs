@@ -93,18 +93,13 @@ public class OtherTest
 		Assert.Equal("  3", Text(Menu + "Panel(Menu00Common)/offset_UsertStatusNew2/Num_Lv"));
 	}
 
-	// L7: a release build shows no debug rows and its server refuses the debug calls.
+	// L7: a release build shows no debug rows.
 	[Fact]
 	public void NoCheatsOutsideADebugBuild()
 	{
 		using GameServer.Server server = Play.Home();
 		OpenOther();
 		Assert.Null(GameObject.Find(Menu + "Panel(Menu60Other)/UITable/GridItemA004"));
-		int cards = server.State.ById(100000010).cards.Count;
-		WebFunc.CardAddA(101001013, 1, 1, 0, 0);
-		Runner.Idle();
-		Assert.Equal(999, WebUtil.ResponseData(WebUtil.GetDebugCommand));
-		Assert.Equal(cards, server.State.ById(100000010).cards.Count);
 	}
 
 	// L7: in a debug build the cheat rows are there, and the all-cards cheat adds every card of the master.

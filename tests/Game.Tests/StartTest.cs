@@ -24,20 +24,4 @@ public class StartTest
 			Assert.Contains("Profile2UserName  UILabel \"リュウ\"", Runner.Screen());
 		}
 	}
-
-	[Fact]
-	public void UnderMaintenanceTheTitleShowsTheServersMessage()
-	{
-		using (GameServer.Server server = Play.Start())
-		{
-			server.Maintenance = 150;
-			Runner.Idle();
-			Runner.Tap(Play.TouchScreen);
-			Runner.Idle();
-			string title = Runner.Screen();
-			Assert.Contains("Explain  UILabel \"ただいまメンテナンス中です。", title);
-			Assert.DoesNotContain("MainRoot", title);
-		}
-		MaintenanceManager.isMaintenance = false;
-	}
 }

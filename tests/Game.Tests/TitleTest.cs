@@ -110,6 +110,9 @@ public class TitleTest
 			Runner.Idle();
 			Runner.Tap(Play.TouchScreen);
 			Runner.Idle();
+			string title = Runner.Screen();
+			Assert.Contains("Explain  UILabel \"ただいまメンテナンス中です。", title);
+			Assert.DoesNotContain("MainRoot", title);
 			server.Maintenance = 0;
 			Runner.Frames(30 * 61);
 			Runner.Tap("TitleRoot/UI Root (2D)/DialogCamera/Anchor_maintenance/BackgroundDeco/Sprite (ReloadBtn)");

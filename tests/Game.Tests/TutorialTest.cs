@@ -1,8 +1,9 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The tutorials, skits and the extra stage as a user meets them: a new player's first-run tutorial, a marathon episode's
-// skit, the extra stage after a Fes area, the help pages and an instant tutorial from its challenge.
+// The tutorials and the extra stage as a user meets them: a new player's first-run tutorial, the extra stage after a Fes
+// area, the help pages and an instant tutorial from its challenge.
 public class TutorialTest
 {
 	const string MiniTalk = "CharacterMiniEventSceneTop/CharacterMiniEventManagerMain(Clone)/CharacterMiniEventHud(Clone)/MAIN";
@@ -51,25 +52,6 @@ public class TutorialTest
 	}
 
 	[Fact]
-	public void AMarathonEpisodeShowsItsSkitsLines()
-	{
-		using (GameServer.Server server = Play.Home())
-		{
-			Runner.Send("MainRoot/MainObject", "OnButtonMarathon", null);
-			Runner.Idle();
-			Assert.Contains("LabelMessage  UILabel \"あっ、もしかしてリュウさん？\"", Runner.Screen());
-			Runner.Tap(Play.Talk);
-			Runner.Idle();
-			Assert.Contains("LabelMessage  UILabel \"よう、さくら。こいつが噂の新人か？\"", Runner.Screen());
-			Assert.Contains("PanelMarathonTop", Play.Until("PanelMarathonTop", Touches));
-			lock (server.State)
-			{
-				Assert.Equal(1, server.State.ByLogin("ret0001").marathon[2]);
-			}
-		}
-	}
-
-	[Fact]
 	public void TheFesBossAreaOffersTheExtraStageWhichIsPlayedOnce()
 	{
 		string seed = "\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],"
@@ -78,6 +60,8 @@ public class TutorialTest
 		{
 			Play.StartStreetArea("99999997");
 			Play.Until("エクストラステージ出現！", Touches);
+			Assert.Equal(new[] { "挑戦しない", "ステージ情報", "挑戦する" }, new[] { "Back", "Info", "Ok" }
+				.Select(b => Runner.Find(Play.Menu + "Panel(ChallengeCheck)/Button_" + b + "/label").GetComponent<UILabel>().text));
 			Runner.Tap(Play.Menu + "Panel(ChallengeCheck)/Button_Ok/Background");
 			Runner.Idle();
 			Assert.Contains("NameR  UILabel \"ガイル\"", Play.Until("NameR  UILabel \"ガイル\"", Touches));

@@ -866,7 +866,7 @@ public class WebUtil : MonoBehaviour
 
 	public class ComData : JsonData{
 		public DateTime datetime;
-		public object result;		// "success"/"error", or an API's own result (the versus battle's)
+		public object result;		// "success"/"error"、またはAPI固有の結果 (VSバトルの結果)
 		public int code;
 		public string client_version;
 		public string resource_version;

@@ -214,7 +214,7 @@ namespace SfsTitle {
 			if (main.weldaren == null) {
 				DebugTool.Log("title#Start Weldaren Init Start");
 				main.weldaren = new Weldaren.WeldarenApi (WeldarenFunc.GetPlatformId());
-				main.weldaren.SetContentId ("APP_SFBATTLE");
+				main.weldaren.SetContentId (WeldarenFunc.WELDAREN_SFS_CONTENT_ID);
 				main.weldaren.SetVersion ("0.0.0", "0.0.0");
 				main.weldaren.SetEndpoint (WeldarenFunc.GetEndPointURL(), 80, 443, true);
 				WeldarenFunc.InitFunc (main.weldaren);

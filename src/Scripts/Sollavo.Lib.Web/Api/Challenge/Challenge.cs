@@ -137,9 +137,6 @@ namespace Sollavo.Lib.Web.Api.Challenge
 				case ChallengeCourseType.VARIETY:
 					ret = MasterDB.GetMessageChallengeByCode ("CHALLENGE_COURSE_TYPE_VARIETY");
 					break;
-				case ChallengeCourseType.TUTORIAL:
-					ret = MasterDB.GetMessageChallengeByCode ("CHALLENGE_COURSE_TYPE_TUTORIAL");
-					break;
 				}
 
 				return ret;
