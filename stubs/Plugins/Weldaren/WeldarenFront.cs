@@ -66,7 +66,7 @@ namespace Weldaren
 		public class Trophy
 		{
 			public string content_id, achievement_detail, achievement_text, start_at = "", end_at = "", reward_name, reward_detail;
-			public int achievement_id, category = 1, alive = 1, difficulty = 1, indefinite_flag = 1;
+			public int achievement_id, category = 1, alive = 1, difficulty = 1, indefinite_flag;
 			public bool achieved;
 			public List<Reward> reward_data;
 		}
@@ -128,7 +128,8 @@ namespace Weldaren
 			Trophies.Add(new Trophy { content_id = "APP_SFBATTLE", achievement_id = 2, achievement_text = "10連勝", achievement_detail = "バトルに10回続けて勝利する", difficulty = 3 });
 			Trophies.Add(new Trophy { content_id = "APP_PUZZLE", achievement_id = 11, achievement_text = "ステージ1クリア", achievement_detail = "ステージ1をクリアする", achieved = true,
 				reward_name = "ジェム", reward_detail = "ジェム×5", reward_data = new List<Reward> { new Reward { type = "2", id = "1", amount = 5 } } });
-			Trophies.Add(new Trophy { content_id = "APP_PUZZLE", achievement_id = 12, achievement_text = "ステージ10クリア", achievement_detail = "ステージ10をクリアする", difficulty = 2,
+			Trophies.Add(new Trophy { content_id = "APP_PUZZLE", achievement_id = 12, achievement_text = "ステージ10クリア", achievement_detail = "ステージ10をクリアする", difficulty = 2, achieved = true,
+				indefinite_flag = 1, start_at = Time(-24 * 7), end_at = Time(24 * 30),
 				reward_name = "ジェム", reward_detail = "ジェム×10", reward_data = new List<Reward> { new Reward { type = "2", id = "1", amount = 10 } } });
 		}
 
