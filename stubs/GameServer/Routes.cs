@@ -225,6 +225,11 @@ namespace GameServer
 					return Error(999);
 				}
 				call.User.achievements.Add(id);
+				// the trophy's reward, the one the platform lists for it (table weldaren_reward)
+				foreach (Row r in s.Master["weldaren_reward"].Where(x => x.S("content_id") == call.Get("content_id") && x.I("achievement_id") == id))
+				{
+					s.Give(call.User, r.I("reward_type"), r.L("reward_value"), r.I("reward_num"), "トロフィー報酬");
+				}
 				return null;
 			});
 
