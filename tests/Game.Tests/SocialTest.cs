@@ -141,9 +141,10 @@ public class SocialTest
 		Assert.Equal(2, server.State.ById(100000010).friends[other.user_id]);
 	}
 
-	// K2: signed in on the platform, the Captomo friend list opened twice shows each platform friend once.
+	// K2: signed in on the platform, the Captomo friend list opened twice shows each platform friend once; a trophy's
+	// reward claimed shows, and the server holds the trophy and gives its gems as free ones.
 	[Fact]
-	public void WeldarenFriendsListedOnceEachTime()
+	public void WeldarenFriendsListedOnceEachTimeAndATrophyClaimed()
 	{
 		Weldaren.WeldarenFront.Reset();
 		ForgetWeldaren();
@@ -152,13 +153,13 @@ public class SocialTest
 		Runner.Send("MainRoot/MainObject", "OnButtonCOGCA", null);
 		Runner.Idle();
 		Runner.Tap(Menu + "Panel(WeldarenCP)/Button_Yes");
-		Runner.Idle();
+		Play.Until("Panel(Menu99WeldarenLogin)");
 		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputID", "player");
 		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputPass", "password");
 		Runner.Tap(Menu + "Panel(Menu99WeldarenLogin)/ButtonLogin");
-		Runner.Idle();
+		Play.Until("Panel(Menu99WeldarenHome)");
 		Runner.Tap(Menu + "Panel(Menu99WeldarenHome)/ButtonCaptomo");
-		Runner.Idle();
+		Play.Until("Panel(Menu99WeldarenCaptomoTop)");
 		for (int i = 0; i < 2; i++)
 		{
 			Runner.Tap(Menu + "Panel(Menu99WeldarenCaptomoTop)/ButtonCaptomoList");
@@ -169,12 +170,25 @@ public class SocialTest
 			Runner.Tap(Menu + "Panel(Menu99WeldarenCaptomoList01)/Button_Back");
 			Runner.Idle();
 		}
+		Runner.Tap(Menu + "Panel(Menu99WeldarenCaptomoTop)/Button_Back");
+		Play.Until("Panel(Menu99WeldarenHome)");
+		Runner.Tap(Menu + "Panel(Menu99WeldarenHome)/ButtonCaptrophy");
+		Play.Until("003_Item");
+		Runner.Tap(Menu + "Panel(Captrophy)/PanelCaptrophy/UIList/003_Item/Btn");
+		string trophy = Menu + "Panel(AchieveConditions)/PanelCaptrophy/UIList/103_Item/";
+		Assert.Equal("x5", Runner.Find(trophy + "LabelRewardAmount").GetComponent<UILabel>().text);
+		Runner.Tap(trophy + "Btn");
+		Assert.Contains("ジェム×5", Play.Until("Panel(CaptrophyClear)"));
+		Assert.Contains(11, server.State.ById(100000010).achievements);
+		Assert.Equal(5, server.State.ById(100000010).bonus_gem);
 		ForgetWeldaren();
 	}
 
-	// The platform sign-in the game saved (read once a run, at the first start): a later run starts signed out.
+	// The platform sign-in the game saved and the one it holds (a start reads the saved one in and never empties what it
+	// holds, so one an earlier run or the host saved would stay): a later start is signed out.
 	static void ForgetWeldaren()
 	{
+		WeldarenFunc.DisposeFunc();
 		string saved = System.IO.Path.Combine(Application.persistentDataPath, "Weldaren");
 		if (System.IO.Directory.Exists(saved))
 		{
