@@ -68,7 +68,7 @@ public  class BattleInfo2
 			}
 
 			this.InitialDamage = new List<int>();
-			for( int i = 0; i < BattleDefine.DECK_CHARACTER_MAX; i++ )
+			for( int i = 0; i < BattleDefine.DECK_CHARACTER_MAX * 2; i++ )	// 前回バトルの結果(タッグバトルでは2人分)を受ける
 			{
 				this.InitialDamage.Add( 0 );
 			}
@@ -118,12 +118,12 @@ public  class BattleInfo2
 		public BattleResultUser()
 		{
 			this.Damage = new List<int>();
-			for( int i = 0; i < BattleDefine.DECK_CHARACTER_MAX; i++ )
+			for( int i = 0; i < BattleDefine.DECK_CHARACTER_MAX * 2; i++ )	// タッグバトルでは2人分のキャラクター
 			{
 				this.Damage.Add( 0 );
 			}
 			this.BcBuffers =  new List<List<BattleBcBuffer>>();
-			for( int i = 0; i < BattleDefine.DECK_CHARACTER_MAX; i++ )
+			for( int i = 0; i < BattleDefine.DECK_CHARACTER_MAX * 2; i++ )	// タッグバトルでは2人分のキャラクター
 			{
 				this.BcBuffers.Add( new List<BattleBcBuffer>() );
 			}
