@@ -157,6 +157,8 @@ public static class Scenes
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(WaitingList)" },
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item1", "OnButtonSwitchWebSocket>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
 				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)/PanelTab/Grid/Item2", "OnButtonSwitchBluetooth>UIRootTagBattle/TagBattleMenuTop/Panel(Waiting)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(FriendRequestDialog)/ButtonRequest", "OnButtonRequest>UIRootTagBattle/TagBattleMenuTop/Panel(FriendRequestDialog)" },
+				new[] { "UIRootTagBattle/TagBattleMenuTop/Panel(FriendRequestDialog)/ButtonCancel", "OnButtonCancel>UIRootTagBattle/TagBattleMenuTop/Panel(FriendRequestDialog)" },
 			}
 		},
 		{
