@@ -329,6 +329,8 @@ namespace GameServer
 			{
 				partner.quest = new QuestPlay { special_id = play.special_id, quest_id = quest, area_number = number, tag_user_id = u.user_id, phases = play.phases };
 				partner.areas[key] = partner.areas.TryGetValue(key, out int pst) ? pst : 0;
+				// the room's battle has begun: no one else is shown it
+				s.TagRooms.RemoveAll(r => r.UserId == u.user_id);
 			}
 			return D("phases", play.phases, "words", words);
 		}

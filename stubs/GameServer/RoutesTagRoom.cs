@@ -3,7 +3,7 @@
 // (login_id, owner_user_id, modify = the room key, msg); the server answers and pushes
 // "5:::{"name":"message","args":["<json>"]}" with api ResEntry/ResSend to the sender and Entry/Send/Exit to the other
 // member (user_id the sender, send_user_id the receiver, status 0, 1 joined, 2 left). A room holds its leader and one
-// partner; the server relays between them and plays no part.
+// partner; the server relays between them and plays no part. A leader who leaves closes his room (it is no longer listed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,6 +85,8 @@ namespace GameServer
 			lock (State)
 			{
 				others = roomMembers.TryGetValue(key, out List<RoomMember> list) && list.Remove(me) ? list.ToList() : new List<RoomMember>();
+				// a leader who left closes his room
+				State.TagRooms.RemoveAll(r => r.RoomKey == key && r.UserId == me.UserId);
 			}
 			others.ForEach(m => m.Push("Exit", 2, me.UserId, m.UserId));
 			try
