@@ -1,8 +1,8 @@
-using System.Collections.Concurrent;
-using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
-using System.Threading;
-using LitJson;
+using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -11,69 +11,115 @@ public class SocialTest
 {
 	const string Tag = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/TagBattleMenuTop";
 
-	// J1: another player leads an open room on the tag quest (his socket stands for his run); the player finds it with the
-	// leader's card, joins with his team, and what the player's side sends reaches the leader through the room.
+	// J1: two runs of the host on one server, each player with two fighters: the leader here recruits on the tag quest, the partner's
+	// run joins his room from the list; both play the battle to its result and clear the area, and the leader then asks the partner
+	// to be his friend from the dialog after it.
 	[Fact]
-	public void JoinsATagRoomAndReachesTheLeader()
+	public void TwoRunsPlayTheTagBattleToItsResult()
 	{
-		using GameServer.Server server = Play.Home();
-		GameServer.User leader;
+		using GameServer.Server server = Play.Home("\"cards\":[{\"user_card_id\":1,\"card_id\":101001013},{\"user_card_id\":2,\"card_id\":101002011}],"
+			+ "\"decks\":{\"1\":[[1,1,0,0],[2,2,0,0],[0,0,0,0]]}");
+		GameServer.User partner;
 		lock (server.State)
 		{
-			leader = server.State.Create("ret0002", "ケン", 1);
-			server.State.TagRooms.Add(new GameServer.TagRoom { RoomKey = "room1", UserId = leader.user_id, SpecialId = 4001, QuestId = 4001, AreaNumber = 1, CardId = 101001013, ConnectionType = 2, Open = true });
+			partner = server.State.Create("ret0002", "ケン", 1);
+			partner.game_step = 99;
+			partner.decks[1][2] = new int[4]; // two of the new player's three fighters
 		}
-		var got = new ConcurrentQueue<JsonData>();
-		var socket = new SocketIOClient.Client("ws" + server.Url.Substring(4) + "/Tag/room1");
-		socket.Message += (s, e) => got.Enqueue(JsonMapper.ToObject((string)JsonMapper.ToObject(e.Message.MessageText)["args"][0]));
-		socket.Connect();
-		socket.Send("{\"api\":\"Entry\",\"login_id\":\"ret0002\",\"owner_user_id\":" + leader.user_id + ",\"modify\":\"room1\"}");
-
+		using var run = new SecondRun(server.Url, "ret0002");
+		run.Ask("idle", "tap " + Play.TouchScreen, "idle", "tap " + Play.Dialog + "Panel(LoginBonus)(Clone)", "idle", "send MainRoot/MainObject OnButtonTagMode", "idle");
 		Runner.Send("MainRoot/MainObject", "OnButtonTagMode", null);
 		Runner.Idle();
-		Runner.Tap(Tag + "/Panel(Top)/ButtonJoin");
-		Runner.Idle();
-		Runner.Frames(100);
-		string item = Tag + "/Panel(WaitingList)/PanelList/UIGrid/Item_000";
-		Assert.Equal("ケン", Runner.Find(item + "/LabelUserName").GetComponent<UILabel>().text);
-		Assert.Equal(101001013L, Runner.Find(item + "/CardFace").GetComponent<CardFace>().cardInfo.cardID);
-		Assert.Null(GameObject.Find(Tag + "/Panel(WaitingList)/PanelList/UIGrid/Item_001"));
+		Play.Tap(Tag + "/Panel(Top)/ButtonRecruite");
+		Play.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:001:4001:4001/Button");
+		Play.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+		Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
 
-		Runner.Tap(item);
-		Runner.Idle();
-		Runner.Tap("MainRoot/UI Root (2D)/DialogCamera/Panel(DeckSelect)/Window/Button_Ok");
-		for (int i = 0; i < 300 && !got.Any(m => (string)m["api"] == "Send"); i++)
+		string his = run.Ask("tap " + Tag + "/Panel(Top)/ButtonJoin", "idle");
+		for (int i = 0; i < 50 && !his.Contains("Item_000"); i++)
 		{
-			Runner.Frames(1);
-			Thread.Sleep(10);
+			his = run.Ask("frames 20");
 		}
-		socket.Dispose();
-		Assert.Contains(got, m => (string)m["api"] == "ResEntry" && (int)m["status"] == 0);
-		Assert.Contains(got, m => (string)m["api"] == "Entry" && (int)m["user_id"] == 100000010);
-		JsonData sent = got.First(m => (string)m["api"] == "Send");
-		Assert.Equal(100000010, (int)JsonMapper.ToObject((string)sent["msg"])["UserInfo"]["UserId"]);
+		run.Ask("tap " + Tag + "/Panel(WaitingList)/PanelList/UIGrid/Item_000", "idle", "tap " + Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok", "idle");
+		string start = Tag + "/Panel(Waiting)/ButtonBattleStart/SpriteBackground";
+		for (int i = 0; i < 50 && GameObject.Find(start) == null; i++)
+		{
+			Runner.Frames(20);
+			run.Ask();
+		}
+		Runner.Tap(start);
+		Runner.Idle();
+		Runner.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		Runner.Idle();
+
+		// the two runs take turns: each taps its attacker when the battle asks for one, until both show the result
+		string mine = "";
+		for (int i = 0; i < 200 && !(mine.Contains("バトル結果") && his.Contains("バトル結果")); i++)
+		{
+			if (GameObject.Find(Play.Card) != null)
+			{
+				Runner.Tap(Play.Card);
+			}
+			Runner.Frames(20);
+			mine = Runner.Screen();
+			his = run.Ask(his.Contains("CARD_ATK_1") ? "tap " + Play.Card : "frames 1");
+		}
+		Assert.Contains("\"バトル結果\"", mine);
+		Assert.Contains("\"バトル結果\"", his);
+		Assert.Equal(2, server.State.ById(100000010).areas["4001-1"]);
+		Assert.Equal(2, partner.areas["4001-1"]);
+
+		Play.Until("OnButtonRequest", Play.Dialog + "Panel(Menu91BattleResult)(Clone)/Button_Back");
+		Runner.Tap(Tag + "/Panel(FriendRequestDialog)/ButtonRequest");
+		Runner.Idle();
+		Assert.Equal(3, partner.friends[100000010]);
 	}
 
-	// J1: the partner's run has no /Quest/Begin of its own: the leader's begin with him lets his clear after the battle count.
-	[Fact]
-	public void ThePartnerClearsTheTagQuestTheLeaderBegan()
+	// A second run of the host (the built Host.dll beside the tests) on the test's server, as the player whose login it is given, in a
+	// folder of its own: Ask writes it typed commands and answers what it printed, its screen then, up to the idle that ends them.
+	sealed class SecondRun : System.IDisposable
 	{
-		using GameServer.Server server = Play.Home();
-		lock (server.State)
+		readonly string folder = Directory.CreateTempSubdirectory("partner").FullName;
+		readonly Process process;
+
+		public SecondRun(string url, string login_id)
 		{
-			server.State.Create("ret0002", "ケン", 1);
+			File.WriteAllText(Path.Combine(folder, "PlayerPrefs.txt"), "s login_id " + login_id + "\ns AgreementDispVersion " + GameSetting.ClientVersion + "\n");
+			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(System.AppContext.BaseDirectory, "Host.dll") + "\"")
+			{
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, StandardOutputEncoding = Encoding.UTF8,
+			};
+			start.Environment["GAME_SERVER_URL"] = url;
+			start.Environment["UNITY_PREFS_DIR"] = start.Environment["UNITY_DATA_DIR"] = folder;
+			process = Process.Start(start);
+			process.ErrorDataReceived += (s, e) => { }; // the game's log
+			process.BeginErrorReadLine();
 		}
-		using var leader = new System.Net.Http.HttpClient();
-		leader.PostAsync(server.Url + "/User/UserLogin", new System.Net.Http.FormUrlEncodedContent(new[] { KeyValuePair.Create("login_id", "ret0002") })).Result.Dispose();
-		leader.PostAsync(server.Url + "/Quest/Begin", new System.Net.Http.FormUrlEncodedContent(new[] { KeyValuePair.Create("quest_id", "4001"),
-			KeyValuePair.Create("area_number", "1"), KeyValuePair.Create("tag_user_id", "100000010") })).Result.Dispose();
-		int code = -1;
-		Sollavo.Lib.Web.Response.Quest.ClearResponse cleared = null;
-		main.mainObj.StartCoroutine(Sollavo.Lib.Web.Api.Quest.Clear.Call((c, r) => { code = c; cleared = r; }, 4001, 1, 1, "{}"));
-		Runner.Idle();
-		Assert.Equal(0, code);
-		Assert.Equal(1, cleared.isFirstClear);
-		Assert.Equal(2, server.State.ById(100000010).areas["4001-1"]);
+
+		public string Ask(params string[] commands)
+		{
+			var said = new StringBuilder();
+			foreach (string command in commands.Append("screen").Append("idle"))
+			{
+				process.StandardInput.WriteLine(command);
+			}
+			for (int idles = commands.Count(c => c == "idle") + 1; idles > 0;)
+			{
+				var line = process.StandardOutput.ReadLineAsync();
+				Assert.True(line.Wait(120000) && line.Result != null, "the second run answers");
+				said.AppendLine(line.Result);
+				idles -= Regex.IsMatch(line.Result, @"^idle \d+ frames$") ? 1 : 0;
+			}
+			return said.ToString();
+		}
+
+		public void Dispose()
+		{
+			process.Kill(true);
+			process.WaitForExit();
+			process.Dispose();
+			Directory.Delete(folder, true);
+		}
 	}
 
 	const string Friend = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)";
@@ -175,10 +221,10 @@ public class SocialTest
 	// The platform sign-in the game saved (read once a run, at the first start): a later run starts signed out.
 	static void ForgetWeldaren()
 	{
-		string saved = System.IO.Path.Combine(Application.persistentDataPath, "Weldaren");
-		if (System.IO.Directory.Exists(saved))
+		string saved = Path.Combine(Application.persistentDataPath, "Weldaren");
+		if (Directory.Exists(saved))
 		{
-			System.IO.Directory.Delete(saved, true);
+			Directory.Delete(saved, true);
 		}
 	}
 
