@@ -117,9 +117,9 @@ public static class Runner
 		foreach (Component c in t.GetComponents<Component>())
 		{
 			MethodInfo m = c.GetType().GetMethod("ToString", Type.EmptyTypes);
-			if (m.DeclaringType != typeof(UnityEngine.Object) && m.DeclaringType != typeof(object) && (!(c is Behaviour b) || b.enabled) && c.ToString().Length > 0)
+			if (m.DeclaringType != typeof(UnityEngine.Object) && m.DeclaringType != typeof(object) && (!(c is Behaviour b) || b.enabled) && c.ToString() is string text && text.Length > 0)
 			{
-				mine.Append("  ").Append(c.ToString());
+				mine.Append("  ").Append(text);
 			}
 		}
 		StringBuilder children = new StringBuilder();
