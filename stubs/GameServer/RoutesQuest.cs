@@ -358,7 +358,6 @@ namespace GameServer
 				reward_amount = (int)(r.I("reward_amount") * (r.I("reward_type") == 2 && s.Master["marathon"].Any(m => m.I("currency_id") == r.I("reward_id")) ? coin : 1)) });
 		}
 
-		// Clear: the area clears when all its battles are won (phase_number), giving their rewards, the area's and its condition rewards.
 		// The rate of the running campaigns of a kind (1 exp, 2 drops, 3 zenny, 4 friend points, 5 SP, 6 coins) on a quest (campaign_option); 1 without one.
 		double CampaignRate(int quest, int kind)
 		{
@@ -366,6 +365,7 @@ namespace GameServer
 				.Aggregate(1.0, (rate, c) => rate * double.Parse(c.campaign_value, CultureInfo.InvariantCulture));
 		}
 
+		// Clear: the area clears when all its battles are won (phase_number), giving their rewards, the area's and its condition rewards.
 		object Clear(Call call)
 		{
 			State s = State;
