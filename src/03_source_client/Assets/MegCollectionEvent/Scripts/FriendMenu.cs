@@ -1554,6 +1554,8 @@ public class FriendMenu : MonoBehaviour
         if (WebUtil.searchInfo == null)
         {
             DebugTool.LogError("No Search Friend");
+            WebUtil.SetWaitPanel(false);
+            InitFailureFind();
             yield break;
         }
 
