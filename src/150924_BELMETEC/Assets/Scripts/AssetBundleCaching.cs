@@ -17,6 +17,26 @@ public class AssetBundleCaching
 	const int DownloadRetryIntervalMilliseconds = 3000;
 	const string AssetBundleVersionTableName = "AssetBundleVersionTable.txt";
 	const string DownLoadCompleteKey = "AssetBundleCaching_DownloadComplete";
+	static readonly string[] passList = new string[]{
+		"Tutorial",
+		"Help",
+		"Card",
+		"Quest+SF4",
+		"Quest+SF4Thumbnail",
+		"MasterDB",
+		"Message",
+	};
+	static bool IsPassListed(string name)
+	{
+		for (var j = 0; j < passList.Length; j++)
+		{
+			if (passList[j] + ".unity3d" == name)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
 	System.Action<bool>	downloadAction;
 	FrameCoroutine	frameCoroutine;
 	string	assetBundleDirURL;
@@ -94,6 +114,10 @@ public class AssetBundleCaching
 		bool need_download = false;
 		for(int i = 0; i < versionTable.tableSize && nowState == State.Ready; i++)
 		{
+			if(IsPassListed(versionTable.GetFilenameAt(i)))
+			{
+				continue;
+			}
 			string url = assetBundleDirURL + versionTable.resourceVersion + "/" + versionTable.GetFilenameAt(i);
 			int version = versionTable.GetVersion(versionTable.GetFilenameAt(i));
 			if( ! Caching.IsVersionCached(url, version))
@@ -150,15 +174,6 @@ public class AssetBundleCaching
 			PlayerPrefsManager.SetInt(DownLoadCompleteKey, 0);
 			PlayerPrefsManager.Save();
 		}
-		string[] passList = new string[]{
-			"Tutorial",
-			"Help",
-			"Card",
-			"Quest+SF4",
-			"Quest+SF4Thumbnail",
-			"MasterDB",
-			"Message",
-		};
 		long progress_size = 0;
 		for(int i = 0; i < versionTable.tableSize && nowState == State.Download; i++)
 		{
