@@ -124,6 +124,20 @@ namespace MelbeRex {
 				_DemoLabelList.Add( from._DemoLabelListOrigin[i] );
 				_DemoLabelListOrigin.Add( from._DemoLabelListOrigin[i] );
 			}
+			
+			_DemoPlayers = new List<BattleLwfDemoPlayer>();
+			for( int i = 0; i < _DemoLabelList.Count; i ++ )
+			{
+				GameObject go = GameObject.Instantiate( _PrefabDemoPlayer ) as GameObject;
+				go.transform.parent = _Parent.transform;
+				BattleLwfDemoPlayer demo_player = go.GetComponent<BattleLwfDemoPlayer>();
+				if( _AttackPlayerIndex == 1 )
+				{
+					demo_player.Flip = true;
+				}
+				demo_player.Prepare( _AttackCharacterID, _DamageCharacterID, _DemoLabelList[i], _HitCallback );
+				_DemoPlayers.Add( demo_player );
+			}
 		}
 		
 		public void Update()
@@ -777,7 +791,7 @@ namespace MelbeRex {
 						{
 							for( int j = Effects[i].DamageCharacter.Buffers.Count - 1; j >= 0 ; j -- )
 							{
-								if( Effects[i].DamageCharacter.Buffers[j].BufferType == BUFFER_TYPE.NONE || BattleInfoInternal.Players[dmage_player_index].CurrentCharacter.Buffers[j].BufferType == BUFFER_TYPE.SC_BUFFER )
+								if( Effects[i].DamageCharacter.Buffers[j].BufferType == BUFFER_TYPE.NONE || Effects[i].DamageCharacter.Buffers[j].BufferType == BUFFER_TYPE.SC_BUFFER )
 								{
 									Effects[i].DamageCharacter.Buffers.RemoveAt(j);
 								}
