@@ -766,7 +766,7 @@ public class TalkEventManager : MonoBehaviour
 
 						DebugTool.Log(com_list.command + ":arg[" + now_arg + "]:" + arg);
 
-						if(com_list.arg.Count <= now_arg)
+						if(com_list.arg == null || com_list.arg.Count <= now_arg)
 						{
 							DebugTool.Log("引数が、多く指定されています。command:" + command);
 						}
@@ -900,7 +900,7 @@ public class TalkEventManager : MonoBehaviour
 		}
 		else
 		{
-			if(bgAlpha < task.alpha)
+			if(bgAlpha <= task.alpha)
 			{
 				task.finish = true;
 			}
@@ -1654,7 +1654,7 @@ public class TalkEventManager : MonoBehaviour
 
 		message_task.stackline = line;
 
-		if(!resetMessage(line))
+		if(line < 0 || !resetMessage(line))
 		{
 			yield break;
 		}
@@ -1989,7 +1989,7 @@ public class TalkEventManager : MonoBehaviour
 		if (event_data.command_arg.Count > 0)
 		{
 			_LastBgmID = AudioToolkitRequest.GetCurrentBgmInfo().ID;
-			AudioToolkitRequest.PlayBGM("mm_01", false);
+			AudioToolkitRequest.PlayBGM(event_data.command_arg[0], false);
 		}
 		else
 		{
