@@ -696,7 +696,7 @@ public class WebUtil : MonoBehaviour
 
 	public static void ResetAccount( bool reset_id = false ){
 		if (reset_id) {
-			string login_id = WebUtil.getLoginId ();
+			string login_id = WebUtil.CreateLoginID ();
 			PlayerPrefsManager.SetString ("login_id", login_id);
 		}
 		PlayerPrefsManager.SetString("last_sp_time", string.Empty);
