@@ -150,7 +150,6 @@ namespace MelbeRex
 		{
 			string bgmID = BattleLoader.GetStageData(_Info.Parameter.StageID).BgmID;
 			AudioToolkitRequest.SfsLoadTempController(bgmID);
-			_IsBgmLoaded = true;
 		}
 	}
 }
