@@ -139,6 +139,8 @@ public class AssetBundleContainer : AssetContainer {
 					continue;
 				} else if( www.assetBundle == null ) {
 					DebugTool.LogError( string.Format( "WWW Error アセットバンドルをロードできません。\nアセットバンドルのプラットフォームが違っている可能性がある。\npath:{0}", abstarget ) );
+					yield return WebUtil.StartCorutine( coShowRetryPanel() );
+					continue;
 				}
 				
 				DebugTool.Log(string.Format("LoadEnd version:{0:x8}", version));
