@@ -45,7 +45,7 @@ public class AssetFileContainer : AssetContainer {
 		// オーディオクリップファイルをロードする。
 		IEnumerator import = ImportAudioClip();
 		while( import.MoveNext() ) {
-			yield return 0;
+			yield return import.Current;
 		}
 
 		isLoadComplete = true;
