@@ -47,14 +47,14 @@ public class AssetHttpFileContainer : AssetContainer {
 		// ファイルリストを読み出し
 		IEnumerator loadfilelist = LoadFileList();
 		while( loadfilelist.MoveNext() ) {
-			yield return 0;
+			yield return loadfilelist.Current;
 		}
 
 		// リストに登録されたファイルをロード
 		foreach( string file in fileList ) {
 			IEnumerator task = LoadFile( file );
 			while( task.MoveNext() ) {
-				yield return 0;
+				yield return task.Current;
 			}
 		}
 	}
