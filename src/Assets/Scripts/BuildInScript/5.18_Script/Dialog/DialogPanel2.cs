@@ -77,6 +77,10 @@ public class DialogPanel2 : MonoBehaviour
 	public void CloseDialog ()
 	{
 		selectedButton = Button.Left;
+		if (onSelect != null) {
+			onSelect (Button.Left);
+			onSelect = null;
+		}
 		
 		BackButtonController.Remove ();
 	}
