@@ -17,14 +17,15 @@ public class CenterOnChildCamera : MonoBehaviour
 		{
 			GameObject closest = null;
 			float min = float.MaxValue;
-			Vector3 cam = transform.position;
+			Vector3 cam = transform.localPosition;
 			foreach (Transform child in closeTargetParent.transform)
 			{
 				if (!child.gameObject.activeInHierarchy)
 				{
 					continue;
 				}
-				Vector3 d = child.position - cam;
+				Vector3 cp = transform.parent != null ? transform.parent.InverseTransformPoint(child.position) : child.position;
+				Vector3 d = cp - cam + (Vector3)centerObjectOffset;
 				d.z = 0f;
 				if (d.sqrMagnitude < min)
 				{
