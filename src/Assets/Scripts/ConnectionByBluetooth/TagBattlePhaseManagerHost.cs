@@ -173,7 +173,7 @@ namespace PelveTor.Connection
         {
             var type = _PhaseType;
             switch (type) {
-                case TagBattlePhaseTypeHost.WaitForClientInfo:
+                case TagBattlePhaseTypeHost.WaitForClientBattleStart:
                     // リトライが一定回数を超えてたら何とかしてバトル終了に進める。
                     if (3 < _RetryCount) {
                         BattleStart(_Enemies);
