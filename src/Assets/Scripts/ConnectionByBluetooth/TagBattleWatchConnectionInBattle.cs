@@ -82,6 +82,7 @@ namespace PelveTor.Connection
             _IsBattleScene = false;
             _IsHost = isHost;
             _EnemyIndex = 0;
+            _BattleRecord = null;
             _UserInfoOwn = own;
             _UserInfoPartner = partner;
             _Enemies = enemise;
@@ -234,7 +235,7 @@ namespace PelveTor.Connection
                 // 切断で終わったので何もしない。
             }
             else {
-                string recordJson = JsonMapper.ToJson(_BattleInfo.Record);
+                string recordJson = JsonMapper.ToJson(_BattleRecord);
                 yield return StartCoroutine(Clear.Call((int resultCode, ClearResponse r) =>
                 {
                     ret = resultCode;
