@@ -177,6 +177,11 @@ namespace BraleTor.Event
 				GameObject.Destroy( _RewardPanel );
 				_RewardPanel = null;
 			}
+
+			if( _DetailPanel != null ) {
+				GameObject.Destroy( _DetailPanel );
+				_DetailPanel = null;
+			}
 		}
 		/// <summary>
 		/// メインメニューのボタンをクリックしたらホック関数にリンクするのとメインのボタン動作を実行させる
