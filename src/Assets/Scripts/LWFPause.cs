@@ -80,7 +80,10 @@ public class LWFPause
 		}
 		foreach(var lwf in lwfObjects)
 		{
-			lwf.Resume();
+			if(lwf != null)
+			{
+				lwf.Resume();
+			}
 		}
 		nowWork = false;
 	}
