@@ -110,7 +110,7 @@ public class MarathonEpisodePanel : MonoBehaviour {
 		item.transform.localRotation = obj.transform.localRotation;
 		item.transform.localScale = obj.transform.localScale;
 		//名称変更したらソートされる
-		item.name = string.Format("Item:{0}:{1:D4}", episode.episode_order, count); 
+		item.name = string.Format("Item:{0:D4}:{1:D4}", episode.episode_order, count); 
 		if(episode.episode_order <= Sollavo.Lib.Web.Api.Marathon.Response.userMarathon.EpisodeOrder) {
 			main.SetLabelText("ItemTitleLabel", episode.episode_name, item);
 			GameObject button = item.transform.FindChild("Button").gameObject;
