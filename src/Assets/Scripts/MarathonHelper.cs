@@ -149,6 +149,7 @@ public static class MarathonHelper {
 			while(main.ErrorDialogState) {
 				yield return 0;
 			}
+			callback();
 			yield break;
 		}
 		WebUtil.SetWaitPanel(false);
