@@ -63,7 +63,7 @@ public class Deck
 		public void Clear()
 		{
 			cardIdList.Clear();
-			for (int i = 1; i <= DECK_COL_MAX; ++i) {
+			for (int i = 0; i <= DECK_COL_MAX; ++i) {
 				DeckCardInfo col = new DeckCardInfo();
 				col.col_pos = i;
 				cardIdList.Add(i, col);
@@ -131,7 +131,7 @@ public class Deck
 	public void Init(int deckId, List<int> userCardIdList)
 	{
 		Clear();
-		int idx = 1;
+		int idx = 0;
 		foreach (int cardId in userCardIdList) {
 			int set = (idx / (DECK_ROW_MAX * DECK_COL_MAX)) + 1;
 			int col = ((idx % ((DECK_ROW_MAX * DECK_COL_MAX))) % DECK_COL_MAX) + 1;
