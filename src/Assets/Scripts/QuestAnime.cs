@@ -203,7 +203,7 @@ namespace BraleTor
 					}
 					else
 					{
-						sprite.atlas.name = currencyImage.image_back;
+						sprite.spriteName = currencyImage.image_back;
 					}
 				}
 				Animation challengerAnime = encountAnime.GetComponent<Animation>();
