@@ -170,6 +170,8 @@ namespace PelveTor.MenuPanel
         {
             main.SetWaitPanel(false);
 
+            StopAllCoroutines();
+            _IsWaiting = false;
             _IsSearching = false;
             StopSearchingState();
 
