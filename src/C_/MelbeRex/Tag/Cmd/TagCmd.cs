@@ -7,7 +7,7 @@ namespace MelbeRex.Tag.Cmd
     {
         public List<int> Randoms;
 
-        TagCmdStartUp() : base(TagCmdType.START_UP) { }
+        public TagCmdStartUp() : base(TagCmdType.START_UP) { }
 
         public TagCmdStartUp(List<int> randoms) : this()
         {
@@ -38,7 +38,7 @@ namespace MelbeRex.Tag.Cmd
         public int CharacterIndex;
         public int ScCost;
 
-        TagCmdScDone() : base(TagCmdType.SC_DONE) { }
+        public TagCmdScDone() : base(TagCmdType.SC_DONE) { }
 
         public TagCmdScDone(int playerIndex, int characterIndex, int scCost) : this()
         {
@@ -54,7 +54,7 @@ namespace MelbeRex.Tag.Cmd
         public int CharacterIndex;
         public int ScCost;
 
-        TagCmdScDoneResponse() : base(TagCmdType.SC_DONE_RESPONSE) { }
+        public TagCmdScDoneResponse() : base(TagCmdType.SC_DONE_RESPONSE) { }
 
         public TagCmdScDoneResponse(int playerIndex, int characterIndex, int scCost) : this()
         {
@@ -70,7 +70,7 @@ namespace MelbeRex.Tag.Cmd
         public int CardIndex;
         public int ApCost;
 
-        TagCmdSelectChara() : base(TagCmdType.SELECT_CHARA) { }
+        public TagCmdSelectChara() : base(TagCmdType.SELECT_CHARA) { }
 
         public TagCmdSelectChara(int cardIndex, int apCost) : this()
         {
@@ -85,7 +85,7 @@ namespace MelbeRex.Tag.Cmd
         public string SELabel;
         public string StampSpriteName;
 
-        TagCmdStamp() : base(TagCmdType.STAMP) { }
+        public TagCmdStamp() : base(TagCmdType.STAMP) { }
 
         public TagCmdStamp(string seLabel, string stampSpriteName) : this()
         {
@@ -102,7 +102,7 @@ namespace MelbeRex.Tag.Cmd
         public List<int> Hps;
         public List<int> ScGauges;
 
-        TagCmdEndTurn() : base(TagCmdType.END_TURN) { }
+        public TagCmdEndTurn() : base(TagCmdType.END_TURN) { }
 
         public TagCmdEndTurn(int playerIndex, int currentCharacterIndex, int timestamp, List<int> hps, List<int> scGauges) : this()
         {
