@@ -84,11 +84,20 @@ public class CardImageLayer : MonoBehaviour
 		{
 			int[] image_serial = DefCardSystem.defCard.GetImageSerialByCardSerial(cardserial);
 
+			// いったんDestroy
+			foreach(Transform child in imagesObject.transform)
+			{
+				UnityEngine.Object.Destroy(child.gameObject);
+			}
 			foreach( int serial in image_serial )
 			{
 				MakeUITexture( serial, ca );
 			}
 
+			if( action != null )
+			{
+				action();
+			}
 		}
 		else
 		{
@@ -107,11 +116,20 @@ public class CardImageLayer : MonoBehaviour
 		{
 			int[] image_serial = DefCardSystem.defCard.GetImageSerialByCardSerial(cardserial);
 
+			// いったんDestroy
+			foreach(Transform child in imagesObject.transform)
+			{
+				UnityEngine.Object.Destroy(child.gameObject);
+			}
 			foreach( int serial in image_serial )
 			{
 				MakeUITexture( serial, ca );
 			}
 
+			if( action != null )
+			{
+				action();
+			}
 		}
 		else
 		{
@@ -176,11 +194,6 @@ public class CardImageLayer : MonoBehaviour
 	{
 		DefCardImage.Row row = DefCardSystem.defCardImage.GetRowFromSerial( serial );
 
-		// いったんDestroy
-		foreach(Transform child in imagesObject.transform)
-		{
-			UnityEngine.Object.Destroy(child.gameObject);
-		}
 		GameObject imageObj = new GameObject();
 		imageObj.name = "Image_"+row.imageID;
 		Util.AddChildIdentity(imagesObject, imageObj);
