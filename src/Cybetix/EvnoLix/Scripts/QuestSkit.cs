@@ -44,6 +44,10 @@ namespace EvnoLix {
 		}
 
 		private IEnumerator SetupForQuest(System.Action callback) {
+			if (_CharacterEventSceneTop == null) {
+				callback ();
+				yield break;
+			}
 			if (!_CharaAnimationEnd) {
 				bool waitEnd = true;
 				_CharacterEventSceneTop.EndAnimation (() => {
