@@ -130,6 +130,7 @@ namespace BraleTor.Tutorial {
 		private IEnumerator CharacterEventDestroy()
 		{
 			if(!_AnimeTutorial._CharaEventLoading) {
+				var charaEventTop = _CharaEventTop;
 				bool isDeleting = true;
 				_CharaEventTop.EndAnimation( ()
 				                             => {
@@ -141,7 +142,7 @@ namespace BraleTor.Tutorial {
 					yield return 0;
 				}
 
-				DestroyObject(_CharaEventTop.gameObject);
+				DestroyObject(charaEventTop.gameObject);
 				_CharaEventTop = null;
 			}
 		}
