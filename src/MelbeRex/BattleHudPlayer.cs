@@ -363,9 +363,9 @@ namespace MelbeRex
 						break;
 					}
 					
-					CharacterIcons[i+3].spriteName = str_id;
-					ElementIcons[i+3].spriteName = element;
-					NodeCharacters[i+3].SetActive(true);
+					CharacterIcons[i - player.SubStartIndex + 6].spriteName = str_id;
+					ElementIcons[i - player.SubStartIndex + 6].spriteName = element;
+					NodeCharacters[i - player.SubStartIndex + 6].SetActive(true);
 				}
 
 				LabelNames[0].gameObject.SetActive(true);
