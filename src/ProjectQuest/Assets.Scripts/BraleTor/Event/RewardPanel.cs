@@ -188,10 +188,10 @@ namespace BraleTor.Event {
 				int number = 1;
 				foreach (BattleLoadEventCompReward reward in rewards) {
 					if (reward.isClear > 0) {
-						status = LaboRewardListItem.STATUS.NEXT;
-					}
-					else if (status == LaboRewardListItem.STATUS.NONE) {
 						status = LaboRewardListItem.STATUS.CLEAR;
+					}
+					else if (status == LaboRewardListItem.STATUS.NONE || status == LaboRewardListItem.STATUS.CLEAR) {
+						status = LaboRewardListItem.STATUS.NEXT;
 					}
 					else if (status == LaboRewardListItem.STATUS.NEXT) {
 						status = LaboRewardListItem.STATUS.LOCK;
