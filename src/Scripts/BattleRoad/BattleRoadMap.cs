@@ -359,7 +359,7 @@ public class BattleRoadMap : MonoBehaviour
 			yield return 0;
 		}
 		//終了
-		while(viewClearObj.animation.isPlaying){
+		while(viewClearObj != null && viewClearObj.animation.isPlaying){
 			yield return 0;
 		}
 
