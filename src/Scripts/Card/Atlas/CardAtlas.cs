@@ -28,14 +28,15 @@ public class CardAtlas : MonoBehaviour
 		
 		if(LoadWaitPathList != null && LoadWaitPathList.Count > 0)
 		{
-			foreach(string path in LoadWaitPathList)
+			List<string> loadingPathList = new List<string>(LoadWaitPathList);
+			foreach(string path in loadingPathList)
 			{
 				assetHolder.AddLoadAsset(path);
 			}
 
 			assetHolder.StartLoadAsset(() =>
 			   {
-					foreach(string path in LoadWaitPathList)
+					foreach(string path in loadingPathList)
 					{
 						atlasList[path] = assetHolder.LoadObject(path, typeof(UIAtlas)) as UIAtlas;
 						
@@ -51,7 +52,7 @@ public class CardAtlas : MonoBehaviour
 						}
 					}
 					
-					LoadWaitPathList.Clear();
+					LoadWaitPathList.RemoveAll(p => loadingPathList.Contains(p));
 				});
 		}
 	}
