@@ -651,6 +651,15 @@ namespace EvleRex
 			}
 			//■ ∴VS「情報取得」レスポンス検査 VS get information.
 			int code = Sollavo.Lib.Web.Api.Versus.Detail.Receive();
+			if( code != 0 ) {
+				main.SetWaitPanel( false );
+				main.SetNowLodingPanel( false );
+				main.SetErrorDialog( code );
+				while( main.ErrorDialogState ) {
+					yield return null;
+				}
+				yield break;
+			}
 			
 			//■ ∴ステータス情報（set（「レスポンス」Json│Versus│Detail）１）　　│ Status information (set (Json | Versus | Detail)
 			_VsStatus.SetDetail( Sollavo.Lib.Web.Api.Versus.Detail.Received );
@@ -940,7 +949,7 @@ namespace EvleRex
 
 		public void ShowRankUp()
 		{	 
-			if(WebUtil._vsEnd.rankingPlayers.Count <= 0) {
+			if(WebUtil._vsEnd.rankingPlayers.Count <= 1) {
 				StartCoroutine(BackTopScreen());
 				return;
 			}	
@@ -979,7 +988,7 @@ namespace EvleRex
 				ShowHighScore();
 				return;
 			}
-			if(WebUtil._vsEnd.rankingPlayers[2].IsRankin()) {
+			if(WebUtil._vsEnd.rankingPlayers.Count > 2 && WebUtil._vsEnd.rankingPlayers[2].IsRankin()) {
 				RankingPlayerInfo rankinplayer2 = WebUtil._vsEnd.rankingPlayers[2];
 				_ObjDialogRankUp.transform.FindChild( "RunkUpAnim/01_rank01").GetComponent<UILabel>().text = rankinplayer2.Rank.ToString();
 				_ObjDialogRankUp.transform.FindChild( "RunkUpAnim/Rank1/PvPuser1/offset/username").GetComponent<UILabel>().text = rankinplayer2.UserName;
