@@ -241,6 +241,13 @@ namespace EvleRex.Anime
 				yield return 0;
 			}
 
+			CoinTrans2.StartAnime();
+			yield return 0;
+			while ( CoinTrans2.enabled )
+			{
+				yield return 0;
+			}
+
 			if ( isHighScore )
 			{
 				float waitTime = 0;
