@@ -102,7 +102,11 @@ public partial class WeldarenMenu : MonoBehaviour
 
         for (int i = 0; i < m_CaptalkGroupList.Count; i++)
         {
-            m_CaptalkList.Add(m_CaptalkGroupList[i]);
+            JsonData listRecord = (JsonData)m_CaptalkGroupList[i];
+            if ((int)listRecord["id_type"] == 1 && (int)listRecord["visible"] == 1)
+            {
+                m_CaptalkList.Add(m_CaptalkGroupList[i]);
+            }
         }
 
         if (m_CaptalkList.Count == 0)
