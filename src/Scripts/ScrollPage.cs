@@ -77,9 +77,9 @@ public class ScrollPage : MonoBehaviour {
             if (uipanel != null) {
                 moveRange.x = uipanel.clipRange.z;
             }
-            defaultPos = transform.position;
-            oldPos = transform.position;
-            newPos = transform.position;
+            defaultPos = transform.localPosition;
+            oldPos = transform.localPosition;
+            newPos = transform.localPosition;
             totalTime = 0.0f;
             moveEndAction = null;
             initializeFlag = true;
