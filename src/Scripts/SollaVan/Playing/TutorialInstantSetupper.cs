@@ -89,6 +89,8 @@ public class TutorialInstantSetupper : MonoBehaviour
         if (tutorialObject == null)
         {
             DebugTool.LogError("error");
+            main.SetNowLodingPanel(false);
+            return;
         }
         else
         {
@@ -96,6 +98,7 @@ public class TutorialInstantSetupper : MonoBehaviour
             StartCoroutine(
                 _Tutorial.Initialize(() =>
                 {
+                    _IsTutorialEnd = true;
                     if (_Mode == Mode.FirstQuestPlay)//クエストチュートリアルはクエストを続けて起動させる
                     {
                         _Tutorial = null;
