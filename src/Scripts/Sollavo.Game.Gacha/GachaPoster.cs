@@ -198,6 +198,7 @@ namespace Sollavo.Game.Gacha
             if (www.error != null)
             {
                 DebugTool.Log("GachaBanner is bad url");
+                _Posters[gachaStandId].Add(null);
                 yield break;
             }
             //ファイルの格納
@@ -264,12 +265,13 @@ namespace Sollavo.Game.Gacha
             int i = 1;
             foreach (Texture2D texture in _Posters[gachaStand.gachaStandId])
             {
+                if (texture == null) continue;
                 this.SetPoster(i++, texture);
             }
             Transform offset = transform.FindChild("offset");
             //最大数の設定
             ScrollPage scrollPage = offset.GetComponent<ScrollPage>();
-            scrollPage.SetBannerNum(_Posters[gachaStand.gachaStandId].Count);
+            scrollPage.SetBannerNum(_Posters[gachaStand.gachaStandId].FindAll(t => t != null).Count);
 
             //移行時の音を再生
             AudioToolkitRequest.PlaySE("se_menu_slide_l");
