@@ -188,7 +188,7 @@ public class MarathonTopPanel : MonoBehaviour {
 		transform.FindChild("Btn/06 EpisodeBtn").gameObject.SetActive(episodeRow != null);//これで、エピソードがない場合ボタンを表示しない
 		
 		// プレイ期間ならボタンとかを表示する
-		transform.FindChild("Hint").gameObject.SetActive(_GameEvent.IsPlayTerm());
+		transform.FindChild("Hint").gameObject.SetActive(_GameEvent.IsPlayTerm() && 0 < strongCamps.Count);
 		transform.FindChild("banner").gameObject.SetActive(_GameEvent.IsPlayTerm());
 		transform.FindChild("StartBtn").gameObject.SetActive(_GameEvent.IsPlayTerm());
 		
