@@ -674,6 +674,15 @@ namespace BraleTor
 					itemIndex++;
 					yield return true;
 				}
+				
+				//前回表示した余分な条件行を非表示にする
+				GameObject extraObj = Util.Find(PopupPanel, string.Format(objectFormat, itemIndex), false);
+				while(extraObj)
+				{
+					extraObj.SetActive(false);
+					itemIndex++;
+					extraObj = Util.Find(PopupPanel, string.Format(objectFormat, itemIndex), false);
+				}
 			}
 			else
 			{
