@@ -78,6 +78,8 @@ namespace PelveTor.MenuPanel
 
 							if (skillInfo.CsId > 0 && skillInfo.CsLv > 0) {
 
+								SkillNumber.SetActive (true);
+
 								ComboSkillInfo comboInfo = new ComboSkillInfo (skillInfo.CsId, skillInfo.CsLv);
 
 								UISprite characterSprite = Util.Find (SkillNumber, "Image", true).GetComponent<UISprite> ();
