@@ -61,6 +61,7 @@ namespace EvleRex
             int move = (COIN_GRID_WIDTH / 2) * ((rest % GRID_PER_LINE - 1) * -1);
             if (rest > 0)
             {
+                _coinRoot.SetActive(true);
                 _coinRoot.transform.localPosition = new UnityEngine.Vector3(move, _coinRoot.transform.localPosition.y, _coinRoot.transform.localPosition.z);
                 _coinRoot.GetComponent<UIGrid>().Reposition();
             }
