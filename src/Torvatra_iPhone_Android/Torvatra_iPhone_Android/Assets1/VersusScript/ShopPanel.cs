@@ -98,15 +98,8 @@ namespace EvleRex {
 			// Acquisition of the shop item
 			VsTopPanel.Instance.StartCoroutine( CoGetShopItemList( shopId ) );
 			
-			if( code == 0 )
-			{
-				// Acquire display image
-				VsTopPanel.Instance.StartCoroutine( CoGetDisplay() );
-			}
-			else
-			{
-				Hide();
-			}
+			// Acquire display image (a failed list hides the panel again)
+			VsTopPanel.Instance.StartCoroutine( CoGetDisplay() );
 		}
 		
 		private IEnumerator CoGetShopItemList( int shopId ) {
