@@ -198,7 +198,7 @@ namespace EvleRex {
 		/// </summary>
 		/// <param name="detail">バーサス詳細情報</param>
 		public void SetDetail( Sollavo.Lib.Web.Api.Versus.Detail.Response detail ) {
-			_roundInfo = detail.rounds;
+			RoundInfo = detail.rounds;
 			foreach( Sollavo.Lib.Web.Api.Versus.CharacterWord word in detail.words ) {
 				List<string> level;
 				if( _wordDict.ContainsKey( word.type ) ){
