@@ -78,10 +78,11 @@ namespace EvleRex {
 				}
 			}
 
-			int num = resolve.coins.Count;
-			int offset = COIN_GRID_WIDTH / 2 * ((num % GRID_PER_LINE) - 1) * -1;
+			int num = Mathf.Min(resolve.coins.Count, MAX_COIN_COUNT);
+			int offset = COIN_GRID_WIDTH / 2 * (Mathf.Min(num, GRID_PER_LINE) - 1) * -1;
 			
 			if (num > 0) {
+				_coinRoot.SetActive(true);
 				_coinRoot.transform.localPosition = new Vector3(offset, _coinRoot.transform.localPosition.y, _coinRoot.transform.localPosition.z);
 				_coinRoot.GetComponent<UIGrid>().Reposition();
 			}
