@@ -320,7 +320,10 @@ public class WeldarenFunc : MonoBehaviour {
 					if(result.Response != null){
 					    LitJson.JsonData parseData = LitJson.JsonMapper.ToObject(result.Response);
 					    DebugTool.Log("WeldarenFunc.GetAPIResult not Result parseData:="+parseData);
-						errorMessage = (string)parseData["detail_message"];
+						if(parseData.Contains("detail_message"))
+						{
+							errorMessage = (string)parseData["detail_message"];
+						}
 					}
                     //291はサーバーからの強制ログアウトエラーなので、これをtrueにして呼び出し元でログアウト処理をする
 					if(result.Code == 291)
@@ -530,7 +533,10 @@ public class WeldarenFunc : MonoBehaviour {
 				DebugTool.Log("WeldarenFunc.GetAPIResult responseData:=" + result.Response);
 						DebugTool.Log("WeldarenFunc.GetAPIResult resultCode:=" + result.Code);
 					    LitJson.JsonData parseData = LitJson.JsonMapper.ToObject(result.Response);
-						errorMessage = (string)parseData["detail_message"];
+						if(parseData.Contains("detail_message"))
+						{
+							errorMessage = (string)parseData["detail_message"];
+						}
 					}else if(result.Code == 200){
 						Logout();
 					}
