@@ -64,8 +64,11 @@ namespace Sollavo.Game.Common
 				}
 				else
 				{
-					texture = Texture2D.Instantiate(www.texture) as Texture2D;
+					Texture2D loaded = www.texture;
+					texture = Texture2D.Instantiate(loaded) as Texture2D;
+					Destroy(loaded);
 				}
+				www.Dispose();
 			}
 			_UITexture.mainTexture = texture;
 			_UITexture.gameObject.transform.localScale = PosterScale;
