@@ -54,9 +54,9 @@ public class ScrollBanner : MonoBehaviour {
 			moveRange.x = up.clipRange.z;
 		}
 		
-		defaultPos	= this.transform.position;
-		oldPos		= this.transform.position;
-		newPos		= this.transform.position;
+		defaultPos	= this.transform.localPosition;
+		oldPos		= this.transform.localPosition;
+		newPos		= this.transform.localPosition;
 		totalTime	= 0;
 	}
 	
