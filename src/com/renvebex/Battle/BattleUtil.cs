@@ -40,7 +40,7 @@ namespace Sollavo.Lib.Battle {
 			ret.Parameter.IsUsedBoostHp = usedBoostHp;
 
 			// ユーザー情報をセット
-			SetUserDataIntoBattleInfo(ret, quest.quest_type);
+			SetUserDataIntoBattleInfo(ret, (quest != null) ? quest.quest_type : -1);
 
 			// 敵情報をセット
 			SetEnemyDataIntoBattleInfo(ret, enemy);
@@ -117,7 +117,7 @@ namespace Sollavo.Lib.Battle {
 			ret.Parameter.IsRareStamp = isRareStamp;
 
 			// ユーザー情報をセット
-			SetTagTeamDataIntoBattleInfo(ret, quest.quest_type, own, partner);
+			SetTagTeamDataIntoBattleInfo(ret, (quest != null) ? quest.quest_type : -1, own, partner);
 
 			// 敵情報をセット
 			QuestEnemyData enemyData = BraleTor.MasterDBQuestEnemy.GetEnemyDataById(enemy.QEId);
