@@ -251,6 +251,10 @@ public class PanelRankingDetail : MonoBehaviour
             GameObject objTop10Title = Util.Find(gameObject, "Top10Title", true);
             objTop10Title.gameObject.SetActive(false);
 
+            // 報酬ボタンと自分の順位ボタンを表示
+            Util.Find(gameObject, "button_1reward", true).gameObject.SetActive(true);
+            Util.Find(gameObject, "button_2near", true).gameObject.SetActive(true);
+
             // ランキングの種類を表示
             GameObject objPanelRankingType = null;
             switch (rankingInfo.rankingTermType)
