@@ -106,6 +106,7 @@ public class PanelRankingReward : MonoBehaviour
                 yield return 0;
             }
             //ダイアログ非表示
+            rankingInfo = null;
             gameObject.SetActive(false);
             yield break;
         }
