@@ -76,6 +76,7 @@ namespace MelbeRex
 		private List<List<string>> _ConditionIconNames;	// 状態異常アイコンが入ったリスト
 		private List<List<int>> _ConditionCounts;		// アイコンの数字リスト
 		private List<float> _ConditionDrawCursors;		// アイコン表示カーソル
+		private int _SubStartIndex;						// サブキャラの開始位置
 
 		private bool _TouchName;						// 押した情報（一度コールを受けるだけ)
 		private bool _TouchingName;						// 押している間判定
@@ -259,6 +260,7 @@ namespace MelbeRex
 				_ConditionDrawCursors.Add(0);
 			}
 
+			_SubStartIndex = player.SubStartIndex;
 			if(player.SubStartIndex == BattleDefine.INVALID_ID)
 			{
 				// メインのみ
@@ -476,9 +478,10 @@ namespace MelbeRex
 				}
 			}
 			
+			int slot = (_SubStartIndex != BattleDefine.INVALID_ID && index >= _SubStartIndex) ? index - _SubStartIndex + 3 : index;
 			for(int i = 0; i < 6; ++i)
 			{
-				if(i == index)
+				if(i == slot)
 				{
 					Panel[(int)PANEL_LABEL.CHARACTER_GAUGE_4 + i].GetComponent<UIInternalNode>().nodeColor = Color.white;
 					Panel[(int)PANEL_LABEL.CHARACTER_FRAME_4 + i].GetComponent<UIInternalNode>().nodeColor = Color.white;
