@@ -223,6 +223,7 @@ public class PanelRankingDetail : MonoBehaviour
             }
             isLoadNow = false;
             //ダイアログ非表示
+            rankingInfo = null;
             gameObject.SetActive(false);
             yield break;
         }
