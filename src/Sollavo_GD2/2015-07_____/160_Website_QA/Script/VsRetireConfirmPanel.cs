@@ -57,8 +57,8 @@ namespace EvleRex
                     break;
                 }
             }
-            int rest = status.Coins.Count;
-            int move = (COIN_GRID_WIDTH / 2) * ((rest % GRID_PER_LINE - 1) * -1);
+            int rest = UnityEngine.Mathf.Min(status.Coins.Count, MAX_COIN_COUNT);
+            int move = (COIN_GRID_WIDTH / 2) * ((rest - 1) * -1);
             if (rest > 0)
             {
                 _coinRoot.SetActive(true);
