@@ -156,7 +156,7 @@ public partial class WeldarenMenu : MonoBehaviour
                     else
                     {
                         chatResult.Add("error", (int)1);
-                        chatResult.Add("errormessage", data["detail_message"].ToString());
+                        chatResult.Add("errormessage", data.Contains("detail_message") ? data["detail_message"].ToString() : string.Empty);
                         chatResult.Add("ismainte", (int)0);
 
                         chatResult.Add("code", (int)data["code"]);
