@@ -80,7 +80,9 @@ public class AnimationPause
 
         foreach (AnimationPlayer lwf in lwfObjects)
         {
-            lwf.Resume();
+            if (lwf != null) {
+                lwf.Resume();
+            }
         }
         nowWork = false;
     }
