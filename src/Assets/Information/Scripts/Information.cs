@@ -236,11 +236,15 @@ public class Information : MonoBehaviour {
 		// エラーの場合
 		if(www.error != null) {
 			DebugTool.Log("画像の読み込みに失敗しました path:" + path);
+			www.Dispose();
 			yield break;
 		}
 		
 		// 画像のサイズ確認
-		Texture2D tex = (Texture2D)Instantiate(www.texture);
+		Texture2D loaded = www.texture;
+		Texture2D tex = (Texture2D)Instantiate(loaded);
+		Destroy(loaded);
+		www.Dispose();
 		DebugTool.Log("tex size:" + tex.width + "," + tex.height);
 		
 		// マテリアルをコピー
