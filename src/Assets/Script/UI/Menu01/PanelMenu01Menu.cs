@@ -75,9 +75,12 @@ public class PanelMenu01Menu : MonoBehaviour
 		}
 		
 		if (www.error == null) {
-			texture = (Texture2D)Instantiate(www.texture);
+			Texture2D loaded = www.texture;
+			texture = (Texture2D)Instantiate(loaded);
+			Destroy(loaded);
 			objTopic.transform.FindChild("BannerBase/Image").GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 
 	private void OnTopic(GameObject topic)
