@@ -196,10 +196,14 @@ public class Banner : MonoBehaviour {
 			if (www.error != null)
 			{
 				DebugTool.LogError("Banner Not Found : " + WebFunc.GetImageUrl("/Banner/" + banner.banner_img + ".png"));
+				www.Dispose();
 				if (++num > 9) break;
 				continue;
 			}
-			Texture2D tex = (Texture2D)Instantiate( www.texture );
+			Texture2D loaded = www.texture;
+			Texture2D tex = (Texture2D)Instantiate( loaded );
+			Destroy( loaded );
+			www.Dispose();
 			DebugTool.Log("tex size:"+tex.width+","+tex.height);
 			GameObject newBanner = Util.Find(offset_banner, string.Format ("Banner{0:00}", num), true);
 
