@@ -113,20 +113,26 @@ namespace BraleTor.Event
 			WWW www = NGUITools.OpenURL( WebFunc.GetImageUrl( _ApiResponse.img ) );
 			while( !www.isDone ) { yield return null; }
 			if( www.error == null ) {
-				imgTex = UnityEngine.Object.Instantiate( www.texture ) as Texture2D;
+				Texture2D loaded = www.texture;
+				imgTex = UnityEngine.Object.Instantiate( loaded ) as Texture2D;
+				UnityEngine.Object.Destroy( loaded );
 			} else {
 				DebugTool.Log( string.Format( "[Quest Event Top] fail image load url:_{0}" , WebFunc.GetImageUrl( _ApiResponse.img ) ) );
 			}
+			www.Dispose();
 
 			// バナー画像
 			Texture2D bannerTex = null;
 			www = NGUITools.OpenURL( WebFunc.GetImageUrl( _ApiResponse.banner ) );
 			while( !www.isDone ) { yield return null; }
 			if( www.error == null ) {
-				bannerTex = UnityEngine.Object.Instantiate( www.texture ) as Texture2D;
+				Texture2D loaded = www.texture;
+				bannerTex = UnityEngine.Object.Instantiate( loaded ) as Texture2D;
+				UnityEngine.Object.Destroy( loaded );
 			} else {
 				DebugTool.Log( string.Format( "[Quest Event Banner] fail image load url:_{0}" , WebFunc.GetImageUrl( _ApiResponse.banner ) ) );
 			}
+			www.Dispose();
 
 			// 概要・詳細パネル
 			DetailPanel dPanel = Util.AddComponentIfNotExist<DetailPanel>( _DetailPanel );
