@@ -137,9 +137,12 @@ public class TowerTopPanel : MonoBehaviour {
 		}
 
 		if( www.error == null ) {
-			texture = Instantiate( www.texture ) as Texture2D;
+			Texture2D loaded = www.texture;
+			texture = Instantiate( loaded ) as Texture2D;
+			UnityEngine.Object.Destroy( loaded );
 			transform.FindChild( "EventTopImg" ).GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 
 	private IEnumerator CoLoadAd() {
@@ -150,9 +153,12 @@ public class TowerTopPanel : MonoBehaviour {
 		}
 
 		if( www.error == null ) {
-			texture = Instantiate( www.texture ) as Texture2D;
+			Texture2D loaded = www.texture;
+			texture = Instantiate( loaded ) as Texture2D;
+			UnityEngine.Object.Destroy( loaded );
 			transform.FindChild( "banner" ).GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 
 	public void OnButtonEventDetail() {
