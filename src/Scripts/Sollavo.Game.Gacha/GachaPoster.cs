@@ -199,10 +199,14 @@ namespace Sollavo.Game.Gacha
             {
                 DebugTool.Log("GachaBanner is bad url");
                 _Posters[gachaStandId].Add(null);
+                www.Dispose();
                 yield break;
             }
             //ファイルの格納
-            Texture2D texture = UnityEngine.Object.Instantiate(www.texture) as Texture2D;
+            Texture2D loaded = www.texture;
+            Texture2D texture = UnityEngine.Object.Instantiate(loaded) as Texture2D;
+            UnityEngine.Object.Destroy(loaded);
+            www.Dispose();
 
             _Posters[gachaStandId].Add(texture);
         }
