@@ -206,9 +206,12 @@ public class MarathonTopPanel : MonoBehaviour {
 		if (www.error == null)
 		{
 			// テクスチャの複製
-			texture = Instantiate(www.texture) as Texture2D;
+			Texture2D loaded = www.texture;
+			texture = Instantiate(loaded) as Texture2D;
+			Destroy(loaded);
 			transform.FindChild("EventTopImg").GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 	
 	private IEnumerator CoLoadAd()
@@ -220,9 +223,12 @@ public class MarathonTopPanel : MonoBehaviour {
 		if (www.error == null)
 		{
 			// テクスチャの複製
-			texture = Instantiate(www.texture) as Texture2D;
+			Texture2D loaded = www.texture;
+			texture = Instantiate(loaded) as Texture2D;
+			Destroy(loaded);
 			transform.FindChild("banner").GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 	
 	public void OnButtonEventDetail()
