@@ -175,10 +175,13 @@ namespace EvleRex
 			
 			if (www.error == null)
 			{
-				texture = UnityEngine.Object.Instantiate(www.texture) as UnityEngine.Texture2D;
+				UnityEngine.Texture2D loaded = www.texture;
+				texture = UnityEngine.Object.Instantiate(loaded) as UnityEngine.Texture2D;
+				UnityEngine.Object.Destroy(loaded);
 				transform.FindChild("EventTopImg").GetComponent<UITexture>().mainTexture = texture;
 				transform.FindChild("LabelTitleNum").GetComponent<UILabel>().text = vsStatus.VsSeq.ToString();
 			}
+			www.Dispose();
 		}
 
 		// Topの時間帯を表示する
