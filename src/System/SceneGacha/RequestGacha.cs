@@ -173,10 +173,14 @@ namespace SceneGacha
 				// パラメータ改変、サーバーダウン時、接続されたオブジェクトが返りnullルートに入る
 				DebugTool.Log("GachaBanner is bad url");
 				bannerObj.transform.parent.gameObject.SetActive(true);
+				www.Dispose();
 				yield break;
 			}
 			
-			Texture2D texture = UnityEngine.Object.Instantiate (www.texture) as Texture2D;
+			Texture2D loaded = www.texture;
+			Texture2D texture = UnityEngine.Object.Instantiate (loaded) as Texture2D;
+			UnityEngine.Object.Destroy(loaded);
+			www.Dispose();
 			bannerObj.GetComponent<UITexture>().mainTexture = texture;
 
 			if (oldSprite) {
