@@ -260,8 +260,11 @@ namespace SfsTitle
 				yield return 0;
 			}
 			if( www.error == null ){
-				this._Textures.Add(banner.banner_id, Instantiate( www.texture ) as Texture2D);
+				Texture2D loaded = www.texture;
+				this._Textures.Add(banner.banner_id, Instantiate( loaded ) as Texture2D);
+				Destroy( loaded );
 			}
+			www.Dispose();
 		}
 
 		/// <summary>
