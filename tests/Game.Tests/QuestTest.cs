@@ -68,6 +68,21 @@ public class QuestTest
 		}
 	}
 
+	// The back key on the quest's start confirm answers No: the deck picker shows again, and its OK asks again.
+	[Fact]
+	public void TheBackKeyOnTheStartConfirmReturnsToTheDeckPicker()
+	{
+		using GameServer.Server server = Play.Home(Cards);
+		Play.Tap(Play.Menu + "Panel(Menu00Menu)/Button1_street");
+		Play.Tap(Play.Menu + "Panel(Menu10Quest)/offset_Panel/Button_3parts/GridItem01/Button01Street");
+		Play.Tap(Play.Menu + "Panel(Menu11Street)/offset_Panel/ScrollList/UITable/Street_GridItem:99999998:1:0/Button");
+		Play.Tap(Play.Menu + "Panel(Menu12Area_new)/offset_Panel/ScrollList/UITable/Area_GridItem:99999999/Button");
+		Assert.Contains("\"クエストを開始しますか？\"", Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok"));
+		Runner.Escape();
+		Assert.Contains("LabelTitle  UILabel \"デッキ選択\"", Play.Until("デッキ選択"));
+		Assert.Contains("\"クエストを開始しますか？\"", Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok"));
+	}
+
 	// C2: a special quest's area takes a street key: with none, the game refuses; with one, it asks and spends it.
 	[Fact]
 	public void ASpecialQuestTakesAKeyAndIsRefusedWithoutOne()
