@@ -66,6 +66,25 @@ public class VersusTest
 		}
 	}
 
+	// A VS whose server gives no round bonuses: the bonus padded from the rounds, the retire confirm opens.
+	[Fact]
+	public void AVsWithoutRoundBonusesOffersItsRetire()
+	{
+		using GameServer.Server server = Home(out GameServer.User u);
+		lock (server.State)
+		{
+			server.State.VsDatas[0].rounds.Clear();
+		}
+		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
+		Runner.Idle();
+		Play.Tap(Top + "Button_Start/1btn");
+		Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok");
+		Play.Tap(Play.Dialog + "Panel(Dialogue2)(Clone)/Button_A/Background");
+		Play.Until("PlayerBoxInfo_01", Play.Talk, Play.Card);
+		Runner.Tap(Select + "ButtonAnim/Button_Back/Background");
+		Assert.Contains("\"リタイアするとポイントは獲得できません。\"", Play.Until("リタイアするとポイントは獲得できません。"));
+	}
+
 	[Fact]
 	public void MedalsAreExchangedForACardAndAnItemUntilTooFewAreLeft()
 	{
