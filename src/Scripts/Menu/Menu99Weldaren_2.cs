@@ -102,7 +102,11 @@ public partial class WeldarenMenu : MonoBehaviour
 
         for (int i = 0; i < m_CaptalkGroupList.Count; i++)
         {
-            m_CaptalkList.Add(m_CaptalkGroupList[i]);
+            JsonData listRecord = (JsonData)m_CaptalkGroupList[i];
+            if ((int)listRecord["id_type"] == 1 && (int)listRecord["visible"] == 1)
+            {
+                m_CaptalkList.Add(m_CaptalkGroupList[i]);
+            }
         }
 
         if (m_CaptalkList.Count == 0)
@@ -152,7 +156,7 @@ public partial class WeldarenMenu : MonoBehaviour
                     else
                     {
                         chatResult.Add("error", (int)1);
-                        chatResult.Add("errormessage", data["detail_message"].ToString());
+                        chatResult.Add("errormessage", data.Contains("detail_message") ? data["detail_message"].ToString() : string.Empty);
                         chatResult.Add("ismainte", (int)0);
 
                         chatResult.Add("code", (int)data["code"]);

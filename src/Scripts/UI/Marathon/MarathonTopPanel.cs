@@ -188,7 +188,7 @@ public class MarathonTopPanel : MonoBehaviour {
 		transform.FindChild("Btn/06 EpisodeBtn").gameObject.SetActive(episodeRow != null);//これで、エピソードがない場合ボタンを表示しない
 		
 		// プレイ期間ならボタンとかを表示する
-		transform.FindChild("Hint").gameObject.SetActive(_GameEvent.IsPlayTerm());
+		transform.FindChild("Hint").gameObject.SetActive(_GameEvent.IsPlayTerm() && 0 < strongCamps.Count);
 		transform.FindChild("banner").gameObject.SetActive(_GameEvent.IsPlayTerm());
 		transform.FindChild("StartBtn").gameObject.SetActive(_GameEvent.IsPlayTerm());
 		
@@ -206,9 +206,12 @@ public class MarathonTopPanel : MonoBehaviour {
 		if (www.error == null)
 		{
 			// テクスチャの複製
-			texture = Instantiate(www.texture) as Texture2D;
+			Texture2D loaded = www.texture;
+			texture = Instantiate(loaded) as Texture2D;
+			Destroy(loaded);
 			transform.FindChild("EventTopImg").GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 	
 	private IEnumerator CoLoadAd()
@@ -220,9 +223,12 @@ public class MarathonTopPanel : MonoBehaviour {
 		if (www.error == null)
 		{
 			// テクスチャの複製
-			texture = Instantiate(www.texture) as Texture2D;
+			Texture2D loaded = www.texture;
+			texture = Instantiate(loaded) as Texture2D;
+			Destroy(loaded);
 			transform.FindChild("banner").GetComponent<UITexture>().mainTexture = texture;
 		}
+		www.Dispose();
 	}
 	
 	public void OnButtonEventDetail()
