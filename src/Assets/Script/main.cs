@@ -3536,11 +3536,11 @@ public class main : MonoBehaviour
 
   public void MessageNotEnoughBP()
   {
-    GameObject DialogSecondaryMenueRug12 = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
+    GameObject panelRecoverBP = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
 
-    GameObject fullBP = Util.Find(DialogSecondaryMenueRug12, "Message_fullBP");
-    GameObject recoverBP = Util.Find(DialogSecondaryMenueRug12, "Message_recoverBP");
-    DialogSecondaryMenueRug12.SetActive(true);
+    GameObject fullBP = Util.Find(panelRecoverBP, "Message_fullBP");
+    GameObject recoverBP = Util.Find(panelRecoverBP, "Message_recoverBP");
+    panelRecoverBP.SetActive(true);
     fullBP.SetActive(false);
     recoverBP.SetActive(true);
     SetButtonMessage(Util.Find(fullBP, "Button_Back"), "OnButttonFullBPBack", gameObject);
@@ -3552,30 +3552,30 @@ public class main : MonoBehaviour
 
   void OnButttonRecoverBPYes()
   {
-    GameObject DialogSecondaryMenueRug12 = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
-    StartCoroutine(coRecoverBPConfirm(DialogSecondaryMenueRug12));
+    GameObject panelRecoverBP = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
+    StartCoroutine(coRecoverBPConfirm(panelRecoverBP));
   }
 
   void OnButttonRecoverBPBack()
   {
-    GameObject DialogSecondaryMenueRug12 = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
-    DialogSecondaryMenueRug12.SetActive(false);
+    GameObject panelRecoverBP = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
+    panelRecoverBP.SetActive(false);
     objectPanelGemPoint.SetActive(false);
   }
 
   void OnButttonFullBPBack()
   {
-    GameObject DialogSecondaryMenueRug12 = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
-    DialogSecondaryMenueRug12.SetActive(false);
+    GameObject panelRecoverBP = Util.Find(objectUIRoot2D, "Panel(Menu74RaidBossRecoverBP)");
+    panelRecoverBP.SetActive(false);
     objectPanelGemPoint.SetActive(false);
   }
 
   public void MessageNotEnoughSP()
   {
-    GameObject DialogSecondaryMenueBiblioBoat = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
-    GameObject fullSP = Util.Find(DialogSecondaryMenueBiblioBoat, "Message_fullSP");
-    GameObject recoverSP = Util.Find(DialogSecondaryMenueBiblioBoat, "Message_recoverSP");
-    DialogSecondaryMenueBiblioBoat.SetActive(true);
+    GameObject panelRecoverSP = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
+    GameObject fullSP = Util.Find(panelRecoverSP, "Message_fullSP");
+    GameObject recoverSP = Util.Find(panelRecoverSP, "Message_recoverSP");
+    panelRecoverSP.SetActive(true);
     fullSP.SetActive(false);
     recoverSP.SetActive(true);
     SetButtonMessage(Util.Find(fullSP, "Button_Back"), "OnButttonFullSPBack", gameObject);
@@ -3587,21 +3587,21 @@ public class main : MonoBehaviour
 
   void OnButttonRecoverSPYes()
   {
-    GameObject DialogSecondaryMenueBiblioBoat = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
-    StartCoroutine(coRecoverSPConfirm(DialogSecondaryMenueBiblioBoat));
+    GameObject panelRecoverSP = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
+    StartCoroutine(coRecoverSPConfirm(panelRecoverSP));
   }
 
   void OnButttonRecoverSPBack()
   {
-    GameObject DialogSecondaryMenueBiblioBoat = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
-    DialogSecondaryMenueBiblioBoat.SetActive(false);
+    GameObject panelRecoverSP = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
+    panelRecoverSP.SetActive(false);
     objectPanelGemPoint.SetActive(false);
   }
 
   void OnButttonFullSPBack()
   {
-    GameObject DialogSecondaryMenueBiblioBoat = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
-    DialogSecondaryMenueBiblioBoat.SetActive(false);
+    GameObject panelRecoverSP = Util.Find(objectUIRoot2D, "Panel(Menu13AreaRecoverSP)");
+    panelRecoverSP.SetActive(false);
     objectPanelGemPoint.SetActive(false);
   }
 
