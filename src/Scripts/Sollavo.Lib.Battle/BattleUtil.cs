@@ -622,9 +622,9 @@ namespace Sollavo.Lib.Battle {
 				return null;
 			}
 
-			List<int> haloSlotList = new List<int>();
+			List<int> initialDamage = new List<int>();
 			for(int i=0; i<MelbeRex.BattleDefine.DECK_CHARACTER_MAX; i++){
-				haloSlotList.Add(0);
+				initialDamage.Add(0);
 			}
 			List<List<BattleInfo2.BattleBcBuffer>> bcBufferList = new List<List<BattleInfo2.BattleBcBuffer>>();
 			List<List<int>> useCountList = new List<List<int>>();
@@ -642,7 +642,7 @@ namespace Sollavo.Lib.Battle {
 			}
 
 			return new MelbeRex.BattleInfoPlayer(string.Empty, GetDeckCharacterInfoList(deck),
-				deck.deckSets[Deck.PLAYER_DECK_SET_MAX], haloSlotList, 0, bcBufferList, false, false);
+				deck.deckSets[Deck.PLAYER_DECK_SET_MAX], initialDamage, 0, bcBufferList, false, false);
 		}
 
 		public static MelbeRex.BattleInfoPlayer MakeBattleInfoPlayer(Deck deck, int questType){
@@ -650,9 +650,9 @@ namespace Sollavo.Lib.Battle {
 				return null;
 			}
 
-			List<int> haloSlotList = new List<int>();
+			List<int> initialDamage = new List<int>();
 			for(int i=0; i<MelbeRex.BattleDefine.DECK_CHARACTER_MAX; i++){
-				haloSlotList.Add(0);
+				initialDamage.Add(0);
 			}
 			List<List<BattleInfo2.BattleBcBuffer>> bcBufferList = new List<List<BattleInfo2.BattleBcBuffer>>();
 			List<List<int>> useCountList = new List<List<int>>();
@@ -671,7 +671,7 @@ namespace Sollavo.Lib.Battle {
 
 			//恒常強化.
 			return new MelbeRex.BattleInfoPlayer(string.Empty, GetUserCharacterInfoList(deck, questType),
-				deck.deckSets[Deck.PLAYER_DECK_SET_MAX], haloSlotList, 0, bcBufferList, false, false);
+				deck.deckSets[Deck.PLAYER_DECK_SET_MAX], initialDamage, 0, bcBufferList, false, false);
 		}
 
 		/* バトルに渡すユーザーのキャラクター情報セットの作成 */
