@@ -202,14 +202,14 @@ namespace EvleRex
 		private void SetTopDispRanking()
 		{
 			// イベント期間の全国・地域・ライバルのランキングを取り出す
-			RankingPlayerInfo allays = null;
+			RankingPlayerInfo Nationwide = null;
 			RankingPlayerInfo Prefectures = null;
 			RankingPlayerInfo Rival = null;
 
 			foreach (var player in Received.rankingPlayers)
 			{
 				if (player.RankingGroupType.Equals(RankingGroupType.ALL) &&
-				    player.RankingTermType.Equals(RankingTermType.EVENT)) allays = player;
+				    player.RankingTermType.Equals(RankingTermType.EVENT)) Nationwide = player;
 				if (player.RankingGroupType.Equals(RankingGroupType.ZIP) &&
 				    player.RankingTermType.Equals(RankingTermType.EVENT)) Prefectures = player;
 				if (player.RankingGroupType.Equals(RankingGroupType.RIVAL) &&
@@ -227,7 +227,7 @@ namespace EvleRex
 			main.SetLabelText("TitlePrefectures", Ranking.RankingGroupTypeToString(RankingGroupType.ZIP), rankingObj);
 			main.SetLabelText("TitleRival", Ranking.RankingGroupTypeToString(RankingGroupType.RIVAL), rankingObj);
 
-			if (allays == null || allays.Rank == 0)
+			if (Nationwide == null || Nationwide.Rank == 0)
 			{
 				main.SetLabelText("01_pt", "0", rankingObj);
 				main.SetLabelText("01_order", MasterDB.GetMessageVersusByCode("TOP_RANKING_NOT_RANKIN"), rankingObj);
@@ -235,8 +235,8 @@ namespace EvleRex
 			}
 			else
 			{
-				main.SetLabelText("01_pt", allays.RankingPoint.ToString(), rankingObj);
-				main.SetLabelText("01_order", allays.Rank.ToString(), rankingObj);
+				main.SetLabelText("01_pt", Nationwide.RankingPoint.ToString(), rankingObj);
+				main.SetLabelText("01_order", Nationwide.Rank.ToString(), rankingObj);
 				main.SetLabelText("TextPlace1", MasterDB.GetMessageRankingByCode("RANK_UNIT"), rankingObj);
 			}
 
