@@ -1740,9 +1740,9 @@ public class FriendMenu : MonoBehaviour
             return;
         }
 
-        var molds = main.Find(Menu, "PlayerBoxInfoAll");
+        var playerBoxInfoAll = main.Find(Menu, "PlayerBoxInfoAll");
 
-        molds.SetActive(false);
+        playerBoxInfoAll.SetActive(false);
 
         foreach( var obj in FriendListObject ) {
             obj.SetActive( false );

@@ -241,10 +241,10 @@ public class BattleRoadGrid : MonoBehaviour
 		offSprite.spriteName = gridInfo.GetIconName(false);
 		Color alphaControll = new Color(1f, 1f, 1f, ((isOpen)? 0f : 1f));
 		offSprite.color = alphaControll;
-		GameObject gold = Util.Find(gameObject, "Shining" , true);
-		GameObject golg = Util.Find(gameObject, "FrameGold" , true);
-		gold.SetActive(gridInfo.isGreat);
-		golg.SetActive(gridInfo.isGreat);
+		GameObject shining = Util.Find(gameObject, "Shining" , true);
+		GameObject frameGold = Util.Find(gameObject, "FrameGold" , true);
+		shining.SetActive(gridInfo.isGreat);
+		frameGold.SetActive(gridInfo.isGreat);
 	}
 		 
 	/// <summary>

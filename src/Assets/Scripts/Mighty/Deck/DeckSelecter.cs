@@ -1034,9 +1034,9 @@ public class DeckSelecter : MonoBehaviour
 					}
 				}
 			}
-			GameObject AreaCatType = Util.Find( TeamObject, "Type");
-			if(AreaCatType != null){
-				UILabel label = AreaCatType.GetComponent<UILabel>();
+			GameObject typeObject = Util.Find( TeamObject, "Type");
+			if(typeObject != null){
+				UILabel label = typeObject.GetComponent<UILabel>();
 				if(label != null){
 					if(charaType < 0){
 						label.text = "-";
