@@ -990,10 +990,10 @@ namespace SollaVan.Playing
 			Util.FindAndGetComponent<UILabel>(Panels[(int)PANEL_LABEL.FIGHTER_GRID].gameObject, "02CharaMap/Status/Item4/Num").text = crt.ToString();
 		}
 
-		private IEnumerator Timer(int flame, System.Action callback)
+		private IEnumerator Timer(int frames, System.Action callback)
 		{
 			int count = 0;
-			while (count < flame)
+			while (count < frames)
 			{
 				yield return 0;
 				count++;
