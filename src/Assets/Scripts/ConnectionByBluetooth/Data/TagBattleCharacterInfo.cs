@@ -12,7 +12,7 @@ namespace PelveTor.Data
         public int Hp, Atk, Def, Cri;
         public int GuageSpeed, GuageSpeedD, ArtsAdd;
         public List<int> SetSupportCards;
-        public List<TabBattleComboSkillInfo> ComboInfos;
+        public List<TagBattleComboSkillInfo> ComboInfos;
 
         public long CardId;
         public int CardLv;
@@ -33,7 +33,7 @@ namespace PelveTor.Data
             GuageSpeedD = (int)jsonData["GuageSpeedD"];
             ArtsAdd = (int)jsonData["ArtsAdd"];
             SetSupportCards = new List<int>();
-            ComboInfos = new List<TabBattleComboSkillInfo>();
+            ComboInfos = new List<TagBattleComboSkillInfo>();
 
             CardId = long.Parse(jsonData["CardId"].ToString());
             CardLv = (int)jsonData["CardLv"];
@@ -45,7 +45,7 @@ namespace PelveTor.Data
                 var comboInfoJsonDataList = jsonData["ComboInfos"];
                 for (int i = 0; i < comboInfoJsonDataList.Count; ++i)
                 {
-                    var comboInfo = new TabBattleComboSkillInfo(comboInfoJsonDataList[i]);
+                    var comboInfo = new TagBattleComboSkillInfo(comboInfoJsonDataList[i]);
                     ComboInfos.Add(comboInfo);
                 }
 
@@ -70,7 +70,7 @@ namespace PelveTor.Data
             GuageSpeedD = battleInfoCharacter.Character.guageSpeed_d;
             ArtsAdd = battleInfoCharacter.Character.artsAdd;
             SetSupportCards = new List<int>();
-            ComboInfos = new List<TabBattleComboSkillInfo>();
+            ComboInfos = new List<TagBattleComboSkillInfo>();
 
             CardId = battleInfoCharacter.Cards[0].Card.cardID;
             CardLv = battleInfoCharacter.Cards[0].Card.level;
@@ -81,17 +81,17 @@ namespace PelveTor.Data
             {
                 if (battleInfoCharacter.Character.ComboSkill_1 != null)
                 {
-                    var comboInfo = new TabBattleComboSkillInfo(battleInfoCharacter.Character.ComboSkill_1);
+                    var comboInfo = new TagBattleComboSkillInfo(battleInfoCharacter.Character.ComboSkill_1);
                     ComboInfos.Add(comboInfo);
                 }
                 if (battleInfoCharacter.Character.ComboSkill_2 != null)
                 {
-                    var comboInfo = new TabBattleComboSkillInfo(battleInfoCharacter.Character.ComboSkill_2);
+                    var comboInfo = new TagBattleComboSkillInfo(battleInfoCharacter.Character.ComboSkill_2);
                     ComboInfos.Add(comboInfo);
                 }
                 if (battleInfoCharacter.Character.ComboSkill_3 != null)
                 {
-                    var comboInfo = new TabBattleComboSkillInfo(battleInfoCharacter.Character.ComboSkill_3);
+                    var comboInfo = new TagBattleComboSkillInfo(battleInfoCharacter.Character.ComboSkill_3);
                     ComboInfos.Add(comboInfo);
                 }
 

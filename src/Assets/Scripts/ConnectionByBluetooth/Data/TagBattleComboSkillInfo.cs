@@ -4,18 +4,18 @@ using Sollavo.Lib.Battle;
 
 namespace PelveTor.Data
 {
-    public class TabBattleComboSkillInfo
+    public class TagBattleComboSkillInfo
     {
         public int CsId;
         public int CsLv;
 
-        public TabBattleComboSkillInfo(JsonData jsonData)
+        public TagBattleComboSkillInfo(JsonData jsonData)
         {
             CsId = (int)jsonData["CsId"];
             CsLv = (int)jsonData["CsLv"];
         }
 
-        public TabBattleComboSkillInfo(ComboSkillInfo comboSkillInfo)
+        public TagBattleComboSkillInfo(ComboSkillInfo comboSkillInfo)
         {
             CsId = comboSkillInfo.comboSkillId;
             CsLv = comboSkillInfo.skillLevel;

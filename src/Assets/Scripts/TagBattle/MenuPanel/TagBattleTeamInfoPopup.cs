@@ -74,7 +74,7 @@ namespace PelveTor.MenuPanel
 							SkillNumber.SetActive (false);
 
 						} else {
-							TabBattleComboSkillInfo skillInfo = status.ComboInfos [j - 1];
+							TagBattleComboSkillInfo skillInfo = status.ComboInfos [j - 1];
 
 							if (skillInfo.CsId > 0 && skillInfo.CsLv > 0) {
 
