@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The home screen's jobs (B1-B10) from a seeded returning player's home screen, as the host runs them.
+// The home screen's jobs from a seeded returning player's home screen, as the host runs them.
 public class HomeTest
 {
 	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/Panel(Menu01Menu)/";
@@ -24,7 +24,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B1TheHeaderShowsTheMedalsHeldAndThePresentAndFriendRequestCounts()
+	public void TheHeaderShowsTheMedalsHeldAndThePresentAndFriendRequestCounts()
 	{
 		using (GameServer.Server server = Play.Home("\"currency\":{\"1\":120,\"2\":5000,\"5001\":30}," + Presents))
 		{
@@ -49,7 +49,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B3TheDaysLoginBonusIsGivenOnceAndShownOnce()
+	public void TheDaysLoginBonusIsGivenOnceAndShownOnce()
 	{
 		using (GameServer.Server server = Play.Start())
 		{
@@ -75,7 +75,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B4TheAnnouncementsAreListedOnceHoweverOftenReopened()
+	public void TheAnnouncementsAreListedOnceHoweverOftenReopened()
 	{
 		string announces = "\"Announces\":[{\"announce_id\":1,\"announce_title\":\"メンテナンスのお知らせ\",\"announce_message\":\"本文\",\"announce_begin\":\"2020-01-01 00:00:00\",\"announce_end\":\"2099-01-01 00:00:00\"},"
 			+ "{\"announce_id\":2,\"announce_title\":\"新ファイター登場\",\"announce_message\":\"本文\",\"announce_begin\":\"2020-02-01 00:00:00\",\"announce_end\":\"2099-01-01 00:00:00\"},"
@@ -96,7 +96,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B5AWebLinkBannerOpensItsUrl()
+	public void AWebLinkBannerOpensItsUrl()
 	{
 		string banners = "\"Banners\":[{\"banner_id\":1,\"banner_img\":\"b1\",\"banner_link\":\"https://example.com/news\",\"banner_begin\":\"2020-01-01 00:00:00\",\"banner_end\":\"2099-01-01 00:00:00\",\"banner_type\":1},"
 			+ "{\"banner_id\":2,\"banner_img\":\"b2\",\"banner_link\":\"gacha\",\"banner_begin\":\"2020-01-01 00:00:00\",\"banner_type\":1}]";
@@ -110,7 +110,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B6AReceivedPresentIsGoneFromTheListAndAddedToThePlayer()
+	public void AReceivedPresentIsGoneFromTheListAndAddedToThePlayer()
 	{
 		using (GameServer.Server server = Play.Home(Presents))
 		{
@@ -132,7 +132,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B7ARenameShowsAtOnceAndTheGemsArePaidAndFreeApart()
+	public void ARenameShowsAtOnceAndTheGemsArePaidAndFreeApart()
 	{
 		using (GameServer.Server server = Play.Home("\"bonus_gem\":30"))
 		{
@@ -151,9 +151,9 @@ public class HomeTest
 		}
 	}
 
-	// B8: a met course is claimed and its reward sent to the present box; an unmet one shows how far the player is and gives nothing.
+	// A met course is claimed and its reward sent to the present box; an unmet one shows how far the player is and gives nothing.
 	[Fact]
-	public void B8AMetChallengeIsClaimedAndAnUnmetOneShowsItsProgress()
+	public void AMetChallengeIsClaimedAndAnUnmetOneShowsItsProgress()
 	{
 		using (GameServer.Server server = Play.Home("\"user_level\":5"))
 		{
@@ -176,7 +176,7 @@ public class HomeTest
 	}
 
 	[Fact]
-	public void B10TheMascotAnswersEveryTapWithALineOfItsCharacter()
+	public void TheMascotAnswersEveryTapWithALineOfItsCharacter()
 	{
 		using (GameServer.Server server = Play.Home())
 		{

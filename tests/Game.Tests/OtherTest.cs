@@ -19,7 +19,7 @@ public class OtherTest
 		return Runner.Find(path).GetComponent<UILabel>().text;
 	}
 
-	// L1: the BGM slider moved and the option decided: the volume is kept in the prefs, the others as they were.
+	// The BGM slider moved and the option decided: the volume is kept in the prefs, the others as they were.
 	[Fact]
 	public void TheBgmVolumeIsKept()
 	{
@@ -32,7 +32,7 @@ public class OtherTest
 		Assert.Equal(100, OptionParameter.GetPrefsParameter().VolumeSe);
 	}
 
-	// L2: a friend's invitation code and a serial code are each taken at the first try; a wrong serial is refused with the game's message.
+	// A friend's invitation code and a serial code are each taken at the first try; a wrong serial is refused with the game's message.
 	[Fact]
 	public void InvitationAndSerialCodesAreTakenAtTheFirstTry()
 	{
@@ -66,7 +66,7 @@ public class OtherTest
 		Assert.Contains("ABCD1234EFGH5678", server.State.ById(100000010).codes_used);
 	}
 
-	// L5: the Other menu's friends button opens the friends menu.
+	// The Other menu's friends button opens the friends menu.
 	[Fact]
 	public void TheOtherMenuLeadsToFriends()
 	{
@@ -77,7 +77,7 @@ public class OtherTest
 		Assert.Equal("フレンド一覧", Text(Menu + "Panel(Menu00FriendTop)/aLabel_menuTitle2"));
 	}
 
-	// L6: the title button asks first, then goes back to the title, where a tap logs in again.
+	// The title button asks first, then goes back to the title, where a tap logs in again.
 	[Fact]
 	public void BackToTheTitleFromTheOtherMenu()
 	{
@@ -93,7 +93,7 @@ public class OtherTest
 		Assert.Equal("  3", Text(Menu + "Panel(Menu00Common)/offset_UsertStatusNew2/Num_Lv"));
 	}
 
-	// L7: a release build shows no debug rows.
+	// A release build shows no debug rows.
 	[Fact]
 	public void NoCheatsOutsideADebugBuild()
 	{
@@ -102,7 +102,7 @@ public class OtherTest
 		Assert.Null(GameObject.Find(Menu + "Panel(Menu60Other)/UITable/GridItemA004"));
 	}
 
-	// L7: in a debug build the cheat rows are there, and the all-cards cheat adds every card of the master.
+	// In a debug build the cheat rows are there, and the all-cards cheat adds every card of the master.
 	[Fact]
 	public void TheAllCardsCheatInADebugBuild()
 	{
@@ -123,7 +123,7 @@ public class OtherTest
 		}
 	}
 
-	// L4: the web site, the terms and the support form (with the player's id) open their pages.
+	// The web site, the terms and the support form (with the player's id) open their pages.
 	[Fact]
 	public void TheWebPagesOpenFromTheirButtons()
 	{

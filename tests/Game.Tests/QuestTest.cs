@@ -83,7 +83,7 @@ public class QuestTest
 		Assert.Contains("\"クエストを開始しますか？\"", Play.Tap(Play.Dialog + "Panel(DeckSelect)/Window/Button_Ok"));
 	}
 
-	// C2: a special quest's area takes a street key: with none, the game refuses; with one, it asks and spends it.
+	// A special quest's area takes a street key: with none, the game refuses; with one, it asks and spends it.
 	[Fact]
 	public void ASpecialQuestTakesAKeyAndIsRefusedWithoutOne()
 	{

@@ -78,7 +78,7 @@ public class ShopTest
 		}
 	}
 
-	// C6: SP refilled for gems from the shop.
+	// SP refilled for gems from the shop.
 	[Fact]
 	public void SpIsRefilledForGems()
 	{

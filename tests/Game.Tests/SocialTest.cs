@@ -11,7 +11,7 @@ public class SocialTest
 {
 	const string Tag = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/TagBattleMenuTop";
 
-	// J1: two runs of the host on one server, each player with two fighters: the leader here recruits on the tag quest, the partner's
+	// Two runs of the host on one server, each player with two fighters: the leader here recruits on the tag quest, the partner's
 	// run joins his room from the list; both play the battle to its result and clear the area, and the leader then asks the partner
 	// to be his friend from the dialog after it.
 	[Fact]
@@ -139,7 +139,7 @@ public class SocialTest
 		}
 	}
 
-	// K1: a cheer to a friend shows and gives the client's points to both.
+	// A cheer to a friend shows and gives the client's points to both.
 	[Fact]
 	public void CheersAFriendWithTheClientsPoints()
 	{
@@ -158,7 +158,7 @@ public class SocialTest
 		Assert.Equal(2, friends[1].Cur(3) - friends[0].Cur(3));
 	}
 
-	// K1: a player's id typed into the search finds him, and a request is sent to him; an unknown id finds no one.
+	// A player's id typed into the search finds him, and a request is sent to him; an unknown id finds no one.
 	[Fact]
 	public void FindsAPlayerByIdAndAsksHim()
 	{
@@ -187,7 +187,7 @@ public class SocialTest
 		Assert.Equal(2, server.State.ById(100000010).friends[other.user_id]);
 	}
 
-	// K2: signed in on the platform, the Captomo friend list opened twice shows each platform friend once; a trophy's
+	// Signed in on the platform, the Captomo friend list opened twice shows each platform friend once; a trophy's
 	// reward claimed shows, and the server holds the trophy and gives its gems as free ones.
 	[Fact]
 	public void WeldarenFriendsListedOnceEachTimeAndATrophyClaimed()
@@ -242,7 +242,7 @@ public class SocialTest
 		}
 	}
 
-	// K3: at start the device registers for push, and the server keeps the device.
+	// At start the device registers for push, and the server keeps the device.
 	[Fact]
 	public void TheDeviceRegistersForPushAtStart()
 	{

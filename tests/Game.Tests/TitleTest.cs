@@ -46,7 +46,7 @@ public class TitleTest
 			Runner.Frames(2);
 			SceneTest opening = GameObject.Find("TitleRoot/MainObject").GetComponent<SfsTitle.Title2>().MovieScene;
 			Assert.Null(GameObject.Find(Play.TouchScreen));
-			for (int i = 0; i < 3000 && opening.now_scene < (int)SceneTest.SCENE.OPENING; i++)
+			for (int i = 0; i < Runner.IdleBound && opening.now_scene < (int)SceneTest.SCENE.OPENING; i++)
 			{
 				Thread.Sleep(1);
 				Runner.Frames(1);
@@ -218,7 +218,7 @@ public class TitleTest
 		}
 	}
 
-	// A6: a restricted account is told so at login; the inquiry link names it, and a lift lets it in.
+	// A restricted account is told so at login; the inquiry link names it, and a lift lets it in.
 	[Fact]
 	public void ARestrictedAccountIsLiftedAtLogin()
 	{
@@ -238,7 +238,7 @@ public class TitleTest
 		}
 	}
 
-	// A11, A12: the update schedule's link, and the service-end notice with its redirect.
+	// The update schedule's link, and the service-end notice with its redirect.
 	[Fact]
 	public void TheUpdateScheduleAndTheServiceEndNoticeOpenTheirPages()
 	{
