@@ -192,18 +192,7 @@ public class SocialTest
 	[Fact]
 	public void WeldarenFriendsListedOnceEachTimeAndATrophyClaimed()
 	{
-		Weldaren.WeldarenFront.Reset();
-		ForgetWeldaren();
-		using GameServer.Server server = Play.Home();
-		const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
-		Runner.Send("MainRoot/MainObject", "OnButtonCOGCA", null);
-		Runner.Idle();
-		Runner.Tap(Menu + "Panel(WeldarenCP)/Button_Yes");
-		Play.Until("Panel(Menu99WeldarenLogin)");
-		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputID", "player");
-		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputPass", "password");
-		Runner.Tap(Menu + "Panel(Menu99WeldarenLogin)/ButtonLogin");
-		Play.Until("Panel(Menu99WeldarenHome)");
+		using GameServer.Server server = SignedInToWeldaren();
 		Runner.Tap(Menu + "Panel(Menu99WeldarenHome)/ButtonCaptomo");
 		Play.Until("Panel(Menu99WeldarenCaptomoTop)");
 		for (int i = 0; i < 2; i++)
@@ -228,6 +217,38 @@ public class SocialTest
 		Assert.Contains(11, server.State.ById(100000010).achievements);
 		Assert.Equal(5, server.State.ById(100000010).bonus_gem);
 		ForgetWeldaren();
+	}
+
+	// The Captalk list shows the visible groups only: a hidden one (リク's) is left out, and the list is built.
+	[Fact]
+	public void TheCaptalkListLeavesOutAHiddenGroup()
+	{
+		using GameServer.Server server = SignedInToWeldaren();
+		Weldaren.WeldarenFront.Groups[1].visible = 0;
+		Runner.Tap(Menu + "Panel(Menu99WeldarenHome)/ButtonCaptalk");
+		string list = Play.Until("Button_WLD0000002");
+		Assert.Contains("\"ソラ\"", list);
+		Assert.DoesNotContain("\"リク\"", list);
+		ForgetWeldaren();
+	}
+
+	const string Menu = "MainRoot/UI Root (2D)/Camera/Anchor(Menu)/";
+
+	// Started signed out of the platform, its menu opened and signed in: the platform's home.
+	static GameServer.Server SignedInToWeldaren()
+	{
+		Weldaren.WeldarenFront.Reset();
+		ForgetWeldaren();
+		GameServer.Server server = Play.Home();
+		Runner.Send("MainRoot/MainObject", "OnButtonCOGCA", null);
+		Runner.Idle();
+		Runner.Tap(Menu + "Panel(WeldarenCP)/Button_Yes");
+		Play.Until("Panel(Menu99WeldarenLogin)");
+		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputID", "player");
+		Runner.TypeText(Menu + "Panel(Menu99WeldarenLogin)/Button_IDPW/InputPass", "password");
+		Runner.Tap(Menu + "Panel(Menu99WeldarenLogin)/ButtonLogin");
+		Play.Until("Panel(Menu99WeldarenHome)");
+		return server;
 	}
 
 	// The platform sign-in the game saved and the one it holds (a start reads the saved one in and never empties what it
