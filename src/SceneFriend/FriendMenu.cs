@@ -1177,7 +1177,7 @@ public class FriendMenu : MonoBehaviour
     private IEnumerator FriendCancel(int user_id)
     {
         // フレンド申請のキャンセル
-        WebFunc.FriendResponseA(user_id, 1);
+        WebFunc.FriendCancelA(user_id);
 
         while (WebUtil.WaitCheck(true))
         {

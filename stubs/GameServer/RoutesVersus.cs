@@ -266,6 +266,17 @@ namespace GameServer
 				t.friends.Remove(u.user_id);
 				return null;
 			});
+			Route("/Friend/FriendCancel", call =>
+			{
+				User u = call.User, t = s.ById(call.Int("user_id"));
+				if (t == null || !u.friends.TryGetValue(t.user_id, out int st) || st != 2)
+				{
+					return Error(302);
+				}
+				u.friends.Remove(t.user_id);
+				t.friends.Remove(u.user_id);
+				return null;
+			});
 			Route("/Friend/FriendDelete", call =>
 			{
 				User u = call.User, t = s.ById(call.Int("user_id"));

@@ -187,6 +187,35 @@ public class SocialTest
 		Assert.Equal(2, server.State.ById(100000010).friends[other.user_id]);
 	}
 
+	// A request the player sent is withdrawn from the list of those pending, and the server forgets it.
+	[Fact]
+	public void ASentRequestIsWithdrawn()
+	{
+		using GameServer.Server server = Play.Home();
+		GameServer.User me, other;
+		lock (server.State)
+		{
+			me = server.State.ById(100000010);
+			other = server.State.Create("ret0005", "ダルシム", 1);
+			me.friends[other.user_id] = 2;
+			other.friends[me.user_id] = 3;
+		}
+		Runner.Send("MainRoot/MainObject", "OnButtonFriend", null);
+		Runner.Idle();
+		Runner.Tap(Friend + "/Panel(Menu00FriendTop)/Button03FriendRequest");
+		Runner.Idle();
+		Runner.Tap(Friend + "/Panel(Menu30FriendRequest)/Button_FriendRelease");
+		Runner.Idle();
+		Runner.Tap(Friend + "/Panel(Menu30FriendPendingList)/UITable/FriendItem00");
+		Runner.Tap(Friend + "/Panel(Menu31ApplyFriendRequestCancel)/Button_Yes");
+		Assert.Contains("message_continue  UILabel \"申請取消\"", Play.Until("Panel(Menu41FriendDialog)"));
+		lock (server.State)
+		{
+			Assert.False(me.friends.ContainsKey(other.user_id));
+			Assert.False(other.friends.ContainsKey(me.user_id));
+		}
+	}
+
 	// Signed in on the platform, the Captomo friend list opened twice shows each platform friend once; a trophy's
 	// reward claimed shows, and the server holds the trophy and gives its gems as free ones.
 	[Fact]

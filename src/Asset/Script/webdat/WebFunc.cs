@@ -342,6 +342,12 @@ public static class WebFunc
 		PostDataByFuncUrl("/Friend/FriendResponse", string.Format("user_id={0}&answer={1}", user_id, answer));
 	}
 
+	// 送ったフレンド申請の取り消し
+	public static void FriendCancelA(int user_id)
+	{
+		PostDataByFuncUrl("/Friend/FriendCancel", "user_id=" + user_id);
+	}
+
 	public static void FriendDeleteA(int user_id)
 	{
 		PostDataByFuncUrl("/Friend/FriendDelete", "user_id=" + user_id);
