@@ -147,6 +147,16 @@ public class VersusTest
 		Assert.Contains("Num  UILabel \"メダルx50\"", rewards);
 	}
 
+	// The top's ranking box gives the player's event points in each of its rankings: the country, the prefecture, the rivals.
+	[Fact]
+	public void TheTopShowsTheEventPointsOfEachRanking()
+	{
+		using GameServer.Server server = Home(out _, "{\"1:3:1\":300}");
+		Runner.Send("MainRoot/MainObject", "OnButtonTaikai", null);
+		string top = Play.Until("TextPlace3");
+		Assert.Matches("01_pt  UILabel \"300\"[\\s\\S]*02_pt  UILabel \"300\"[\\s\\S]*03_pt  UILabel \"300\"", top);
+	}
+
 	[Fact]
 	public void TheRankingHistoryShowsPastRanksWithTheirDates()
 	{

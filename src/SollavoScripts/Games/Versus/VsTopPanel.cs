@@ -242,26 +242,26 @@ namespace EvleRex
 
 			if (Prefectures == null || Prefectures.Rank == 0)
 			{
-				main.SetLabelText("01_pt", "0", rankingObj);
+				main.SetLabelText("02_pt", "0", rankingObj);
 				main.SetLabelText("02_order", MasterDB.GetMessageVersusByCode("TOP_RANKING_NOT_RANKIN"), rankingObj);
 				main.SetLabelText("TextPlace2", string.Empty, rankingObj);
 			}
 			else
 			{
-				main.SetLabelText("01_pt", Prefectures.RankingPoint.ToString(), rankingObj);
+				main.SetLabelText("02_pt", Prefectures.RankingPoint.ToString(), rankingObj);
 				main.SetLabelText("02_order", Prefectures.Rank.ToString(), rankingObj);
 				main.SetLabelText("TextPlace2", MasterDB.GetMessageRankingByCode("RANK_UNIT"), rankingObj);
 			}
 
 			if (Rival == null || Rival.Rank == 0)
 			{
-				main.SetLabelText("02_pt", "0", rankingObj);
+				main.SetLabelText("03_pt", "0", rankingObj);
 				main.SetLabelText("03_order", MasterDB.GetMessageVersusByCode("TOP_RANKING_NOT_RANKIN"), rankingObj);
 				main.SetLabelText("TextPlace3", string.Empty, rankingObj);
 			}
 			else
 			{
-				main.SetLabelText("02_pt", Rival.RankingPoint.ToString(), rankingObj);
+				main.SetLabelText("03_pt", Rival.RankingPoint.ToString(), rankingObj);
 				main.SetLabelText("03_order", Rival.Rank.ToString(), rankingObj);
 				main.SetLabelText("TextPlace3", MasterDB.GetMessageRankingByCode("RANK_UNIT"), rankingObj);
 			}
