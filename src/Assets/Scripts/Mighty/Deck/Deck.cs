@@ -136,7 +136,7 @@ public class Deck
 			int set = (idx / (DECK_ROW_MAX * DECK_COL_MAX)) + 1;
 			int col = ((idx % ((DECK_ROW_MAX * DECK_COL_MAX))) % DECK_COL_MAX) + 1;
 			int row = ((idx % ((DECK_ROW_MAX * DECK_COL_MAX))) / DECK_COL_MAX) + 1;
-			SetCardId(cardId, set, col, row);
+			SetCardId(cardId, set, row, col);
 			++idx;
 		}
 		return;
