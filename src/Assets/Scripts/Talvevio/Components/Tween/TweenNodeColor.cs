@@ -60,10 +60,10 @@ public class TweenNodeColor : UITweener
     /// <summary>
     /// Start the tweening operation.
     /// </summary>
-    static public TweenColor Begin (GameObject go, float duration, Color color)
+    static public TweenNodeColor Begin (GameObject go, float duration, Color color)
     {
-        TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
-        comp.from = comp.color;
+        TweenNodeColor comp = UITweener.Begin<TweenNodeColor>(go, duration);
+        comp.from = comp.currentColor;
         comp.to = color;
 
         if (duration <= 0f)
