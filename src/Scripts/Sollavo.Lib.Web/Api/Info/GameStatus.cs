@@ -13,7 +13,7 @@ namespace Sollavo.Lib.Web.Api.Info
         /// </summary>
         public static void Request()
         {
-            Platform platform = Platform.ANDROID;
+            Platform platform = (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer) ? Platform.IOS : Platform.ANDROID;
             string postdata = string.Format("platform={0}&login_id={1}", (int)platform, PlayerPrefsManager.GetString("login_id"));
             CommonRequest(API_URI, postdata, false);
         }

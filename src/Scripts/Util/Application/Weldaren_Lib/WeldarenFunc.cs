@@ -146,7 +146,7 @@ public class WeldarenFunc : MonoBehaviour {
 	/// </summary>
 	public static int GetPlatformId()
 	{
-		return 2;
+		return (Application.platform == RuntimePlatform.IPhonePlayer) ? (int)Weldaren.WeldarenPlatform.IOS : (int)Weldaren.WeldarenPlatform.Android;
 	}
 
 	/// <summary>

@@ -21,8 +21,16 @@ public class WeldarenPushFunc {
     {
 		_object = new GameObject("WeldarenPushObject");
 
-		Debug.Log("WeldarenPushFunc#CreateInstance For Android");
-		return _object.AddComponent<WeldarenPushForAndroid>();
+		if (Application.platform == RuntimePlatform.Android) {
+			Debug.Log("WeldarenPushFunc#CreateInstance For Android");
+			return _object.AddComponent<WeldarenPushForAndroid>();
+		}
+		if (Application.platform == RuntimePlatform.IPhonePlayer) {
+			Debug.Log("WeldarenPushFunc#CreateInstance For iOS");
+			return _object.AddComponent<WeldarenPushForIOS>();
+		}
+		Debug.Log("WeldarenPushFunc#CreateInstance For PC");
+		return _object.AddComponent<WeldarenPushForPC>();
     }
 	
 	public static void RegisterDevice(){
